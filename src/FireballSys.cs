@@ -1,0 +1,165 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class FireballSys : MonoBehaviour
+{
+	/// <summary>
+	/// Static registry of live fireballs. Entries are added in Start and removed in OnDestroy.
+	/// </summary>
+	private static List<FireballSys> _fbList = new List<FireballSys>();
+
+	private float spawnTime;
+
+	private ActivationTrigger[] actTrigs;
+
+	private bool done;
+
+	public float speed = 6f;
+
+	public float life = 2f;
+
+	public float radius = 0.3f;
+
+	public Vector3 movementVector { get; set; }
+
+	private static void RegisterNewFireball(FireballSys fbs)
+	{
+		_fbList.Add(fbs);
+	}
+
+	private static void UnregisterFireball(FireballSys fbs)
+	{
+		for (int i = 0; i < _fbList.Count; i++)
+		{
+			if (fbs == _fbList[i])
+			{
+				_fbList.RemoveAt(i);
+				break;
+			}
+		}
+	}
+
+	public static List<FireballSys> GetFireballList()
+	{
+		return _fbList;
+	}
+
+	public static FireballSys[] GetFireballListArray()
+	{
+		// Returns a copy, so callers can iterate while fireballs are destroyed.
+		return _fbList.ToArray();
+	}
+
+	private void Start()
+	{
+		actTrigs = StaticRoomBinding.GetInstance().rooms;
+		spawnTime = Time.time;
+		RegisterNewFireball(this);
+		if ((bool)SavingManager.GetInstance())
+		{
+			// Loading a save destroys every live fireball.
+			SavingManager.GetInstance().OnLoaded += Kill;
+		}
+	}
+
+	public void Kill()
+	{
+		// Guards against Kill running after the object was already destroyed.
+		if ((bool)this)
+		{
+			if ((bool)base.gameObject)
+			{
+				UnityEngine.Object.Destroy(base.gameObject);
+			}
+			if ((bool)SavingManager.GetInstance())
+			{
+				SavingManager.GetInstance().OnLoaded -= Kill;
+			}
+		}
+	}
+
+	public void KillReally()
+	{
+		if ((bool)this)
+		{
+			if ((bool)base.gameObject)
+			{
+				UnityEngine.Object.Destroy(base.gameObject);
+			}
+			if ((bool)SavingManager.GetInstance())
+			{
+				SavingManager.GetInstance().OnLoaded -= Kill;
+			}
+		}
+	}
+
+	private void OnDestroy()
+	{
+		UnregisterFireball(this);
+	}
+
+	private bool CheckIfAbortiveObject(RaycastHit2D hit)
+	{
+		// Passes through the moving PriestNote2 object when travelling in its direction of
+		// movement (positive dot product).
+		if (hit.collider.name.Contains("PriestNote2"))
+		{
+			ObjectWaypointMovementSys component = hit.collider.GetComponent<ObjectWaypointMovementSys>();
+			if ((bool)component)
+			{
+				float num = Vector3.Dot(movementVector.normalized, component.LastVector.normalized);
+				if (num > 0f)
+				{
+					return true;
+				}
+			}
+		}
+		return false;
+	}
+
+	private void Update()
+	{
+		if (done)
+		{
+			return;
+		}
+		bool flag = false;
+		// The fireball is visible only inside an active room trigger.
+		for (int i = 0; i < actTrigs.Length; i++)
+		{
+			if (actTrigs[i].gameObject.activeInHierarchy && actTrigs[i].CheckInside(base.transform.position))
+			{
+				flag = true;
+				break;
+			}
+		}
+		base.GetComponent<Renderer>().enabled = flag;
+		// Expires life seconds after spawn, even without a hit.
+		if (Time.time >= spawnTime + life)
+		{
+			UnityEngine.Object.Destroy(base.gameObject);
+			return;
+		}
+		base.transform.Translate(movementVector.normalized * speed * Time.deltaTime);
+		// Cast from 0.2 below, matching the spawn offset, over this frame's travel distance.
+		RaycastHit2D raycastHit2D = Physics2D.CircleCast(base.transform.position - new Vector3(0f, 0.2f, 0f), radius, movementVector, speed * Time.deltaTime);
+		// Hits on the caster are ignored. Setting done stops movement and triggers the hit once,
+		// and the fireball is destroyed 1 s later.
+		if ((bool)raycastHit2D && !raycastHit2D.collider.GetComponent<Combustion>() && !CheckIfAbortiveObject(raycastHit2D))
+		{
+			done = true;
+			Combustion_Trg_Base component = raycastHit2D.collider.GetComponent<Combustion_Trg_Base>();
+			if ((bool)component)
+			{
+				component.Interact(UnityEngine.Object.FindObjectOfType<Combustion>());
+			}
+			if ((bool)AudioMgr.GetInstance())
+			{
+				AudioMgr.GetInstance().PlaySound("fireballhit");
+			}
+			base.GetComponent<AnimationSystem>().Play(base.GetComponent<AnimationSystem>().GetByKey("flying"), 0);
+			Invoke("Kill", 1f);
+		}
+	}
+}

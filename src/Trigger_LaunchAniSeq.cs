@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class Trigger_LaunchAniSeq : MonoBehaviour {
+	
+	public AnimationSequencerSys	aniSeq;
+	
+	public void OnTrigger () {
+		if (aniSeq) aniSeq.Launch();
+	}
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class WorldInteraction_GameOver : WorldInteraction_Base
+{
+	public override void Interact(GameObject user)
+	{
+		// Only sets the flag. The game over manager handles what follows.
+		if ((bool)GameOverMgr.GetInstance())
+		{
+			GameOverMgr.GetInstance().gameOverTriggered = true;
+		}
+	}
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+public class vJoy_Workaround : MonoBehaviour {
+    string blacklistedPadName = "vjoy";
+
+    string horiAlt = "Horizontal_2";
+    string vertAlt = "Vertical_2";
+
+    /// <summary>
+    /// Always returns true, so Start switches the menu axes to the D-pad ones once and then
+    /// disables this component.
+    /// </summary>
+    bool CheckIsFailsafeRequired() {
+        Debug.Log("Setting Android DPad navigation.");
+        StandaloneInputModule t = GetComponent<StandaloneInputModule>();
+        if (t) {
+            t.horizontalAxis = "AndroidMenuHorizontal";
+            t.verticalAxis = "AndroidMenuVertical";
+        }
+        return true;
+    }
+
+    // Use this for initialization
+    void Start() {
+        if (CheckIsFailsafeRequired()) {
+            this.enabled = false;
+        }
+    }
+}
