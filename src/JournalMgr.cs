@@ -630,10 +630,10 @@ public class JournalMgr : Menu_Base
 		if(this.currentChapter < killPages.Length)
 			this.lastReadElementIndex = killPages[this.currentChapter].hintsVisible - 1;
 		// show chapter related stuf
-		this.hook.chapterIndex.AssignVariables((this.currentChapter + 1).ToString());
+		this.hook.chapterIndex.AssignVariables(new string[]{ (this.currentChapter + 1).ToString() });
 		this.hook.date.text = LocalizationSys.GetWithKey(this.currentDate);
 		this.hook.chapterName.text = LocalizationSys.GetWithKey(this.currentMission);
-		this.hook.behaviorPercent.AssignVariables(this.getCurrentChorePercentage.ToString());
+		this.hook.behaviorPercent.AssignVariables(new string[]{ this.getCurrentChorePercentage.ToString() });
 
 		for(int i = 0; i < hook.killPageLinks.Length; i++)
 			hook.killPageLinks[i].gameObject.SetActive(i <= this.currentChapter);
@@ -809,10 +809,10 @@ public class JournalMgr : Menu_Base
 				if(this.currentChapter < killPages.Length)
 					this.lastReadElementIndex = killPages[this.currentChapter].hintsVisible - 1;
 				// show chapter related stuf
-				this.hook.chapterIndex.AssignVariables((this.currentChapter + 1).ToString());
+				this.hook.chapterIndex.AssignVariables(new string[]{ (this.currentChapter + 1).ToString() });
 				this.hook.date.text = LocalizationSys.GetWithKey(this.currentDate);
 				this.hook.chapterName.text = LocalizationSys.GetWithKey(this.currentMission);
-				this.hook.behaviorPercent.AssignVariables(this.getCurrentChorePercentage.ToString());
+				this.hook.behaviorPercent.AssignVariables(new string[]{ this.getCurrentChorePercentage.ToString() });
 
 				for(int i = 0; i < hook.killPageLinks.Length; i++)
 					hook.killPageLinks[i].gameObject.SetActive(i <= this.currentChapter);

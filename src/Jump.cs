@@ -34,6 +34,9 @@ public class Jump : MonoBehaviour
         // reused.
         jumpPlugin = null;
         pfManager = null;
+        pfManager = new GameObject("PlayFabManager").AddComponent<PlayFabManager>();
+        jumpPlugin = gameObject.AddComponent<JumpPlugin>();
+        jumpPlugin.Initialized += JumpPlugin_Initialized;
     }
 
     IEnumerator ErrorCoroutine()

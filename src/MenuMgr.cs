@@ -597,6 +597,11 @@ public class MenuMgr : Menu_Base {
 	
 	float allowChangeInp;
 
+	public void cb_ChangeInput(GameObject row, int column)
+	{
+		inputChangeIndex = row; inputChangeColumn = column; allowChangeInp = Time.time + 0.2f;
+	}
+
 	private KeyCode tabshiftingModifier = KeyCode.LeftControl;
 
 

@@ -146,7 +146,7 @@ public class NpcAnimationMgr : MonoBehaviour
 		{
 			// When standing still the idle side follows the last real movement: left when facing x
 			// is negative, else right.
-			string ani = asys.GetByDirectionVector(new Vector2(velocity.x, velocity.y), (facingDir.x < 0 ? aniStaticLeft : aniStaticRight), aniLeft, aniUp, aniRight, aniDown);
+			AnimationDBclip ani = asys.GetByDirectionVector(new Vector2(velocity.x, velocity.y), (facingDir.x < 0 ? aniStaticLeft : aniStaticRight), aniLeft, aniUp, aniRight, aniDown);
 			asys.Play(ani, 0);
 		}
 	}

@@ -84,6 +84,7 @@ public class PlayerPathfinder : MonoBehaviour {
     private int GetNodeIndex(int x, int y)
     {
         // Row-major order: with width 10, (3, 2) gives index 23.
+        if (x < 0 || x >= nodeGraphWidth) return -1; // no wrapping onto the next or previous row
         return y * nodeGraphWidth + x;
     }
 

@@ -48,6 +48,8 @@ public class SavedLocalization : MonoBehaviour
         {
             _instance = this;
             DontDestroyOnLoad(gameObject);
+            foreach (var lang in languages) { var lines = new SortedList<string, LocalizationSys.LocElement>(); LocalizationSys.LoadFile(lang.file, lines); lang.elements = new List<LocalizationSys.LocElement>(lines.Values); }
+            LocalizationSys.Reload();
         }
         else
             Destroy(this);

@@ -34,7 +34,7 @@ public class inv_item_Musicbox : Inventory_Item
 		// The same localized message is shown when there is no target and when its floor is
 		// inactive.
 		string emptyString = LocalizationSys.GetWithKey("ID2408");
-		MusicBoxTarget mbt = FindObjectOfType<MusicBoxTarget>();
+		MusicBoxTarget mbt = Object.FindObjectOfType<MusicBoxTarget>();
 		if(!mbt)
 		{
 			ownerObj.GetComponent<Inventory>().ShowMessage(emptyString);

@@ -1,0 +1,174 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections.Generic;
+
+/// <summary>
+/// The player's one current target. The targetable objects (power targets, item-use spots, NPCs)
+/// are gathered every frame; without a manual choice the nearest within maxAutoTargetRange of the
+/// player is taken. A target that goes inactive or stops being targetable is dropped, and nothing
+/// is targeted while a registered cutscene plays.
+/// </summary>
+public class TargetingMgr : MonoBehaviour
+{
+	public float maxAutoTargetRange = 1.5f;
+
+	// Optional marker and label that follow the current target.
+	public GameObject targetMarker;
+	public Text targetNameText;
+
+	[System.NonSerialized]
+	public List<GameObject> targetable = new List<GameObject>();
+
+	public bool targetingIsManual { get; private set; }
+
+	GameObject currentTarget;
+	List<AnimationSequencerSys> sequences = new List<AnimationSequencerSys>();
+
+	static TargetingMgr instance;
+
+	public static TargetingMgr GetInstance()
+	{
+		return instance;
+	}
+
+	void Awake()
+	{
+		instance = this;
+	}
+
+	protected virtual void OnDestroy()
+	{
+		if(instance == this)
+			instance = null;
+	}
+
+	public GameObject GetCurrentTarget()
+	{
+		if(!currentTarget)
+			return null;
+		return currentTarget;
+	}
+
+	/// <summary>
+	/// A chosen target stays until it is lost or another is set; null goes back to automatic.
+	/// </summary>
+	public void SetTarget(GameObject target)
+	{
+		currentTarget = target;
+		targetingIsManual = target != null;
+	}
+
+	public void RegisterAniSeqSys(AnimationSequencerSys seq)
+	{
+		if(!sequences.Contains(seq))
+			sequences.Add(seq);
+	}
+
+	public string GetCurrentTargetName()
+	{
+		GameObject t = GetCurrentTarget();
+		if(!t)
+			return string.Empty;
+
+		TargetingItem ti = t.GetComponentInChildren<TargetingItem>();
+		if(ti)
+			return LocalizationSys.GetWithKey(ti.targetName);
+		PowerTarget_Base pt = t.GetComponent<PowerTarget_Base>();
+		if(pt)
+			return LocalizationSys.GetWithKey(pt.targetName);
+		TargetableItemObject tio = t.GetComponent<TargetableItemObject>();
+		if(tio)
+			return LocalizationSys.GetWithKey(tio.targetName);
+		return t.name;
+	}
+
+	bool SequencePlaying()
+	{
+		sequences.RemoveAll(s => !s);
+		for(int i = 0; i < sequences.Count; i++)
+		{
+			if(sequences[i].IsPlaying)
+				return true;
+		}
+		return false;
+	}
+
+	void AddTargetable<T>() where T : MonoBehaviour
+	{
+		T[] found = FindObjectsOfType<T>();
+		for(int i = 0; i < found.Length; i++)
+		{
+			if(found[i].enabled && !targetable.Contains(found[i].gameObject))
+				targetable.Add(found[i].gameObject);
+		}
+	}
+
+	void RefreshTargetable()
+	{
+		targetable.Clear();
+		if(SequencePlaying())
+			return;
+
+		AddTargetable<PowerTarget_Base>();
+		AddTargetable<TargetingItem>();
+		AddTargetable<TargetableItemObject>();
+		AddTargetable<Route>();
+
+		// Hidden NPCs and power targets switched off by nonTargetable are left out.
+		targetable.RemoveAll(go =>
+		{
+			Route rt = go.GetComponent<Route>();
+			if(rt && !rt.GetVisible())
+				return true;
+			Confusion_Trg_Base[] ct = go.GetComponents<Confusion_Trg_Base>();
+			for(int i = 0; i < ct.Length; i++)
+			{
+				if(ct[i].nonTargetable)
+					return true;
+			}
+			return false;
+		});
+	}
+
+	void Update()
+	{
+		RefreshTargetable();
+
+		if(currentTarget && !targetable.Contains(currentTarget))
+			currentTarget = null;
+		if(!currentTarget)
+			targetingIsManual = false;
+
+		if(!targetingIsManual)
+		{
+			currentTarget = null;
+			if(Movement.GetInstance())
+			{
+				Vector2 playerPos = Movement.GetInstance().transform.position;
+				float nearest = maxAutoTargetRange;
+				for(int i = 0; i < targetable.Count; i++)
+				{
+					float dist = ((Vector2)targetable[i].transform.position - playerPos).magnitude;
+					if(dist <= nearest)
+					{
+						nearest = dist;
+						currentTarget = targetable[i];
+					}
+				}
+			}
+		}
+
+		GameObject t = GetCurrentTarget();
+		if(targetMarker)
+		{
+			targetMarker.SetActive(t != null);
+			if(t)
+			{
+				TargetOffsetter offsetter = t.GetComponent<TargetOffsetter>();
+				targetMarker.transform.position = t.transform.position + (offsetter ? offsetter.GetCurrentOffset() : Vector3.zero);
+			}
+		}
+		if(targetNameText)
+			targetNameText.text = GetCurrentTargetName();
+	}
+}

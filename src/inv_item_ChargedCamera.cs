@@ -1,0 +1,31 @@
+using UnityEngine;
+
+/// <summary>
+/// The camera with film in, the result of combining film with a camera.
+/// </summary>
+public class inv_item_ChargedCamera : Inventory_Item
+{
+	public inv_item_ChargedCamera(){
+		/* Constructor */	
+	}
+	
+	public override string GetName()
+	{
+		return LocalizationSys.GetWithKey("ID1121");
+	}
+	
+	public override string GetIcon()
+	{
+		return "camera_loaded.ico";
+	}
+	
+	public override string GetDescription()
+	{
+		return LocalizationSys.GetWithKey("ID0702");
+	}
+	
+	public override void Use(GameObject ownerObj)
+	{
+		GenericUse(ownerObj);
+	}
+}

@@ -1,0 +1,123 @@
+// Stand-in for Unity's input modules: StandaloneInputModule sends move, submit and cancel from the axes and
+// buttons to the selected object; pointers are not raycast (send them through ExecuteEvents).
+namespace UnityEngine.EventSystems
+{
+	public abstract class BaseInputModule : UIBehaviour
+	{
+		public EventSystem eventSystem { get { return GetComponent<EventSystem>(); } }
+
+		public abstract void Process();
+		public virtual bool ShouldActivateModule() { return enabled && gameObject.activeInHierarchy; }
+		public virtual void ActivateModule() { }
+		public virtual void DeactivateModule() { }
+		public virtual void UpdateModule() { }
+		public virtual bool IsModuleSupported() { return true; }
+
+		protected BaseEventData GetBaseEventData() { return new BaseEventData(eventSystem); }
+
+		protected AxisEventData GetAxisEventData(float x, float y, float moveDeadZone)
+		{
+			var data = new AxisEventData(eventSystem) { moveVector = new Vector2(x, y) };
+			if (Mathf.Abs(x) > Mathf.Abs(y)) data.moveDir = x > moveDeadZone ? MoveDirection.Right : x < -moveDeadZone ? MoveDirection.Left : MoveDirection.None;
+			else data.moveDir = y > moveDeadZone ? MoveDirection.Up : y < -moveDeadZone ? MoveDirection.Down : MoveDirection.None;
+			return data;
+		}
+	}
+
+	public abstract class PointerInputModule : BaseInputModule
+	{
+		public const int kMouseLeftId = -1;
+		public const int kMouseRightId = -2;
+		public const int kMouseMiddleId = -3;
+		public const int kFakeTouchesId = -4;
+	}
+
+	public class StandaloneInputModule : PointerInputModule
+	{
+		[SerializeField] string m_HorizontalAxis = "Horizontal";
+		[SerializeField] string m_VerticalAxis = "Vertical";
+		[SerializeField] string m_SubmitButton = "Submit";
+		[SerializeField] string m_CancelButton = "Cancel";
+		[SerializeField] float m_InputActionsPerSecond = 10;
+		[SerializeField] float m_RepeatDelay = 0.5f;
+		[SerializeField] bool m_ForceModuleActive;
+
+		float m_NextMoveTime;
+		int m_ConsecutiveMoveCount;
+		Vector2 m_LastMoveVector;
+
+		public string horizontalAxis { get { return m_HorizontalAxis; } set { m_HorizontalAxis = value; } }
+		public string verticalAxis { get { return m_VerticalAxis; } set { m_VerticalAxis = value; } }
+		public string submitButton { get { return m_SubmitButton; } set { m_SubmitButton = value; } }
+		public string cancelButton { get { return m_CancelButton; } set { m_CancelButton = value; } }
+		public float inputActionsPerSecond { get { return m_InputActionsPerSecond; } set { m_InputActionsPerSecond = value; } }
+		public float repeatDelay { get { return m_RepeatDelay; } set { m_RepeatDelay = value; } }
+		public bool forceModuleActive { get { return m_ForceModuleActive; } set { m_ForceModuleActive = value; } }
+
+		// The selection falls to the current one, else the event system's first selected object.
+		public override void ActivateModule()
+		{
+			EventSystem es = eventSystem;
+			if (es == null) return;
+			GameObject toSelect = es.currentSelectedGameObject;
+			if (toSelect == null) toSelect = es.firstSelectedGameObject;
+			es.SetSelectedGameObject(toSelect, GetBaseEventData());
+		}
+
+		public override void DeactivateModule() { m_ConsecutiveMoveCount = 0; }
+
+		public override void Process()
+		{
+			EventSystem es = eventSystem;
+			if (es == null) return;
+			bool used = SendUpdateEventToSelectedObject();
+			if (!es.sendNavigationEvents) return;
+			if (!used) used = SendMoveEventToSelectedObject();
+			if (!used) SendSubmitEventToSelectedObject();
+		}
+
+		protected bool SendUpdateEventToSelectedObject()
+		{
+			GameObject sel = eventSystem.currentSelectedGameObject;
+			if (sel == null) return false;
+			BaseEventData data = GetBaseEventData();
+			ExecuteEvents.Execute(sel, data, ExecuteEvents.updateSelectedHandler);
+			return data.used;
+		}
+
+		// The first push moves at once; held, it repeats after repeatDelay, then inputActionsPerSecond times a second.
+		protected bool SendMoveEventToSelectedObject()
+		{
+			float now = Time.unscaledTime;
+			Vector2 move = new Vector2(Input.GetAxisRaw(m_HorizontalAxis), Input.GetAxisRaw(m_VerticalAxis));
+			if (Mathf.Approximately(move.x, 0f) && Mathf.Approximately(move.y, 0f))
+			{
+				m_ConsecutiveMoveCount = 0;
+				return false;
+			}
+			if (Vector2.Dot(move, m_LastMoveVector) <= 0) m_ConsecutiveMoveCount = 0;
+			else if (m_ConsecutiveMoveCount > 0 && now < m_NextMoveTime) return false;
+			AxisEventData axisData = GetAxisEventData(move.x, move.y, 0.6f);
+			if (axisData.moveDir != MoveDirection.None)
+			{
+				ExecuteEvents.Execute(eventSystem.currentSelectedGameObject, axisData, ExecuteEvents.moveHandler);
+				m_NextMoveTime = now + (m_ConsecutiveMoveCount == 0 ? m_RepeatDelay : 1f / m_InputActionsPerSecond);
+				m_ConsecutiveMoveCount++;
+				m_LastMoveVector = move;
+			}
+			else
+				m_ConsecutiveMoveCount = 0;
+			return axisData.used;
+		}
+
+		protected bool SendSubmitEventToSelectedObject()
+		{
+			GameObject sel = eventSystem.currentSelectedGameObject;
+			if (sel == null) return false;
+			BaseEventData data = GetBaseEventData();
+			if (Input.GetButtonDown(m_SubmitButton)) ExecuteEvents.Execute(sel, data, ExecuteEvents.submitHandler);
+			if (Input.GetButtonDown(m_CancelButton)) ExecuteEvents.Execute(sel, data, ExecuteEvents.cancelHandler);
+			return data.used;
+		}
+	}
+}

@@ -1,0 +1,246 @@
+// Stand-in for Unity's UnityEngine.Quaternion: exact math, Unity's Euler order (Z, then X, then Y) and tolerances.
+using System;
+
+namespace UnityEngine
+{
+	public partial struct Quaternion : IEquatable<Quaternion>
+	{
+		public const float kEpsilon = 1E-06f;
+
+		public float x;
+		public float y;
+		public float z;
+		public float w;
+
+		public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+
+		public float this[int index]
+		{
+			get { switch (index) { case 0: return x; case 1: return y; case 2: return z; case 3: return w; default: throw new IndexOutOfRangeException("Invalid Quaternion index!"); } }
+			set { switch (index) { case 0: x = value; break; case 1: y = value; break; case 2: z = value; break; case 3: w = value; break; default: throw new IndexOutOfRangeException("Invalid Quaternion index!"); } }
+		}
+
+		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
+
+		public void Set(float newX, float newY, float newZ, float newW) { x = newX; y = newY; z = newZ; w = newW; }
+
+		public static Quaternion Euler(float x, float y, float z)
+		{
+			double hx = x * Math.PI / 360.0, hy = y * Math.PI / 360.0, hz = z * Math.PI / 360.0;
+			double sx = Math.Sin(hx), cx = Math.Cos(hx), sy = Math.Sin(hy), cy = Math.Cos(hy), sz = Math.Sin(hz), cz = Math.Cos(hz);
+			// qy * qx * qz
+			return new Quaternion(
+				(float)(cy * sx * cz + sy * cx * sz),
+				(float)(sy * cx * cz - cy * sx * sz),
+				(float)(cy * cx * sz - sy * sx * cz),
+				(float)(cy * cx * cz + sy * sx * sz));
+		}
+
+		public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
+
+		public Vector3 eulerAngles
+		{
+			get
+			{
+				double qx = x, qy = y, qz = z, qw = w;
+				double m00 = 1 - 2 * (qy * qy + qz * qz), m02 = 2 * (qx * qz + qw * qy);
+				double m10 = 2 * (qx * qy + qw * qz), m11 = 1 - 2 * (qx * qx + qz * qz), m12 = 2 * (qy * qz - qw * qx);
+				double m20 = 2 * (qx * qz - qw * qy), m22 = 1 - 2 * (qx * qx + qy * qy);
+				double ex, ey, ez;
+				if (m12 < 0.999999 && m12 > -0.999999)
+				{
+					ex = Math.Asin(-m12);
+					ey = Math.Atan2(m02, m22);
+					ez = Math.Atan2(m10, m11);
+				}
+				else
+				{
+					ex = m12 < 0 ? Math.PI / 2 : -Math.PI / 2;
+					ey = Math.Atan2(-m20, m00);
+					ez = 0;
+				}
+				return new Vector3(WrapDegrees(ex), WrapDegrees(ey), WrapDegrees(ez));
+			}
+			set { this = Euler(value); }
+		}
+
+		static float WrapDegrees(double radians)
+		{
+			double d = radians * 180.0 / Math.PI;
+			d %= 360.0;
+			if (d < 0) d += 360.0;
+			d += 0.0; // no negative zero
+			float f = (float)d;
+			return f >= 360f ? 0f : f;
+		}
+
+		public static Quaternion AngleAxis(float angle, Vector3 axis)
+		{
+			Vector3 n = axis.normalized;
+			if (n.sqrMagnitude == 0f)
+				return identity;
+			double h = angle * Math.PI / 360.0;
+			float s = (float)Math.Sin(h);
+			return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(h));
+		}
+
+		public void ToAngleAxis(out float angle, out Vector3 axis)
+		{
+			Quaternion q = Normalize(this);
+			angle = 2f * (float)Math.Acos(Mathf.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
+			float s = (float)Math.Sqrt(Math.Max(0.0, 1.0 - q.w * q.w));
+			axis = s > 1E-06f ? new Vector3(q.x / s, q.y / s, q.z / s) : Vector3.right;
+		}
+
+		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
+
+		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+		{
+			Vector3 f = forward.normalized;
+			if (f.sqrMagnitude == 0f)
+				return identity;
+			Vector3 r = Vector3.Cross(upwards, f).normalized;
+			if (r.sqrMagnitude == 0f)
+				return FromToRotation(Vector3.forward, f);
+			Vector3 u = Vector3.Cross(f, r);
+			return FromMatrix(r.x, u.x, f.x, r.y, u.y, f.y, r.z, u.z, f.z);
+		}
+
+		// Rotation matrix (rows) to quaternion.
+		static Quaternion FromMatrix(float m00, float m01, float m02, float m10, float m11, float m12, float m20, float m21, float m22)
+		{
+			double trace = m00 + m11 + m22;
+			double qx, qy, qz, qw;
+			if (trace > 0)
+			{
+				double s = Math.Sqrt(trace + 1.0) * 2;
+				qw = 0.25 * s; qx = (m21 - m12) / s; qy = (m02 - m20) / s; qz = (m10 - m01) / s;
+			}
+			else if (m00 > m11 && m00 > m22)
+			{
+				double s = Math.Sqrt(1.0 + m00 - m11 - m22) * 2;
+				qw = (m21 - m12) / s; qx = 0.25 * s; qy = (m01 + m10) / s; qz = (m02 + m20) / s;
+			}
+			else if (m11 > m22)
+			{
+				double s = Math.Sqrt(1.0 + m11 - m00 - m22) * 2;
+				qw = (m02 - m20) / s; qx = (m01 + m10) / s; qy = 0.25 * s; qz = (m12 + m21) / s;
+			}
+			else
+			{
+				double s = Math.Sqrt(1.0 + m22 - m00 - m11) * 2;
+				qw = (m10 - m01) / s; qx = (m02 + m20) / s; qy = (m12 + m21) / s; qz = 0.25 * s;
+			}
+			return Normalize(new Quaternion((float)qx, (float)qy, (float)qz, (float)qw));
+		}
+
+		public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
+		{
+			Vector3 a = fromDirection.normalized, b = toDirection.normalized;
+			float d = Vector3.Dot(a, b);
+			if (d >= 1f - kEpsilon)
+				return identity;
+			if (d <= -1f + kEpsilon)
+			{
+				Vector3 axis = Vector3.Cross(Vector3.right, a);
+				if (axis.sqrMagnitude < 1E-06f)
+					axis = Vector3.Cross(Vector3.up, a);
+				return AngleAxis(180f, axis);
+			}
+			Vector3 c = Vector3.Cross(a, b);
+			return Normalize(new Quaternion(c.x, c.y, c.z, 1f + d));
+		}
+
+		public static Quaternion Inverse(Quaternion rotation)
+		{
+			float n = Dot(rotation, rotation);
+			if (n == 0f)
+				return rotation;
+			return new Quaternion(-rotation.x / n, -rotation.y / n, -rotation.z / n, rotation.w / n);
+		}
+
+		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
+
+		public static float Angle(Quaternion a, Quaternion b)
+		{
+			float dot = Math.Min(Math.Abs(Dot(a, b)), 1f);
+			return dot > 1f - kEpsilon ? 0f : (float)Math.Acos(dot) * 2f * Mathf.Rad2Deg;
+		}
+
+		public static Quaternion Normalize(Quaternion q)
+		{
+			float mag = (float)Math.Sqrt(Dot(q, q));
+			if (mag < Mathf.Epsilon)
+				return identity;
+			return new Quaternion(q.x / mag, q.y / mag, q.z / mag, q.w / mag);
+		}
+
+		public void Normalize() { this = Normalize(this); }
+		public Quaternion normalized { get { return Normalize(this); } }
+
+		public static Quaternion Lerp(Quaternion a, Quaternion b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
+
+		public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
+		{
+			float s = Dot(a, b) < 0f ? -1f : 1f;
+			return Normalize(new Quaternion(
+				a.x + (s * b.x - a.x) * t, a.y + (s * b.y - a.y) * t, a.z + (s * b.z - a.z) * t, a.w + (s * b.w - a.w) * t));
+		}
+
+		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
+
+		public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
+		{
+			double dot = Dot(a, b);
+			if (dot < 0) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); dot = -dot; }
+			if (dot > 0.9995)
+				return LerpUnclamped(a, b, t);
+			double theta = Math.Acos(Math.Min(dot, 1.0));
+			double sin = Math.Sin(theta);
+			float wa = (float)(Math.Sin((1 - t) * theta) / sin), wb = (float)(Math.Sin(t * theta) / sin);
+			return Normalize(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
+		}
+
+		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
+		{
+			float angle = Angle(from, to);
+			if (angle == 0f)
+				return to;
+			return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
+		}
+
+		public static Quaternion operator *(Quaternion lhs, Quaternion rhs)
+		{
+			return new Quaternion(
+				lhs.w * rhs.x + lhs.x * rhs.w + lhs.y * rhs.z - lhs.z * rhs.y,
+				lhs.w * rhs.y + lhs.y * rhs.w + lhs.z * rhs.x - lhs.x * rhs.z,
+				lhs.w * rhs.z + lhs.z * rhs.w + lhs.x * rhs.y - lhs.y * rhs.x,
+				lhs.w * rhs.w - lhs.x * rhs.x - lhs.y * rhs.y - lhs.z * rhs.z);
+		}
+
+		public static Vector3 operator *(Quaternion rotation, Vector3 point)
+		{
+			float x2 = rotation.x * 2f, y2 = rotation.y * 2f, z2 = rotation.z * 2f;
+			float xx = rotation.x * x2, yy = rotation.y * y2, zz = rotation.z * z2;
+			float xy = rotation.x * y2, xz = rotation.x * z2, yz = rotation.y * z2;
+			float wx = rotation.w * x2, wy = rotation.w * y2, wz = rotation.w * z2;
+			return new Vector3(
+				(1f - (yy + zz)) * point.x + (xy - wz) * point.y + (xz + wy) * point.z,
+				(xy + wz) * point.x + (1f - (xx + zz)) * point.y + (yz - wx) * point.z,
+				(xz - wy) * point.x + (yz + wx) * point.y + (1f - (xx + yy)) * point.z);
+		}
+
+		public static bool operator ==(Quaternion lhs, Quaternion rhs) { return Dot(lhs, rhs) > 1f - kEpsilon; }
+		public static bool operator !=(Quaternion lhs, Quaternion rhs) { return !(lhs == rhs); }
+
+		public override bool Equals(object other) { return other is Quaternion && Equals((Quaternion)other); }
+		public bool Equals(Quaternion other) { return x == other.x && y == other.y && z == other.z && w == other.w; }
+		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
+
+		public override string ToString() { return ToString("F1"); }
+		public string ToString(string format)
+		{
+			return string.Format("({0}, {1}, {2}, {3})", Mathf.Format(x, format), Mathf.Format(y, format), Mathf.Format(z, format), Mathf.Format(w, format));
+		}
+	}
+}
