@@ -137,7 +137,7 @@ public class AchievementsMgr : MonoBehaviour
             }
         }
 #endif
-        if (ach.isDone) { }
+        if (ach.isDone) { ShowAchDlg(ach); }
     }
 
     public void ShowAchDlg(Achievement ach)

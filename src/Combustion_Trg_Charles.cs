@@ -31,7 +31,7 @@ public class Combustion_Trg_Charles : Combustion_Trg_Base
 		base.gameObject.SetActive(false);
 		if ((bool)CameraFadeSys.GetInstance())
 		{
-			CameraFadeSys.ParamData paramData = default(CameraFadeSys.ParamData);
+			CameraFadeSys.ParamData paramData = new CameraFadeSys.ParamData();
 			paramData.duration = 1f;
 			paramData.direction = CameraFadeSys.ParamData.Direction.FromColor;
 			CameraFadeSys.GetInstance().Fade(paramData);

@@ -310,9 +310,9 @@ public class MenuMgr : Menu_Base {
 			set_enable_music = PlayerPrefs.GetInt("set_enable_music", set_enable_music ? 1 : 0) > 0 ? true : false;
 			set_music_volume = PlayerPrefs.GetFloat("set_music_volume",  set_music_volume);
 
-			// These two are always forced on no matter what is stored, and Save writes 1 for both.
+			// Teddys are always forced on no matter what is stored; analytics follow the player's answer (IntroMgr), on until asked.
 			set_teddys = true;
-			set_analytics = true;
+			set_analytics = PlayerPrefs.GetInt("set_analytics", 1) > 0;
 
 
 			//android specific
@@ -374,7 +374,7 @@ public class MenuMgr : Menu_Base {
 			PlayerPrefs.SetFloat("set_music_volume", set_music_volume);
 			
 			PlayerPrefs.SetInt("set_teddys", 1 );
-			PlayerPrefs.SetInt("set_analytics", 1 ); //always ON, this setting is made obsolete 
+			PlayerPrefs.SetInt("set_analytics", set_analytics ? 1 : 0 );
 
 			//android specific
 			PlayerPrefs.SetInt("drag_sensitivity", dragSensitivity);

@@ -381,7 +381,7 @@ public class PlayerPathfinder : MonoBehaviour {
                     if (path.Count > 2) //just saying that we need atleast 3 nodes to even have a chance of culling
                     {
                         // For each end node i, searches from the front for the earliest node j
-                        // with a clear cast to it, removes the nodes after j + 1 up to i - 1, and
+                        // with a clear cast to it, removes the nodes between them, and
                         // then continues from j.
                         for (int i = path.Count - 1; i > 0; i--) //we want to try to cull from back of the path to opposite end... not crucial but roomba wont like it
                         {
@@ -392,7 +392,7 @@ public class PlayerPathfinder : MonoBehaviour {
                                 if (filteringRadius > 0)
                                 {
                                     //player is scaled up quite a bit so we want a buffer zone
-                                    var pdist = nodeGraph[path[j]].realPosition - nodeGraph[path[i]].realPosition;
+                                    var pdist = nodeGraph[path[i]].realPosition - nodeGraph[path[j]].realPosition;
                                     hit = Physics2D.CircleCast(nodeGraph[path[j]].realPosition, filteringRadius, pdist.normalized, pdist.magnitude, pathfindingObstacles);
                                 }
                                 else
@@ -403,7 +403,7 @@ public class PlayerPathfinder : MonoBehaviour {
                                 if (hit.collider == null)
                                 {
                                     //remove the culled nodes
-                                    for (int r = i - 1; r > j + 1; r--)
+                                    for (int r = i - 1; r > j; r--)
                                     {
                                         path.RemoveAt(r);
                                         filteredCorners++;

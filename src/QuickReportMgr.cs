@@ -340,6 +340,7 @@ public class QuickReportMgr : MonoBehaviour
 
         form.AddField("identifier", meta_user_id);
         form.AddField("email", meta_user_email);
+        form.AddField("log", CombineLogData());
 
         // add additional properties onto the ticket
         if (additionalProperties != null && additionalProperties.Count > 0)

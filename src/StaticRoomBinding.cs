@@ -209,6 +209,8 @@ public class StaticRoomBinding : MonoBehaviour
             }
         }
 
+        // Room indices of the old floor mean nothing on the new one, so the next Update refreshes.
+        oldActiveRooms.Clear();
         RefreshConnections();
 
         // Without lerp the camera jumps to its target instead of moving there.

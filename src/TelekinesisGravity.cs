@@ -32,7 +32,7 @@ public class TelekinesisGravity : MonoBehaviour
 			{
 				// Moves only while above landLine. The sign of gravitySpeed sets the direction, at
 				// that many units per second.
-				transform.Translate(Vector3.up*gravitySpeed*Time.deltaTime);
+				transform.Translate(Vector3.down*gravitySpeed*Time.deltaTime);
 			}
 		}
 	}

@@ -70,7 +70,8 @@ public class FootstepMaterialSys : Area_Base {
         // Uses the Normal season when no configurator is found.
         EnvironmentSeasonSys.Season curSea = EnvironmentSeasonSys.Season.Normal;
 
-        if (!confi) {
+        // The setup found last time is given up once another setup took over.
+        if (!confi || !confi.isActiveAndEnabled) {
             confi = FindObjectOfType<SetupActivation_Configurator>();
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for Google Play Games' PlayGamesPlatform: signs in the local user named by the setting
-// GAME_LOCAL_USER (default "player"; empty makes the sign-in fail) and keeps the achievement progress
+// GAME_LOCAL_USER (default "player"; empty or blank makes the sign-in fail) and keeps the achievement progress
 // reported in Achievements, logging each report. Nothing reaches Google; callbacks come at once.
 using System;
 using System.Collections.Generic;
@@ -39,7 +39,7 @@ namespace GooglePlayGames
 		public void Authenticate(Action<bool> callback)
 		{
 			string user = Environment.GetEnvironmentVariable("GAME_LOCAL_USER") ?? "player";
-			userName = user == "" ? null : user;
+			userName = user.Trim() == "" ? null : user;
 			if (DebugLogEnabled) { Debug.Log("Play Games: sign-in " + (userName ?? "failed, no local user")); }
 			callback(IsAuthenticated());
 		}

@@ -1,6 +1,6 @@
 // Stand-in for the Jump subscription plug-in's JumpPlugin (Runtime.CloudNative.Jump): on Start it signs
 // in the local user named by the setting GAME_LOCAL_USER (default "player") and raises Initialized;
-// with the setting empty the sign-in fails and Initialized is never raised. Nothing is reached.
+// with the setting empty or blank the sign-in fails and Initialized is never raised. Nothing is reached.
 using System;
 using UnityEngine;
 
@@ -15,7 +15,7 @@ namespace Runtime.CloudNative.Jump
 		void Start()
 		{
 			string user = Environment.GetEnvironmentVariable("GAME_LOCAL_USER") ?? "player";
-			if (user == "")
+			if (user.Trim() == "")
 			{
 				Debug.Log("Jump: no local user, sign-in failed");
 				return;

@@ -56,8 +56,10 @@ namespace UnityEngine
 			PlayerPrefs.Save();
 		}
 		public static void OpenURL(string url) { EngineHost.OpenedURLs.Add(url); }
-		[Obsolete] public static void CaptureScreenshot(string filename) { }
-		[Obsolete] public static void CaptureScreenshot(string filename, int superSize) { }
+		// Nothing is rendered: a blank 1x1 PNG is written; a bare name goes under persistentDataPath, as on mobile.
+		[Obsolete] public static void CaptureScreenshot(string filename) { File.WriteAllBytes(Path.Combine(persistentDataPath, filename), BlankPng); }
+		[Obsolete] public static void CaptureScreenshot(string filename, int superSize) { CaptureScreenshot(filename); }
+		static readonly byte[] BlankPng = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAACklEQVR4nGMAAQAABQABDQottAAAAABJRU5ErkJggg==");
 
 		internal static void Raise(string condition, string stackTrace, LogType type)
 		{

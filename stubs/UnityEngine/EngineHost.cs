@@ -111,6 +111,7 @@ namespace UnityEngine
 				RunInvokes();
 				CallAll("LateUpdate");
 				CallAll("OnGUI");
+				GUI.RunWindows();
 				RunCoroutines(Coroutine.Phase.EndOfFrame);
 				RunDestroys();
 				SceneManager.RunPendingLoads(false);
@@ -128,6 +129,10 @@ namespace UnityEngine
 		public static void SetInputString(string s) { Input.s_PendingString = s ?? ""; }
 		public static void SetMouseScroll(Vector2 delta) { Input.s_PendingScroll = delta; }
 		public static void SetJoystickNames(params string[] names) { Input.s_JoystickNames = names ?? new string[0]; }
+		/// IMGUI input: the first button (or selection-grid cell) drawn with this text is clicked.
+		public static void ClickGUI(string text) { GUILayout.s_Clicks.Add(text); }
+		/// IMGUI input: the next text field or area drawn gets this typed at its end.
+		public static void TypeGUI(string text) { GUILayout.s_Typed = text; }
 
 		/// The application goes to the background (or comes back): OnApplicationPause and OnApplicationFocus on every script.
 		public static void SetPaused(bool paused)

@@ -62,6 +62,8 @@ namespace UnityEngine
 			s_ButtonUp = new HashSet<string>(s_PendingButtonUp); s_PendingButtonUp.Clear();
 			s_String = s_PendingString; s_PendingString = "";
 			s_Scroll = s_PendingScroll; s_PendingScroll = Vector2.zero;
+			// as Unity does with simulateMouseWithTouches, the mouse position follows the first touch
+			if (simulateMouseWithTouches && s_Touches.Length > 0) s_MousePosition = s_Touches[0].position;
 		}
 
 		internal static void Reset()

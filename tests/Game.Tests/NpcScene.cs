@@ -20,8 +20,13 @@ internal static class NpcScene
 	public static List<string> Errors()
 	{
 		var list = new List<string>();
-		Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Error || type == LogType.Exception) list.Add(text); };
+		Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Error || type == LogType.Exception) list.Add(text + "\n" + stack); };
 		return list;
+	}
+
+	public static void NoErrors(List<string> errors)
+	{
+		Xunit.Assert.True(errors.Count == 0, string.Join("\n", errors));
 	}
 
 	/// <summary>The player as a level holds it: a body, the cloud face child, a power and Movement.</summary>
@@ -37,7 +42,71 @@ internal static class NpcScene
 		return player.AddComponent<Movement>();
 	}
 
-	/// <summary>The menu stack, the message host with its hidden fullscreen panel, and the game over screen.</summary>
+	/// <summary>The main camera, following the given target.</summary>
+	public static CameraFollowing Camera(Transform target)
+	{
+		GameObject cam = Obj("Main Camera");
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>();
+		CameraFollowing cf = cam.AddComponent<CameraFollowing>();
+		cf.target = target;
+		return cf;
+	}
+
+	static T UI<T>(string name, Transform parent) where T : Component
+	{
+		GameObject go = Obj(name, typeof(RectTransform));
+		if (parent) go.transform.SetParent(parent);
+		return go.AddComponent<T>();
+	}
+
+	/// <summary>The speech box with its speech bubble icon, and the journal that logs the lines, holding the given chores.</summary>
+	public static DialogMgr Dialog(params JournalMgr.Chore[] chores)
+	{
+		hudIconSpawner icons = Obj("HUD", typeof(hudIconSpawner)).GetComponent<hudIconSpawner>();
+		GameObject bubble = Obj("SpeechBubble", typeof(HUDtrackingSys));
+		bubble.SetActive(false);
+		icons.prefabs = new[] { bubble };
+
+		DialogMgr dm = Obj("DialogMgr", typeof(DialogMgr)).GetComponent<DialogMgr>();
+		dm.messageHost = Obj("SpeechBox");
+		dm.messageHost.SetActive(false);
+		dm.messageTextHook = UI<Text>("Line", dm.messageHost.transform);
+		dm.ui_speechBubbleBg = UI<Image>("Bg", dm.messageHost.transform);
+		dm.avatarTypes = new DialogMgr.AvatarType[0];
+
+		JournalMgr j = Obj("Journal", typeof(JournalMgr)).GetComponent<JournalMgr>();
+		j.hook.journalUI = Obj("JournalUI");
+		j.hook.journalUI.SetActive(false);
+		j.hook.oldLines = UI<Text>("OldLines", j.hook.journalUI.transform);
+		j.hook.notificationIcon = UI<Image>("Notification", null);
+		j.hook.journalOpenButton = UI<Button>("JournalButton", null);
+		j.hook.mapOpenButton = UI<Button>("MapButton", null);
+		j.killPages = new JournalMgr.KillPage[0];
+		j.chores = chores;
+		j.stats = new JournalMgr.Statistics();
+		return dm;
+	}
+
+	/// <summary>An NPC standing on a floor shown, who speaks through a DialogOverTime, with a BumpSpeak holding one "normal" topic.</summary>
+	public static BumpSpeak Npc(string name, Vector3 position, params string[] normalLines)
+	{
+		GameObject go = Obj(name);
+		go.SetActive(false);
+		go.transform.position = position;
+		go.AddComponent<Route>().currentFloor = Obj(name + "'s floor");
+		DialogOverTime dot = go.AddComponent<DialogOverTime>();
+		dot.charName = name;
+		dot.localizedCharName = string.Empty;
+		dot.lines = new string[0];
+		dot.initialDialog = new string[0];
+		BumpSpeak bs = go.AddComponent<BumpSpeak>();
+		bs.topics.Add(new BumpSpeak.Topic("normal", normalLines));
+		go.SetActive(true);
+		return bs;
+	}
+
+	/// <summary>The menu stack, the message host with its hidden fullscreen panel, the game over screen, music, video and saving.</summary>
 	public static void Hud()
 	{
 		Obj("MenuStacking", typeof(MenuStacking));
@@ -51,6 +120,8 @@ internal static class NpcScene
 		gom.gameOverUI.SetActive(false);
 		gom.reloadDelay = 1000f;
 		Obj("Music", typeof(AudioSource), typeof(InGameMusicSys));
+		Obj("Video", typeof(FullMotionVideo));
+		Obj("SavingManager", typeof(SavingManager));
 	}
 
 	static CustomButton Bind(string name, KeyCode key, KeyCode pad = KeyCode.None, string axis = "", bool positive = true)

@@ -17,9 +17,25 @@ public class TargetingTests : WorldTest
 		return player;
 	}
 
+	/// <summary>The English table, as the scene's SavedLocalization loads it.</summary>
+	internal static void LoadEnglish()
+	{
+		// LocalizationSys first, so that its first load does not run inside SavedLocalization.Awake.
+		LocalizationSys.GetCount();
+		GameObject go = new GameObject("SavedLocalization");
+		go.SetActive(false);
+		SavedLocalization loc = go.AddComponent<SavedLocalization>();
+		loc.languages = new SavedLocalization.LanguageContainer[] { new SavedLocalization.LanguageContainer() {
+			name = "English", code = "en", file = "subtitles_en.xml",
+			android = new System.Collections.Generic.List<LocalizationSys.LocElement>(),
+			androidTV = new System.Collections.Generic.List<LocalizationSys.LocElement>() } };
+		go.SetActive(true);
+	}
+
 	[Fact]
 	public void PicksTheNearerTargetUntilOneIsChosenAndShowsItsName()
 	{
+		LoadEnglish();
 		MakePlayer(Vector3.zero);
 		TargetingMgr mgr = Make("TargetingMgr", Vector3.zero, typeof(TargetingMgr)).GetComponent<TargetingMgr>();
 		mgr.maxAutoTargetRange = 1.5f;

@@ -1,5 +1,8 @@
 // Stand-in for Unity's input modules: StandaloneInputModule sends move, submit and cancel from the axes and
-// buttons to the selected object; pointers are not raycast (send them through ExecuteEvents).
+// buttons to the selected object, and raycasts touches into pointer down, up and click; the mouse pointer is not
+// raycast (send it through ExecuteEvents).
+using System.Collections.Generic;
+
 namespace UnityEngine.EventSystems
 {
 	public abstract class BaseInputModule : UIBehaviour
@@ -71,9 +74,49 @@ namespace UnityEngine.EventSystems
 			EventSystem es = eventSystem;
 			if (es == null) return;
 			bool used = SendUpdateEventToSelectedObject();
-			if (!es.sendNavigationEvents) return;
-			if (!used) used = SendMoveEventToSelectedObject();
-			if (!used) SendSubmitEventToSelectedObject();
+			if (es.sendNavigationEvents)
+			{
+				if (!used) used = SendMoveEventToSelectedObject();
+				if (!used) SendSubmitEventToSelectedObject();
+			}
+			ProcessTouchEvents();
+		}
+
+		readonly Dictionary<int, PointerEventData> m_Touches = new Dictionary<int, PointerEventData>();
+
+		// Each touch is raycast; on Began the topmost hit's handler gets pointer down (its press raycast kept),
+		// on Ended or Canceled the pressed object gets pointer up, and a click if the touch ends over it.
+		protected bool ProcessTouchEvents()
+		{
+			for (int i = 0; i < Input.touchCount; i++)
+			{
+				Touch touch = Input.GetTouch(i);
+				bool pressed = touch.phase == TouchPhase.Began, released = touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled;
+				if (pressed || !m_Touches.TryGetValue(touch.fingerId, out PointerEventData data))
+					m_Touches[touch.fingerId] = data = new PointerEventData(eventSystem) { pointerId = touch.fingerId, position = touch.position };
+				data.delta = touch.position - data.position;
+				data.position = touch.position;
+				var hits = new List<RaycastResult>();
+				eventSystem.RaycastAll(data, hits);
+				data.pointerCurrentRaycast = hits.Count > 0 ? hits[0] : new RaycastResult();
+				GameObject over = data.pointerCurrentRaycast.gameObject;
+				if (pressed)
+				{
+					data.eligibleForClick = true;
+					data.pressPosition = data.position;
+					data.pointerPressRaycast = data.pointerCurrentRaycast;
+					data.rawPointerPress = over;
+					data.pointerPress = ExecuteEvents.ExecuteHierarchy(over, data, ExecuteEvents.pointerDownHandler) ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(over);
+				}
+				if (released)
+				{
+					ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
+					if (data.eligibleForClick && data.pointerPress != null && data.pointerPress == ExecuteEvents.GetEventHandler<IPointerClickHandler>(over))
+						ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerClickHandler);
+					m_Touches.Remove(touch.fingerId);
+				}
+			}
+			return Input.touchCount > 0;
 		}
 
 		protected bool SendUpdateEventToSelectedObject()
