@@ -3,10 +3,10 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 
 /// <summary>
-/// The player's one current target. The targetable objects (power targets, item-use spots, NPCs)
-/// are gathered every frame; without a manual choice the nearest within maxAutoTargetRange of the
-/// player is taken. A target that goes inactive or stops being targetable is dropped, and nothing
-/// is targeted while a registered cutscene plays.
+/// The player's one current target. The targetable objects (power targets, item-use and inspect
+/// spots, world items, NPCs) are gathered every frame; without a manual choice the nearest within
+/// maxAutoTargetRange of the player is taken. A target that goes inactive or stops being
+/// targetable is dropped, and nothing is targeted while a registered cutscene plays.
 /// </summary>
 public class TargetingMgr : MonoBehaviour
 {
@@ -93,14 +93,20 @@ public class TargetingMgr : MonoBehaviour
 		return false;
 	}
 
-	void AddTargetable<T>() where T : MonoBehaviour
+	void AddTargetable<T>(System.Predicate<T> ok = null) where T : MonoBehaviour
 	{
 		T[] found = FindObjectsOfType<T>();
 		for(int i = 0; i < found.Length; i++)
 		{
-			if(found[i].enabled && !targetable.Contains(found[i].gameObject))
+			if(found[i].enabled && (ok == null || ok(found[i])) && !targetable.Contains(found[i].gameObject))
 				targetable.Add(found[i].gameObject);
 		}
+	}
+
+	static bool Shown(MonoBehaviour mb)
+	{
+		SpriteRenderer sr = mb.GetComponent<SpriteRenderer>();
+		return !sr || sr.enabled;
 	}
 
 	void RefreshTargetable()
@@ -113,6 +119,12 @@ public class TargetingMgr : MonoBehaviour
 		AddTargetable<TargetingItem>();
 		AddTargetable<TargetableItemObject>();
 		AddTargetable<Route>();
+		AddTargetable<BumpSpeak>();
+		AddTargetable<TriggerMgr>(t => t.requireUseButtonToActivate);
+		// The chore rewards stay in place, hidden until unlocked.
+		AddTargetable<World_Item>(Shown);
+		AddTargetable<Ouija_Item>(Shown);
+		AddTargetable<Tricycle_Item>(Shown);
 
 		// Hidden NPCs and power targets switched off by nonTargetable are left out.
 		targetable.RemoveAll(go =>

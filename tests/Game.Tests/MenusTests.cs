@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -19,17 +18,10 @@ public class MenusTests : WorldTest
 		return go;
 	}
 
-	static List<string> Errors()
-	{
-		var list = new List<string>();
-		Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Error || type == LogType.Exception) list.Add(text); };
-		return list;
-	}
-
 	[Fact]
 	public void TriggersShowASystemLineAndATimedFullscreenText()
 	{
-		var errors = Errors();
+		var errors = NpcScene.Errors();
 		Text systemText = null, fullText = null;
 		GameObject full = null, notice = null, letter = null;
 		EngineHost.Build(() =>
@@ -54,13 +46,14 @@ public class MenusTests : WorldTest
 
 		notice.FireTrigger();
 		EngineHost.Frame();
-		Assert.Equal("It's too warm in here to do anything about it.", systemText.text);
+		Assert.Equal(LocalizationSys.GetWithKey("ID0007"), systemText.text);
+		Assert.DoesNotContain("No localization", systemText.text);
 
 		letter.FireTrigger();
 		EngineHost.Frame();
 		Assert.True(full.activeSelf);
 		Assert.True(full.GetComponent<Image>().enabled);
-		Assert.Equal("That worked.", fullText.text);
+		Assert.Equal(LocalizationSys.GetWithKey("ID0668"), fullText.text);
 		Assert.True(MessageMgr.GetInstance().IsFullscreenActive());
 
 		// the notice goes after its few seconds, the text after its five
@@ -76,7 +69,7 @@ public class MenusTests : WorldTest
 	[Fact]
 	public void OpenMenusAreStackedFreezeTheWorldAndCloseTogether()
 	{
-		var errors = Errors();
+		var errors = NpcScene.Errors();
 		FullMotionVideo fmv = null;
 		MapMgr map = null;
 		PowerMgr power = null;
@@ -125,7 +118,7 @@ public class MenusTests : WorldTest
 	[Fact]
 	public void AGameOverTriggerEndsTheGameOnceAndCountsAFailure()
 	{
-		var errors = Errors();
+		var errors = NpcScene.Errors();
 		GameObject screen = null, killer = null;
 		JournalMgr journal = null;
 		EngineHost.Build(() =>
@@ -159,7 +152,7 @@ public class MenusTests : WorldTest
 	[Fact]
 	public void SetHealthMovesTheBarAndASpawnedIconFollowsItsObject()
 	{
-		var errors = Errors();
+		var errors = NpcScene.Errors();
 		Image fill = null;
 		GameObject refill = null, guard = null, hud = null;
 		EngineHost.Build(() =>
