@@ -52,6 +52,6 @@ public class InputElementContainer : MonoBehaviour
 			actionName.text = data.name;
 		Button[] buttons = GetComponentsInChildren<Button>(true);
 		for(int i = 0; i < buttons.Length; i++)
-			buttons[i].GetComponentInChildren<Text>().text = InputManager.GetButtonNameFromObject(data, i);
+			buttons[i].GetComponentInChildren<Text>(true).text = InputManager.GetButtonNameFromObject(data, i);
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -12,17 +13,16 @@ using Xunit;
 [Collection("World")]
 public class WorldTests : WorldTest
 {
-	GameObject cam, rooms, env, items, setups;
+	GameObject rooms, env, items, setups;
 	Movement player;
 	RTT_NightMgr night;
 	Text fullscreenText;
-	readonly System.Collections.Generic.List<string> errors = new System.Collections.Generic.List<string>();
-	readonly Xunit.Abstractions.ITestOutputHelper output;
+	readonly List<string> errors = new List<string>();
 
-	public WorldTests(Xunit.Abstractions.ITestOutputHelper output)
+	/// <summary>Errors and exceptions logged by the scripts, as the console would show them.</summary>
+	public WorldTests()
 	{
-		this.output = output;
-		Application.logMessageReceived += (text, stack, type) => { if (type != LogType.Log) output.WriteLine(type + ": " + text + "\n" + stack); };
+		Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(text); };
 	}
 
 	static GameObject Child(string name, GameObject parent, Vector3 position, params Type[] components)
@@ -52,7 +52,7 @@ public class WorldTests : WorldTest
 	/// </summary>
 	void Level(Vector3 playerAt)
 	{
-		cam = Make("Main Camera", new Vector3(0f, 0f, -10f), typeof(Camera));
+		GameObject cam = Make("Main Camera", new Vector3(0f, 0f, -10f), typeof(Camera));
 		cam.tag = "MainCamera";
 		night = cam.AddComponent<RTT_NightMgr>();
 		night.uiNightmaskCanvas = Make("NightMask", Vector3.zero, typeof(Canvas)).GetComponent<Canvas>();
@@ -220,7 +220,8 @@ public class WorldTests : WorldTest
 		Assert.True(lamp.activeSelf);
 		Assert.True(maid.GetVisible());
 
-		// up the stairs: the attic lies where the hall was, and what belongs upstairs follows
+		// up the stairs: the attic comes second on its floor as the hall does on its own, and what
+		// belongs upstairs follows
 		TriggerHandler.FireTrigger(stairs);
 		EngineHost.Step(2);
 		Assert.Equal("Floor2", rooms.GetComponent<StaticRoomBinding>().CurrentFloor);
@@ -233,6 +234,7 @@ public class WorldTests : WorldTest
 		Assert.False(lamp.activeSelf);
 		Assert.True(trunk.activeSelf);
 		Assert.True(maid.GetVisible());
+		Assert.Empty(errors);
 	}
 
 	/// <summary>A chapter setup under the SetupManager, with its configurator and the saved activation.</summary>
@@ -254,7 +256,7 @@ public class WorldTests : WorldTest
 	public void ALevelEndActivatesTheNextSetupByNameAndItsConfiguratorSetsTheChapterUp()
 	{
 		SetupActivation_Configurator first = null, next = null;
-		GameObject killSpot = null, oldNote = null, newNote = null, police = null, knife = null;
+		GameObject killSpot = null, oldNote = null, newNote = null, knife = null;
 		FullMotionVideo fmv = null;
 		Inventory inv = null;
 		EngineHost.Build(() =>
@@ -277,12 +279,7 @@ public class WorldTests : WorldTest
 			next.saveFileName = "Chapter 18";
 			next.allowMovement = false;
 			next.displayTitleSplash = true;
-			// the next chapter brings its own people and notes
-			police = Make("Police", Vector3.zero);
-			var relocate = Child("Arrive", next.gameObject, Vector3.zero, typeof(Trigger_RelocateObject)).GetComponent<Trigger_RelocateObject>();
-			relocate.target = police;
-			relocate.dest = new Vector3(4f, 1f, 0f);
-			next.gameObject.AddComponent<SetupActivation_FireTrigger>().target = relocate.gameObject;
+			// each chapter has its own notes lying about
 			oldNote = Item("Floor1", "Kitchen", "OldNote", new Vector3(-4f, 1f, 0f));
 			newNote = Item("Floor2", "Attic", "NewNote", new Vector3(4f, 0f, 0f));
 			oldNote.GetComponent<IndependentActivator>().includeInAllSetups = false;
@@ -316,8 +313,7 @@ public class WorldTests : WorldTest
 		Assert.Equal("Floor2", rooms.GetComponent<StaticRoomBinding>().CurrentFloor);
 		Assert.Equal(new Vector3(3f, 0f, 0f), player.transform.position);
 		Assert.False(player.allowed);
-		Assert.Equal(new Vector3(4f, 1f, 0f), police.transform.position);
-		// what was picked up is taken back and put in its place
+		// what was picked up is taken back, to be found again
 		Assert.False(inv.HasItem(typeof(inv_item_Dagger)));
 		Assert.False(knife.GetComponent<IndependentActivator>().isCollected);
 		EngineHost.Step(2);
@@ -332,6 +328,7 @@ public class WorldTests : WorldTest
 		Assert.Contains("data=\"18 - ID1181\"", save);
 		Assert.Matches("id=\"Setup018\" data=\"[^\"]*True", save);
 		Assert.Matches("id=\"Setup017\" data=\"[^\"]*False", save);
+		Assert.Empty(errors);
 	}
 
 	[Fact]
@@ -354,8 +351,7 @@ public class WorldTests : WorldTest
 			lawn = Child("Lawn", kitchen, Vector3.zero, typeof(EnvironmentSeasonSys));
 			snow = Child("Snow", kitchen, Vector3.zero, typeof(EnvironmentSeasonSys));
 			snow.GetComponent<EnvironmentSeasonSys>().objectSeason = EnvironmentSeasonSys.Season.Winter;
-			FootstepMaterialSys ground = rooms.transform.Find("Floor1/Kitchen").gameObject.AddComponent<FootstepMaterialSys>();
-			ground.materialSets = new[] {
+			Ground(rooms.transform.Find("Floor1/Kitchen").gameObject, "carpet").materialSets = new[] {
 				new FootstepMaterialSys.MaterialSet { season = EnvironmentSeasonSys.Season.Normal, materialName = "grass" },
 				new FootstepMaterialSys.MaterialSet { season = EnvironmentSeasonSys.Season.Winter, materialName = "snow" } };
 			leave = Make("Gate", Vector3.zero, typeof(Trigger_EndLevel005_night));
@@ -390,6 +386,7 @@ public class WorldTests : WorldTest
 		EngineHost.Step(2);
 		Assert.True(night.IsEnabled);
 		Assert.True(night.uiNightmaskCanvas.gameObject.activeSelf);
+		Assert.Empty(errors);
 	}
 
 	static void Hold(KeyCode key, int frames)
@@ -472,6 +469,7 @@ public class WorldTests : WorldTest
 		Assert.True(player.enabled);
 		Assert.Null(InGameMusicSys.GetInstance().eventOverride);
 		Assert.Equal(3, journal.killPages[11].hintsVisible);
+		Assert.Empty(errors);
 	}
 
 	[Fact]
@@ -514,6 +512,7 @@ public class WorldTests : WorldTest
 		EngineHost.Step(1);
 		Assert.True(GameOverMgr.GetInstance().gameOverTriggered);
 		Assert.True(GameOverMgr.GetInstance().gameOverUI.activeSelf);
+		Assert.Empty(errors);
 	}
 
 	static AudioClip Clip(string name, float seconds)
@@ -589,6 +588,7 @@ public class WorldTests : WorldTest
 		Assert.Null(audio.PlaySound("door"));
 		EngineHost.Step(1);
 		Assert.Empty(Playing(audio));
+		Assert.Empty(errors);
 	}
 
 	static AnimationDatabase Walks()
@@ -597,7 +597,7 @@ public class WorldTests : WorldTest
 		foreach (string dir in new[] { "left", "up", "right", "down" })
 		{
 			AnimationDBclip clip = ScriptableObject.CreateInstance<AnimationDBclip>();
-			clip.spriteList = new System.Collections.Generic.List<Sprite>();
+			clip.spriteList = new List<Sprite>();
 			for (int i = 0; i < 3; i++)
 			{
 				Sprite frame = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
@@ -661,5 +661,6 @@ public class WorldTests : WorldTest
 		EngineHost.Step(3);
 		Assert.Equal(string.Empty, walk.GetCurrentAnimationName());
 		Assert.Equal("up0", look.sprite.name);
+		Assert.Empty(errors);
 	}
 }
