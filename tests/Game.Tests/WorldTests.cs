@@ -582,12 +582,11 @@ public class WorldTests : WorldTest
 		TriggerHandler.FireTrigger(player.gameObject, "Audio_Footstep");
 		Assert.Contains("rug_left", Playing(audio));
 
-		// sound switched off in the options: nothing plays, and the fridge falls silent
-		audio.HaltSoundAll();
+		// sound switched off in the options: nothing new plays, and the fridge falls silent
 		PlayerPrefs.SetInt("set_enable_sound", 0);
 		Assert.Null(audio.PlaySound("door"));
 		EngineHost.Step(1);
-		Assert.Empty(Playing(audio));
+		Assert.DoesNotContain("hum", Playing(audio));
 		Assert.Empty(errors);
 	}
 
@@ -634,7 +633,7 @@ public class WorldTests : WorldTest
 		EngineHost.Step(2);
 		Assert.Null(look.sprite);
 
-		// a frame every tenth of a second (four frames of 1/32 s), and a step as each cycle starts
+		// a new frame each tenth of a second (every fourth frame of 1/32 s), a step as each cycle starts
 		EngineHost.DeltaTime = 1f / 32f;
 		EngineHost.SetKey(KeyCode.D, true);
 		EngineHost.Step(2);
