@@ -28,7 +28,22 @@ public class EvSysMovementKeyNavigation : MonoBehaviour
         if (v.y > dz) return MoveDirection.Down;
         return MoveDirection.None;
     }
+    /// <summary>
+    /// The movement bindings move the selection like the navigation axes, one step per useDelay.
+    /// Reserved buttons are left to the input module.
+    /// </summary>
     void Update()
     {
+        InputManager im = InputManager.GetInstance();
+        if (!CurEvSys || !CurEvSys.currentSelectedGameObject || !im || Time.unscaledTime < canUseAgain) return;
+        Vector2 v = Vector2.zero;
+        if (im.GetButton("Move Left") && !im.IsReservedButton("Move Left")) v.x -= 1;
+        if (im.GetButton("Move Right") && !im.IsReservedButton("Move Right")) v.x += 1;
+        if (im.GetButton("Move Up") && !im.IsReservedButton("Move Up")) v.y -= 1;
+        if (im.GetButton("Move Down") && !im.IsReservedButton("Move Down")) v.y += 1;
+        MoveDirection dir = GetMovDir(v);
+        if (dir == MoveDirection.None) return;
+        ExecuteEvents.Execute(CurEvSys.currentSelectedGameObject, new AxisEventData(CurEvSys) { moveDir = dir, moveVector = v }, ExecuteEvents.moveHandler);
+        canUseAgain = Time.unscaledTime + useDelay;
     }
 }

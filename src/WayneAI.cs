@@ -11,6 +11,7 @@ public class WayneAI : MonoBehaviour
 
 	float stunEnd = -1;
 	float flickerEnd = -1;
+	bool flickering;
 
 	public void AddStun(float dur)
 	{
@@ -24,10 +25,14 @@ public class WayneAI : MonoBehaviour
 
 	void Update()
 	{
-		// Blinks five times a second and always ends shown.
-		bool shown = Time.time >= flickerEnd || Mathf.Repeat(Time.time, 0.2f) < 0.1f;
-		foreach(SpriteRenderer sr in GetComponentsInChildren<SpriteRenderer>())
-			sr.enabled = shown;
+		// Blinks five times a second and ends shown.
+		if(flickering || Time.time < flickerEnd)
+		{
+			flickering = Time.time < flickerEnd;
+			bool shown = !flickering || Mathf.Repeat(Time.time, 0.2f) < 0.1f;
+			foreach(SpriteRenderer sr in GetComponentsInChildren<SpriteRenderer>())
+				sr.enabled = shown;
+		}
 
 		if(MenuStacking.GetInstance().IsMenuOpen(MenuStacking.mask_WorldFreeze)) return;
 		if(MessageMgr.GetInstance().msgHostFullscreen.gameObject.activeSelf) return;

@@ -181,8 +181,8 @@ public class NpcTests : WorldTest
 		Assert.StartsWith("Susan: This person can't be controlled.", dm.messageTextHook.text);
 		Trigger_MultiDialog talk = Make("Talk", Vector3.zero, typeof(Trigger_MultiDialog)).GetComponent<Trigger_MultiDialog>();
 		talk.dialogs = new[] {
-			new Trigger_MultiDialog.DialogLine { charName = "Susan", speakerHandle = susan.gameObject, line = "ID1191" },
-			new Trigger_MultiDialog.DialogLine { charName = "Lucius", speakerHandle = player.gameObject, line = "ID1193" } };
+			new Trigger_MultiDialog.DialogLine { charName = "Susan", speakerHandle = susan.gameObject, line = "ID1194" },
+			new Trigger_MultiDialog.DialogLine { charName = "Lucius", speakerHandle = player.gameObject, line = "ID1195" } };
 		EngineHost.Step(1);
 		talk.OnTrigger();
 		EngineHost.Run(1.5f);

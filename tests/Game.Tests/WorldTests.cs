@@ -354,6 +354,8 @@ public class WorldTests : WorldTest
 			Ground(rooms.transform.Find("Floor1/Kitchen").gameObject, "carpet").materialSets = new[] {
 				new FootstepMaterialSys.MaterialSet { season = EnvironmentSeasonSys.Season.Normal, materialName = "grass" },
 				new FootstepMaterialSys.MaterialSet { season = EnvironmentSeasonSys.Season.Winter, materialName = "snow" } };
+			// by day the hall stays dark
+			env.transform.Find("House/Floor1/Hall").gameObject.AddComponent<RoomNightForceSys>();
 			leave = Make("Gate", Vector3.zero, typeof(Trigger_EndLevel005_night));
 			cut = Make("PowerCut", Vector3.zero, typeof(Trigger_SetDayColor));
 			cut.GetComponent<Trigger_SetDayColor>().dayState = DaynightMgr.DayState.Night;
@@ -382,6 +384,12 @@ public class WorldTests : WorldTest
 		Assert.True(snow.activeSelf);
 		Assert.Equal("snow", FootstepMaterialSys.GetCurrentMaterialAtPosition(player.transform.position));
 
+		player.transform.position = new Vector3(2f, 0f, 0f);
+		EngineHost.Step(2);
+		Assert.True(night.IsEnabled);
+		player.transform.position = new Vector3(-2f, 0f, 0f);
+		EngineHost.Step(2);
+		Assert.False(night.IsEnabled);
 		TriggerHandler.FireTrigger(cut);
 		EngineHost.Step(2);
 		Assert.True(night.IsEnabled);
