@@ -141,6 +141,13 @@ namespace UnityEngine
 			Broadcast("OnApplicationPause", paused, true);
 		}
 
+		/// Two colliders touch: OnCollisionEnter2D on the scripts of both objects, as the engine's physics sends it.
+		public static void Collide(Collider2D a, Collider2D b)
+		{
+			a.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(b, a), SendMessageOptions.DontRequireReceiver);
+			b.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(a, b), SendMessageOptions.DontRequireReceiver);
+		}
+
 		// the world
 		internal static bool Deferring { get { return s_Defer > 0; } }
 		static bool IsAlive(Object o) { return Object.IsAlive(o); }

@@ -163,13 +163,14 @@ public class NpcTests : WorldTest
 		BumpSpeak susan = NpcScene.Npc("Susan", new Vector3(1, 0, 0), "ID0007");
 		EngineHost.Step(2);
 
-		// Asked with Use while targeted, she says her topic's line in the speech box.
-		TargetingMgr.GetInstance().SetTarget(susan.gameObject);
-		Press(KeyCode.E);
+		// Bumped into by the player, she says her topic's line in the speech box.
+		EngineHost.Collide(player.gameObject.AddComponent<CircleCollider2D>(), susan.gameObject.AddComponent<BoxCollider2D>());
 		EngineHost.Run(1.5f);
 		Assert.True(dm.messageHost.activeSelf);
 		Assert.StartsWith("Susan: It's too warm in here to do anything about it.", dm.messageTextHook.text);
 		Assert.True(susan.GetTopic("normal").hasReadTopic);
+
+		TargetingMgr.GetInstance().SetTarget(susan.gameObject);
 
 		// A scripted speech and a conversation play their lines; her own chatter waits for the latter.
 		Trigger_Speech speech = Make("Speech", Vector3.zero, typeof(Trigger_Speech)).GetComponent<Trigger_Speech>();
