@@ -11,9 +11,6 @@ public partial class CameraFollowing
 	void Zooming()
 	{
 		Camera cam = GetComponent<Camera>();
-		if(!cam)
-			return;
-
 		float size = viewSize;
 		if(zoomtime > 0f)
 		{

@@ -7,13 +7,13 @@ using UnityEngine.UI;
 /// </summary>
 public class ChoreTickmarkHighlighter : MonoBehaviour
 {
-	public float duration = 2f;
-	public float blinkInterval = 0.2f;
+	const float duration = 2f;
+	const float blinkInterval = 0.2f;
 
 	Image img;
 	float timer;
 
-	void Start()
+	void Awake()
 	{
 		img = GetComponent<Image>();
 	}
@@ -22,23 +22,15 @@ public class ChoreTickmarkHighlighter : MonoBehaviour
 	{
 		timer += Time.unscaledDeltaTime;
 		if(timer >= duration)
-		{
-			Finish();
-			return;
-		}
-		if(img)
+			Destroy(this);
+		else
 			img.enabled = Mathf.FloorToInt(timer / blinkInterval) % 2 == 0;
 	}
 
+	// Runs when it removes itself too; the mark is left shown, also when the journal closes mid-blink.
 	void OnDisable()
 	{
-		Finish();
-	}
-
-	void Finish()
-	{
-		if(img)
-			img.enabled = true;
+		img.enabled = true;
 		Destroy(this);
 	}
 }

@@ -28,10 +28,7 @@ public class EvSysMovementKeyNavigation : MonoBehaviour
         if (v.y > dz) return MoveDirection.Down;
         return MoveDirection.None;
     }
-    /// <summary>
-    /// The movement bindings move the selection like the navigation axes, one step per useDelay.
-    /// Reserved buttons are left to the input module.
-    /// </summary>
+    // Movement bindings step the selection once per useDelay; reserved ones are the input module's.
     void Update()
     {
         InputManager im = InputManager.GetInstance();

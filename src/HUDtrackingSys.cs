@@ -17,7 +17,7 @@ public class HUDtrackingSys : MonoBehaviour
 	public void SetParent(Transform target, TargetOffsetter targetOffsetter)
 	{
 		parent = target;
-		offsetter = targetOffsetter ? targetOffsetter : (target ? target.GetComponent<TargetOffsetter>() : null);
+		offsetter = targetOffsetter ? targetOffsetter : target.GetComponent<TargetOffsetter>();
 		Follow();
 	}
 

@@ -25,28 +25,13 @@ public class HealthBarSys : MonoBehaviour
 	/// </summary>
 	public Color[] barColors = { new Color(0.8f, 0.1f, 0.1f), new Color(0.6f, 0.2f, 0.8f), Color.white, new Color(0.8f, 0.1f, 0.1f) };
 
-	float health = 100f;
+	public float Health = 100f;
 
-	public float Health
-	{
-		get { return health; }
-		set
-		{
-			health = value;
-			RefreshFill();
-		}
-	}
-
-	void RefreshFill()
-	{
-		if (fill)
-			fill.fillAmount = maxHealth > 0f ? Mathf.Clamp01(health / maxHealth) : 0f;
-	}
-
-	// maxHealth is a plain field, so the fill is checked again each frame.
+	// Drawn each frame, as callers set Health and maxHealth in either order.
 	void LateUpdate()
 	{
-		RefreshFill();
+		if (fill)
+			fill.fillAmount = Mathf.Clamp01(Health / maxHealth);
 	}
 
 	void Awake()
@@ -67,13 +52,12 @@ public class HealthBarSys : MonoBehaviour
 
 	public void SetVisible(bool v)
 	{
-		if (barRoot)
-			barRoot.SetActive(v);
+		barRoot.SetActive(v);
 	}
 
 	public void SetBarType(BarType t)
 	{
-		if (fill && (int)t < barColors.Length)
+		if (fill)
 			fill.color = barColors[(int)t];
 	}
 }

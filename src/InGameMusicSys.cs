@@ -101,7 +101,7 @@ public class InGameMusicSys : MonoBehaviour
 	/// </summary>
 	public void SetMusicVolume(float factor01)
 	{
-		volumeFactor = Mathf.Clamp01(factor01);
+		volumeFactor = factor01;
 	}
 
 	AudioClip WantedClip()

@@ -7,10 +7,10 @@ using UnityEngine.UI;
 /// </summary>
 public class JournalEntryHighlighter : MonoBehaviour
 {
-	public float letterDuration = 0.03f;
+	const float letterDuration = 0.03f;
 
 	Text textObj;
-	string line = string.Empty;
+	string line;
 	float timer;
 	bool running;
 
@@ -18,8 +18,7 @@ public class JournalEntryHighlighter : MonoBehaviour
 	{
 		textObj = GetComponent<Text>();
 		line = fullText;
-		timer = 0f;
-		running = textObj != null;
+		running = true;
 	}
 
 	/// <summary>

@@ -54,15 +54,9 @@ public class MapMgr : Menu_Base
 	{
 		visibleFloor = StaticRoomBinding.GetInstance() ? StaticRoomBinding.GetInstance().CurrentFloor : string.Empty;
 		isOpen = true;
-		if(!mapUI)
-			return;
-
 		mapUI.SetActive(true);
 		for(int i = 0; i < floorPlans.Length; i++)
-		{
-			if(floorPlans[i].plan)
-				floorPlans[i].plan.SetActive(floorPlans[i].floorName == visibleFloor);
-		}
+			floorPlans[i].plan.SetActive(floorPlans[i].floorName == visibleFloor);
 
 		uiMapHighlightObject[] markers = mapUI.GetComponentsInChildren<uiMapHighlightObject>(true);
 		for(int i = 0; i < markers.Length; i++)
@@ -72,8 +66,7 @@ public class MapMgr : Menu_Base
 	public override void CloseMenu()
 	{
 		isOpen = false;
-		if(mapUI)
-			mapUI.SetActive(false);
+		mapUI.SetActive(false);
 	}
 
 	public override bool IsMenuOpen()

@@ -25,8 +25,6 @@ public class MenuStacking : MonoBehaviour
 	static MenuStacking instance;
 
 	List<Menu_Base> stack = new List<Menu_Base>();
-	Menu_Base[] menus = new Menu_Base[0];
-	int menusFrame = -1;
 	float lastOpenTime = -1f;
 
 	void Awake()
@@ -55,11 +53,7 @@ public class MenuStacking : MonoBehaviour
 	/// </summary>
 	void Refresh()
 	{
-		if (menusFrame != Time.frameCount)
-		{
-			menusFrame = Time.frameCount;
-			menus = FindObjectsOfType<Menu_Base>();
-		}
+		Menu_Base[] menus = FindObjectsOfType<Menu_Base>();
 		stack.RemoveAll(m => !m || !m.IsMenuOpen());
 		for (int i = 0; i < menus.Length; i++)
 			if (menus[i] && !stack.Contains(menus[i]) && menus[i].IsMenuOpen())
@@ -78,16 +72,11 @@ public class MenuStacking : MonoBehaviour
 		return 0;
 	}
 
-	public bool IsMenuOpen()
-	{
-		return IsMenuOpen((Menu_Base)null);
-	}
-
 	/// <summary>
-	/// True when a menu is open above the given one: for a menu that is not open (or null), when
+	/// True when a menu is open above the given one: for a menu that is not open (or none), when
 	/// any menu is open.
 	/// </summary>
-	public bool IsMenuOpen(Menu_Base below)
+	public bool IsMenuOpen(Menu_Base below = null)
 	{
 		Refresh();
 		int i = below ? stack.IndexOf(below) : -1;

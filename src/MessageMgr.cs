@@ -32,7 +32,7 @@ public class MessageMgr : MonoBehaviour
 		{
 		}
 
-		// The last two flags are set by no caller.
+		// No caller sets the last two flags.
 		public Message(string text, MessageType type, Color color, float duration, bool unskippable = false, bool flagB = false, bool flagC = false)
 		{
 			this.text = text;
@@ -79,15 +79,15 @@ public class MessageMgr : MonoBehaviour
 
 	public void AddMessage(Message m)
 	{
-		m.endTime = Time.time + m.duration;
 		if (m.type == MessageType.System)
 		{
+			m.endTime = Time.time + m.duration;
 			systemMessages.Add(m);
 			RefreshSystem();
 			return;
 		}
 		// A shown message gives way only when its sender allowed it; otherwise the new one waits.
-		DisableByMsgTerminate dis = msgHostFullscreen ? msgHostFullscreen.GetComponent<DisableByMsgTerminate>() : null;
+		DisableByMsgTerminate dis = msgHostFullscreen.GetComponent<DisableByMsgTerminate>();
 		if (IsFullscreenActive() && current != null && !current.Terminated && !(dis && dis.allowOverride))
 		{
 			pending.Enqueue(m);
@@ -103,8 +103,6 @@ public class MessageMgr : MonoBehaviour
 		current = m;
 		shownFrame = Time.frameCount;
 		m.endTime = Time.time + m.duration;
-		if (!msgHostFullscreen)
-			return;
 		msgHostFullscreen.gameObject.SetActive(true);
 		Text txt = msgHostFullscreen.GetComponentInChildren<Text>(true);
 		if (txt)
@@ -124,13 +122,12 @@ public class MessageMgr : MonoBehaviour
 
 	public bool IsFullscreenActive()
 	{
-		return msgHostFullscreen && msgHostFullscreen.gameObject.activeSelf;
+		return msgHostFullscreen.gameObject.activeSelf;
 	}
 
 	public void ShowSkipMessage()
 	{
-		string key = InputManager.GetInstance() ? InputManager.GetInstance().GetSkipKeyName() : "Space";
-		AddMessage(new Message("Hold [" + key + "] to skip", MessageType.System));
+		AddMessage(new Message("Hold [" + InputManager.GetInstance().GetSkipKeyName() + "] to skip", MessageType.System));
 	}
 
 	void RefreshSystem()

@@ -15,13 +15,7 @@ public class Musicbox_Item : World_Item
 
 	protected override void Update()
 	{
-		bool unlocked = JournalMgr.GetInstance() && JournalMgr.GetInstance().hasMusicBox;
-		// Changed only when the unlock changes, so the journal's showcase may blink the sprite.
-		if (unlocked != shown)
-		{
-			shown = unlocked;
-			GetComponent<SpriteRenderer>().enabled = shown;
-		}
+		ShowWhenUnlocked(gameObject, JournalMgr.GetInstance() && JournalMgr.GetInstance().hasMusicBox, ref shown);
 		if (shown)
 		{
 			base.Update();

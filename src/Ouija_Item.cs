@@ -12,13 +12,7 @@ public class Ouija_Item : MonoBehaviour
 	void Update()
 	{
 		JournalMgr jm = JournalMgr.GetInstance();
-		bool unlocked = jm && jm.hasOuija;
-		// Changed only when the unlock changes, so the journal's showcase may blink the sprite.
-		if (unlocked != shown)
-		{
-			shown = unlocked;
-			GetComponent<SpriteRenderer>().enabled = shown;
-		}
+		World_Item.ShowWhenUnlocked(gameObject, jm && jm.hasOuija, ref shown);
 		if (shown && World_Item.UsedWhileTargeted(gameObject))
 		{
 			MessageMgr.GetInstance().AddMessage(new MessageMgr.Message(LocalizationSys.GetWithKey(jm.killPages[jm.currentChapter].riddle), MessageMgr.MessageType.Fullscreen, Color.white, 5f));

@@ -4,8 +4,8 @@ using PlayFab;
 using PlayFab.ClientModels;
 
 /// <summary>
-/// Keeps the signed-in player's PlayFab data, inventory, currency and characters for the game.
-/// Each load clears its flag and sets it again when the answer comes; an error goes to errorMsg.
+/// Keeps the signed-in player's PlayFab data, inventory and currency for the game, and loads its
+/// characters. Each load sets its flag when the answer comes; an error goes to errorMsg.
 /// </summary>
 public class PlayFabManager : MonoBehaviour
 {
@@ -19,7 +19,6 @@ public class PlayFabManager : MonoBehaviour
     public static string errorMsg;
 
     public int currency;
-    public List<CharacterResult> characters = new List<CharacterResult>();
     Dictionary<string, UserDataRecord> data = new Dictionary<string, UserDataRecord>();
     List<ItemInstance> inventory = new List<ItemInstance>();
 
@@ -49,7 +48,6 @@ public class PlayFabManager : MonoBehaviour
 
     void GetUserData()
     {
-        dataReady = false;
         PlayFabClientAPI.GetUserData(new GetUserDataRequest(), result =>
         {
             data = result.Data;
@@ -59,7 +57,6 @@ public class PlayFabManager : MonoBehaviour
 
     void GetInventory()
     {
-        inventoryReady = false;
         PlayFabClientAPI.GetUserInventory(new GetUserInventoryRequest(), result =>
         {
             inventory = result.Inventory;
@@ -70,12 +67,7 @@ public class PlayFabManager : MonoBehaviour
 
     public void getPlayerCharacters()
     {
-        characterReady = false;
-        PlayFabClientAPI.GetAllUsersCharacters(new ListUsersCharactersRequest(), result =>
-        {
-            characters = result.Characters;
-            characterReady = true;
-        }, OnError);
+        PlayFabClientAPI.GetAllUsersCharacters(new ListUsersCharactersRequest(), result => characterReady = true, OnError);
     }
 
     /// <summary>

@@ -39,7 +39,7 @@ public class SavingInstance_UsedTargetState : SavingInstance_Base
 		SaveData_UsedTargetState save = new SaveData_UsedTargetState();
 		save.used = trg.used;
 		save.itemused = trg.itemused;
-		save.targetDescription = trg.TargItem ? trg.TargItem.targetDescription : string.Empty;
+		save.targetDescription = trg.TargItem.targetDescription;
 		return Serialize(save);
 	}
 
@@ -49,7 +49,6 @@ public class SavingInstance_UsedTargetState : SavingInstance_Base
 		Trigger_Inspect trg = GetComponent<Trigger_Inspect>();
 		trg.used = save.used;
 		trg.itemused = save.itemused;
-		if (trg.TargItem)
-			trg.TargItem.targetDescription = save.targetDescription;
+		trg.TargItem.targetDescription = save.targetDescription;
 	}
 }

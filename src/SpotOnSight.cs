@@ -14,21 +14,17 @@ public class SpotOnSight : MonoBehaviour
 	public bool spotPlayerOnSight = true;
 	[LocalizationField]
 	public string detectionLine = string.Empty;
-	public float detectGap = 10f;
+	public float DetectGap = 10f;
 
 	bool suspiciousArmed;
-	bool musicMute;
 	float nextDetect = -1;
 
-	public float DetectGap { get { return detectGap; } }
-
 	/// <summary>
-	/// The in-game music stays muted for this spotter's alert while true.
+	/// Mutes the in-game music for this spotter's alert, or lifts that.
 	/// </summary>
 	public bool IsAlertBasedMusicMute
 	{
-		get { return musicMute; }
-		set { musicMute = value; InGameMusicSys.GetInstance().isMuted = value; }
+		set { InGameMusicSys.GetInstance().isMuted = value; }
 	}
 
 	public static void ArmAllSuspiciousActions()
@@ -52,11 +48,9 @@ public class SpotOnSight : MonoBehaviour
 		if(spotPlayerOnSight)
 			return true;
 		if(suspiciousArmed)
-		{
 			foreach(Power_Base pow in player.GetComponents<Power_Base>())
 				if(pow.IsPowerUsed())
 					return true;
-		}
 		return false;
 	}
 

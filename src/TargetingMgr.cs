@@ -44,9 +44,7 @@ public class TargetingMgr : MonoBehaviour
 
 	public GameObject GetCurrentTarget()
 	{
-		if(!currentTarget)
-			return null;
-		return currentTarget;
+		return currentTarget ? currentTarget : null;
 	}
 
 	/// <summary>

@@ -10,13 +10,7 @@ public class Tricycle_Item : MonoBehaviour
 
 	void Update()
 	{
-		bool unlocked = JournalMgr.GetInstance() && JournalMgr.GetInstance().hasTricycle;
-		// Changed only when the unlock changes, so the journal's showcase may blink the sprite.
-		if (unlocked != shown)
-		{
-			shown = unlocked;
-			GetComponent<SpriteRenderer>().enabled = shown;
-		}
+		World_Item.ShowWhenUnlocked(gameObject, JournalMgr.GetInstance() && JournalMgr.GetInstance().hasTricycle, ref shown);
 		if (shown && World_Item.UsedWhileTargeted(gameObject))
 		{
 			Movement.GetInstance().StartTricycle();

@@ -20,11 +20,4 @@ public class WaypointData : MonoBehaviour
 	/// Without loop the walker stays at the last waypoint.
 	/// </summary>
 	public bool loop = true;
-
-	void OnDrawGizmos()
-	{
-		Gizmos.color = Color.yellow;
-		for(int i = 0; i < waypoints.Length; i++)
-			Gizmos.DrawSphere(waypoints[i].position, 0.1f);
-	}
 }

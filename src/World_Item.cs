@@ -30,6 +30,19 @@ public class World_Item : MonoBehaviour
 	}
 
 	/// <summary>
+	/// For the chore rewards, hidden until the journal unlocks them: switches go's sprite only when
+	/// unlocked changes, so that the journal's showcase may blink it.
+	/// </summary>
+	public static void ShowWhenUnlocked(GameObject go, bool unlocked, ref bool shown)
+	{
+		if (unlocked != shown)
+		{
+			shown = unlocked;
+			go.GetComponent<SpriteRenderer>().enabled = shown;
+		}
+	}
+
+	/// <summary>
 	/// True on the frame Use is pressed while go is the current target, no menu was open just now
 	/// and no dialog takes the press. Farther than 2 units the press only plays the invalid sound.
 	/// </summary>

@@ -11,7 +11,7 @@ public class uiCombineEffect : MonoBehaviour
 	Vector3 startPos;
 	Image img;
 	float progress;
-	float duration = 0.4f;
+	const float duration = 0.4f;
 
 	/// <summary>
 	/// host holds the copies, so that they draw over the grid.

@@ -28,12 +28,9 @@ public class uiCopyTransformFrom : MonoBehaviour
 		}
 
 		Image img = GetComponent<Image>();
-		if (img)
-		{
-			Image srcImg = source.GetComponent<Image>();
-			SpriteRenderer srcRen = source.GetComponent<SpriteRenderer>();
-			img.sprite = overrideSprite ? overrideSprite : (srcImg ? srcImg.sprite : (srcRen ? srcRen.sprite : null));
-			img.enabled = source.activeInHierarchy;
-		}
+		Image srcImg = source.GetComponent<Image>();
+		SpriteRenderer srcRen = source.GetComponent<SpriteRenderer>();
+		img.sprite = overrideSprite ? overrideSprite : (srcImg ? srcImg.sprite : (srcRen ? srcRen.sprite : null));
+		img.enabled = source.activeInHierarchy;
 	}
 }

@@ -5,15 +5,12 @@ namespace UnityEngine
 {
 	public partial class AndroidJavaObject : IDisposable
 	{
-		public AndroidJavaObject(string className, params object[] args) { throw Off(); }
 		protected AndroidJavaObject() { }
 
 		internal static Exception Off() { return new Exception("AndroidJavaObject: there is no Java VM off Android."); }
 
 		public ReturnType Call<ReturnType>(string methodName, params object[] args) { throw Off(); }
-		public void Call(string methodName, params object[] args) { throw Off(); }
 		public FieldType GetStatic<FieldType>(string fieldName) { throw Off(); }
-		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { throw Off(); }
 		public void Dispose() { }
 	}
 

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Application: data paths from the environment (UNITY_PERSISTENT_DATA_PATH,
-// UNITY_DATA_PATH) or the EngineHost, the log event, and Quit/OpenURL recorded for the host.
+// UNITY_DATA_PATH) or the EngineHost, the log event, and Quit recorded for the host.
 using System;
 using System.IO;
 
@@ -32,22 +32,14 @@ namespace UnityEngine
 			}
 		}
 		public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
-		public static string temporaryCachePath { get { return Path.Combine(Path.GetTempPath(), "unity-cache"); } }
 
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
-		public static bool isFocused { get { return true; } }
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.NotReachable;
 		public static string unityVersion { get { return "2017.4.0f1"; } }
-		public static string version { get; set; } = "1.0";
-		public static string productName { get; set; } = "Game";
-		public static string companyName { get; set; } = "";
-		public static string identifier { get; set; } = "com.example.game";
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 
 		public static void Quit()
 		{
@@ -55,10 +47,8 @@ namespace UnityEngine
 			EngineHost.Broadcast("OnApplicationQuit", null, false);
 			PlayerPrefs.Save();
 		}
-		public static void OpenURL(string url) { EngineHost.OpenedURLs.Add(url); }
 		// Nothing is rendered: a blank 1x1 PNG is written; a bare name goes under persistentDataPath, as on mobile.
 		[Obsolete] public static void CaptureScreenshot(string filename) { File.WriteAllBytes(Path.Combine(persistentDataPath, filename), BlankPng); }
-		[Obsolete] public static void CaptureScreenshot(string filename, int superSize) { CaptureScreenshot(filename); }
 		static readonly byte[] BlankPng = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAACklEQVR4nGMAAQAABQABDQottAAAAABJRU5ErkJggg==");
 
 		internal static void Raise(string condition, string stackTrace, LogType type)

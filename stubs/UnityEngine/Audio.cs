@@ -17,9 +17,6 @@ namespace UnityEngine
 			return c;
 		}
 
-		public int samples { get { return _samples; } }
-		public int channels { get { return _channels; } }
-		public int frequency { get { return _frequency; } }
 		public float length { get { return _frequency > 0 ? (float)_samples / _frequency : 0f; } }
 	}
 
@@ -32,7 +29,6 @@ namespace UnityEngine
 
 		public float volume = 1f;
 		public bool loop;
-		public bool mute;
 		public bool playOnAwake = true;
 
 		public AudioClip clip { get { return _clip; } set { if (value != _clip) Stop(); _clip = value; } }

@@ -135,50 +135,19 @@ namespace UnityEngine
 
 		public bool OverlapsCircle(Vector2 c, float r) { return (ClosestPoint(c) - c).sqrMagnitude <= r * r; }
 
-		public bool OverlapsBox(Vector2 lo, Vector2 hi)
-		{
-			if (points == null)
-			{
-				Vector2 q = Vector2.Min(Vector2.Max(center, lo), hi);
-				return (q - center).sqrMagnitude <= radius * radius;
-			}
-			Vector2 plo, phi;
-			GetBox(out plo, out phi);
-			if (plo.x > hi.x || phi.x < lo.x || plo.y > hi.y || phi.y < lo.y)
-				return false;
-			Vector2[] box = { lo, new Vector2(hi.x, lo.y), hi, new Vector2(lo.x, hi.y) };
-			for (int i = 0; i < points.Length; i++)
-			{
-				Vector2 a = points[i], n = OutwardNormal(a, points[(i + 1) % points.Length]);
-				bool allOutside = true;
-				foreach (Vector2 b in box)
-					if (Vector2.Dot(n, b - a) <= 0f) { allOutside = false; break; }
-				if (allOutside)
-					return false;
-			}
-			return true;
-		}
-
 		// Sweeps a circle of radius r (0 for a ray) from origin along the unit direction dir. Starting in contact is a hit at 0.
-		public bool Cast(Vector2 origin, float r, Vector2 dir, float maxDistance, out float distance, out Vector2 point, out Vector2 normal)
+		public bool Cast(Vector2 origin, float r, Vector2 dir, float maxDistance, out float distance)
 		{
 			distance = 0f;
-			Vector2 closest = ClosestPoint(origin);
-			if ((closest - origin).sqrMagnitude <= r * r)
-			{
-				point = closest;
-				Vector2 away = origin - closest;
-				normal = away.sqrMagnitude > 0f ? away.normalized : -dir;
+			if ((ClosestPoint(origin) - origin).sqrMagnitude <= r * r)
 				return true;
-			}
-			point = normal = Vector2.zero;
 			if (dir.sqrMagnitude == 0f)
 				return false;
 			float best = float.PositiveInfinity;
 			if (points == null)
 			{
 				float t = RayCircle(origin, dir, center, radius + r);
-				if (t < best) { best = t; normal = (origin + dir * t - center).normalized; point = center + normal * radius; }
+				if (t < best) best = t;
 			}
 			else
 			{
@@ -191,12 +160,12 @@ namespace UnityEngine
 						Vector2 sa = a + n * r, ab = b - a;
 						float t = Vector2.Dot(n, sa - origin) / denom;
 						float along = Vector2.Dot(origin + dir * t - sa, ab);
-						if (t >= 0f && along >= 0f && along <= ab.sqrMagnitude && t < best) { best = t; normal = n; point = origin + dir * t - n * r; }
+						if (t >= 0f && along >= 0f && along <= ab.sqrMagnitude && t < best) best = t;
 					}
 					if (r > 0f)
 					{
 						float tv = RayCircle(origin, dir, a, r);
-						if (tv < best) { best = tv; normal = (origin + dir * tv - a).normalized; point = a; }
+						if (tv < best) best = tv;
 					}
 				}
 			}

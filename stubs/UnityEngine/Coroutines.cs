@@ -11,8 +11,6 @@ namespace UnityEngine
 	{
 		internal enum Phase { Update, Fixed, EndOfFrame }
 		internal readonly MonoBehaviour m_Owner;
-		internal readonly IEnumerator m_Root;
-		internal readonly string m_MethodName;
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		readonly List<Coroutine> waiters = new List<Coroutine>();
 		internal bool m_Done;
@@ -21,9 +19,9 @@ namespace UnityEngine
 		int waitFrame;
 		float resumeAt;
 
-		internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
-			m_Owner = owner; m_Root = routine; m_MethodName = methodName;
+			m_Owner = owner;
 			stack.Push(routine);
 		}
 
@@ -94,45 +92,11 @@ namespace UnityEngine
 		public virtual void Reset() { }
 	}
 
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		float end;
-		public WaitForSecondsRealtime(float time) { waitTime = time; }
-		public float waitTime { get; set; }
-		public override bool keepWaiting
-		{
-			get
-			{
-				if (end == 0f) end = Time.realtimeSinceStartup + waitTime;
-				if (Time.realtimeSinceStartup < end) return true;
-				end = 0f;
-				return false;
-			}
-		}
-	}
-
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting { get { return !predicate(); } }
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting { get { return predicate(); } }
-	}
-
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool m_Done;
-		internal Action m_Complete;
 		public bool isDone { get { return m_Done; } }
-		public float progress { get { return m_Done ? 1f : 0.9f; } }
 		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 		public event Action<AsyncOperation> completed;
 		internal void Finish()
 		{

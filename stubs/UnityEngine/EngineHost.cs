@@ -32,8 +32,6 @@ namespace UnityEngine
 		public static bool InFrame { get { return s_InFrame; } }
 		/// Set by Application.Quit.
 		public static bool QuitRequested { get; internal set; }
-		/// Every URL given to Application.OpenURL.
-		public static List<string> OpenedURLs { get; } = new List<string>();
 
 		public static void Reset()
 		{
@@ -45,7 +43,6 @@ namespace UnityEngine
 			s_Defer = 0; s_InFrame = false; s_FixedAccum = 0f;
 			DeltaTime = 1f / 60f;
 			QuitRequested = false;
-			OpenedURLs.Clear();
 			Time.Reset();
 			Input.Reset();
 			SceneManager.Reset();
@@ -98,12 +95,9 @@ namespace UnityEngine
 				while (Time.fixedDeltaTime > 0f && s_FixedAccum >= Time.fixedDeltaTime - 1e-6f)
 				{
 					s_FixedAccum -= Time.fixedDeltaTime;
-					Time.s_FixedTime += Time.fixedDeltaTime;
 					Time.s_DeltaTime = Time.fixedDeltaTime;
-					Time.s_InFixed = true;
 					CallAll("FixedUpdate");
 					RunCoroutines(Coroutine.Phase.Fixed);
-					Time.s_InFixed = false;
 				}
 				Time.s_DeltaTime = dt;
 				CallAll("Update");
@@ -127,7 +121,6 @@ namespace UnityEngine
 		public static void SetMouseButton(int button, bool held) { Input.SetKey(KeyCode.Mouse0 + button, held); }
 		public static void SetTouches(params Touch[] touches) { Input.s_Touches = touches ?? new Touch[0]; }
 		public static void SetInputString(string s) { Input.s_PendingString = s ?? ""; }
-		public static void SetMouseScroll(Vector2 delta) { Input.s_PendingScroll = delta; }
 		public static void SetJoystickNames(params string[] names) { Input.s_JoystickNames = names ?? new string[0]; }
 		/// IMGUI input: the first button (or selection-grid cell) drawn with this text is clicked.
 		public static void ClickGUI(string text) { GUILayout.s_Clicks.Add(text); }
@@ -154,7 +147,6 @@ namespace UnityEngine
 		internal static void RegisterObject(Object o) { s_Objects[o.m_InstanceID] = o; }
 		internal static void UnregisterObject(Object o) { s_Objects.Remove(o.m_InstanceID); }
 		internal static GameObject[] AllGameObjects() { return s_Objects.Values.OfType<GameObject>().ToArray(); }
-		internal static IEnumerable<Object> AllObjects() { return s_Objects.Values.ToArray(); }
 
 		internal static void ActivateIfLive(GameObject go) { if (!Deferring) go.ActivateTree(); }
 

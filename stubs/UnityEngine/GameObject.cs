@@ -45,11 +45,8 @@ namespace UnityEngine
 				return ReferenceEquals(p, null) || p.m_GameObject.activeInHierarchy;
 			}
 		}
-		[Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-		public bool isStatic { get; set; }
 		public string tag { get { return m_Tag; } set { m_Tag = value; } }
 		public bool CompareTag(string tag) { return m_Tag == tag; }
-		public SceneManagement.Scene scene { get { return new SceneManagement.Scene(m_Scene); } }
 
 		public void SetActive(bool value)
 		{
@@ -146,8 +143,7 @@ namespace UnityEngine
 		{
 			if (required)
 				foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-					foreach (Type need in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-						if (need != null && !need.IsAbstract && GetComponent(need) == null) AddComponent(need);
+					if (!r.m_Type0.IsAbstract && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
 			if (typeof(Transform).IsAssignableFrom(type))
 			{
 				Transform old = transform;
@@ -176,10 +172,7 @@ namespace UnityEngine
 			foreach (Component c in m_Components) if (c.GetType().Name == type) return c;
 			return null;
 		}
-		public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
-		public Component[] GetComponents(Type type) { return m_Components.Where(type.IsInstanceOfType).ToArray(); }
 		public T[] GetComponents<T>() { return m_Components.OfType<T>().ToArray(); }
-		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(m_Components.OfType<T>()); }
 
 		IEnumerable<GameObject> Descendants(bool includeInactive)
 		{
@@ -188,57 +181,28 @@ namespace UnityEngine
 			foreach (Transform c in transform.m_Children.ToArray())
 				foreach (GameObject g in c.m_GameObject.Descendants(includeInactive)) yield return g;
 		}
-		IEnumerable<GameObject> Ancestors(bool includeInactive)
-		{
-			for (Transform t = transform; !ReferenceEquals(t, null); t = t.m_Parent)
-				if (includeInactive || t.m_GameObject.activeInHierarchy) yield return t.m_GameObject;
-		}
 		internal Component[] InChildren(Type type, bool includeInactive)
 		{
 			return Descendants(includeInactive).SelectMany(g => g.m_Components).Where(type.IsInstanceOfType).ToArray();
 		}
-		internal Component[] InParent(Type type, bool includeInactive)
-		{
-			return Ancestors(includeInactive).SelectMany(g => g.m_Components).Where(type.IsInstanceOfType).ToArray();
-		}
-		public Component GetComponentInChildren(Type type) { return InChildren(type, false).FirstOrDefault(); }
-		public Component GetComponentInChildren(Type type, bool includeInactive) { return InChildren(type, includeInactive).FirstOrDefault(); }
 		public T GetComponentInChildren<T>() { return (T)(object)InChildren(typeof(T), false).FirstOrDefault(); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)InChildren(typeof(T), includeInactive).FirstOrDefault(); }
-		public Component[] GetComponentsInChildren(Type type) { return InChildren(type, false); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return InChildren(type, includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return InChildren(typeof(T), false).Cast<T>().ToArray(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return InChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { result.Clear(); result.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-		public void GetComponentsInChildren<T>(List<T> result) { GetComponentsInChildren(false, result); }
-		public Component GetComponentInParent(Type type) { return InParent(type, false).FirstOrDefault(); }
-		public T GetComponentInParent<T>() { return (T)(object)InParent(typeof(T), false).FirstOrDefault(); }
-		public T GetComponentInParent<T>(bool includeInactive) { return (T)(object)InParent(typeof(T), includeInactive).FirstOrDefault(); }
-		public Component[] GetComponentsInParent(Type type, bool includeInactive = false) { return InParent(type, includeInactive); }
-		public T[] GetComponentsInParent<T>() { return InParent(typeof(T), false).Cast<T>().ToArray(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive) { return InParent(typeof(T), includeInactive).Cast<T>().ToArray(); }
+		public T GetComponentInParent<T>()
+		{
+			for (Transform t = transform; !ReferenceEquals(t, null); t = t.m_Parent)
+				if (t.m_GameObject.activeInHierarchy)
+					foreach (Component c in t.m_GameObject.m_Components) if (c is T) return (T)(object)c;
+			return default(T);
+		}
 
 		// messages by name
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			Send(new[] { this }, methodName, value, options);
-		}
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			Send(Ancestors(false).ToArray(), methodName, value, options);
-		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			Send(Descendants(false).ToArray(), methodName, parameter, options);
 		}
 
 		static void Send(GameObject[] targets, string methodName, object value, SendMessageOptions options)

@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.Input: key, axis, button, mouse and touch state that the EngineHost sets.
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -8,39 +7,28 @@ namespace UnityEngine
 	{
 		static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_PendingDown = new HashSet<KeyCode>(), s_PendingUp = new HashSet<KeyCode>();
 		static HashSet<KeyCode> s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
-		static readonly HashSet<string> s_Buttons = new HashSet<string>(), s_PendingButtonDown = new HashSet<string>(), s_PendingButtonUp = new HashSet<string>();
-		static HashSet<string> s_ButtonDown = new HashSet<string>(), s_ButtonUp = new HashSet<string>();
+		static readonly HashSet<string> s_Buttons = new HashSet<string>(), s_PendingButtonDown = new HashSet<string>();
+		static HashSet<string> s_ButtonDown = new HashSet<string>();
 		internal static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
 		internal static Vector3 s_MousePosition;
 		internal static Touch[] s_Touches = new Touch[0];
 		internal static string s_PendingString = "", s_String = "";
-		internal static Vector2 s_PendingScroll, s_Scroll;
 		internal static string[] s_JoystickNames = new string[0];
 
 		public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-		public static bool GetButton(string buttonName) { return s_Buttons.Contains(buttonName); }
 		public static bool GetButtonDown(string buttonName) { return s_ButtonDown.Contains(buttonName); }
-		public static bool GetButtonUp(string buttonName) { return s_ButtonUp.Contains(buttonName); }
 		public static float GetAxis(string axisName) { return s_Axes.TryGetValue(axisName, out float v) ? v : 0f; }
 		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 		public static string[] GetJoystickNames() { return (string[])s_JoystickNames.Clone(); }
 		public static bool anyKey { get { return s_Held.Count > 0 || s_Buttons.Count > 0; } }
-		public static bool anyKeyDown { get { return s_Down.Count > 0 || s_ButtonDown.Count > 0; } }
 		public static string inputString { get { return s_String; } }
 		public static Vector3 mousePosition { get { return s_MousePosition; } }
-		public static Vector2 mouseScrollDelta { get { return s_Scroll; } }
-		public static bool mousePresent { get { return true; } }
-		public static bool touchSupported { get { return true; } }
-		public static bool multiTouchEnabled { get; set; } = true;
 		public static bool simulateMouseWithTouches { get; set; } = true;
 		public static int touchCount { get { return s_Touches.Length; } }
 		public static Touch GetTouch(int index) { return s_Touches[index]; }
-		public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
 
 		internal static void SetKey(KeyCode key, bool held)
 		{
@@ -50,7 +38,7 @@ namespace UnityEngine
 		internal static void SetButton(string name, bool held)
 		{
 			if (held && s_Buttons.Add(name)) s_PendingButtonDown.Add(name);
-			else if (!held && s_Buttons.Remove(name)) s_PendingButtonUp.Add(name);
+			else if (!held) s_Buttons.Remove(name);
 		}
 
 		// what changed since the last frame counts as down or up for this frame
@@ -59,9 +47,7 @@ namespace UnityEngine
 			s_Down = new HashSet<KeyCode>(s_PendingDown); s_PendingDown.Clear();
 			s_Up = new HashSet<KeyCode>(s_PendingUp); s_PendingUp.Clear();
 			s_ButtonDown = new HashSet<string>(s_PendingButtonDown); s_PendingButtonDown.Clear();
-			s_ButtonUp = new HashSet<string>(s_PendingButtonUp); s_PendingButtonUp.Clear();
 			s_String = s_PendingString; s_PendingString = "";
-			s_Scroll = s_PendingScroll; s_PendingScroll = Vector2.zero;
 			// as Unity does with simulateMouseWithTouches, the mouse position follows the first touch
 			if (simulateMouseWithTouches && s_Touches.Length > 0) s_MousePosition = s_Touches[0].position;
 		}
@@ -69,12 +55,11 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			s_Held.Clear(); s_PendingDown.Clear(); s_PendingUp.Clear(); s_Down.Clear(); s_Up.Clear();
-			s_Buttons.Clear(); s_PendingButtonDown.Clear(); s_PendingButtonUp.Clear(); s_ButtonDown.Clear(); s_ButtonUp.Clear();
+			s_Buttons.Clear(); s_PendingButtonDown.Clear(); s_ButtonDown.Clear();
 			s_Axes.Clear();
 			s_MousePosition = Vector3.zero;
 			s_Touches = new Touch[0];
 			s_PendingString = s_String = "";
-			s_PendingScroll = s_Scroll = Vector2.zero;
 			s_JoystickNames = new string[0];
 		}
 	}

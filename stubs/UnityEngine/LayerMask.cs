@@ -17,17 +17,8 @@ namespace UnityEngine
 			s_Names[5] = "UI";
 		}
 
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
-
 		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
 		public static implicit operator LayerMask(int intVal) { LayerMask mask; mask.m_Mask = intVal; return mask; }
-
-		public static string LayerToName(int layer)
-		{
-			if (layer < 0 || layer > 31)
-				return "";
-			return s_Names[layer] ?? "";
-		}
 
 		public static int NameToLayer(string layerName)
 		{
@@ -45,18 +36,6 @@ namespace UnityEngine
 				}
 			}
 			return -1;
-		}
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string name in layerNames)
-			{
-				int layer = NameToLayer(name);
-				if (layer != -1)
-					mask |= 1 << layer;
-			}
-			return mask;
 		}
 	}
 }

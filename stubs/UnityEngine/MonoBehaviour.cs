@@ -2,15 +2,12 @@
 using System;
 using System.Collections;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
 	public partial class MonoBehaviour
 	{
 		[NonSerialized] internal bool m_Awoken, m_EnabledCalled, m_Started;
-
-		public bool useGUILayout { get; set; } = true;
 
 		internal void Activate()
 		{
@@ -29,27 +26,13 @@ namespace UnityEngine
 			if (!m_Started) EngineHost.QueueStart(this);
 		}
 
-		public static void print(object message) { Debug.Log(message); }
-
 		// Invoke: called by name after a delay (scaled time), also while disabled
 		public void Invoke(string methodName, float time) { EngineHost.AddInvoke(this, methodName, time, -1f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineHost.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { EngineHost.s_Invokes.RemoveAll(i => i.target == this); }
 		public void CancelInvoke(string methodName) { EngineHost.s_Invokes.RemoveAll(i => i.target == this && i.method == methodName); }
-		public bool IsInvoking() { return EngineHost.s_Invokes.Any(i => i.target == this); }
 		public bool IsInvoking(string methodName) { return EngineHost.s_Invokes.Any(i => i.target == this && i.method == methodName); }
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return StartRoutine(routine, null); }
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			MethodInfo m = EngineHost.FindMethod(GetType(), methodName, value, true);
-			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-			return StartRoutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null), methodName);
-		}
-		[Obsolete] public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
-
-		Coroutine StartRoutine(IEnumerator routine, string methodName)
+		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (m_Destroyed || !m_GameObject.activeInHierarchy)
@@ -57,21 +40,12 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
 				return null;
 			}
-			var co = new Coroutine(this, routine, methodName);
+			var co = new Coroutine(this, routine);
 			EngineHost.s_Coroutines.Add(co);
 			co.Step();
 			return co;
 		}
 
-		public void StopCoroutine(Coroutine routine) { routine?.Stop(); }
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in EngineHost.s_Coroutines.ToArray()) if (c.m_Owner == this && c.m_Root == routine) c.Stop();
-		}
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine c in EngineHost.s_Coroutines.ToArray()) if (c.m_Owner == this && c.m_MethodName == methodName) c.Stop();
-		}
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in EngineHost.s_Coroutines.ToArray()) if (c.m_Owner == this) c.Stop();

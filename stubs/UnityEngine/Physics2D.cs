@@ -7,30 +7,11 @@ namespace UnityEngine
 {
 	public struct RaycastHit2D
 	{
-		internal Vector2 m_Centroid;
-		internal Vector2 m_Point;
-		internal Vector2 m_Normal;
 		internal float m_Distance;
-		internal float m_Fraction;
 		internal Collider2D m_Collider;
 
-		public Vector2 centroid { get { return m_Centroid; } set { m_Centroid = value; } }
-		public Vector2 point { get { return m_Point; } set { m_Point = value; } }
-		public Vector2 normal { get { return m_Normal; } set { m_Normal = value; } }
 		public float distance { get { return m_Distance; } set { m_Distance = value; } }
-		public float fraction { get { return m_Fraction; } set { m_Fraction = value; } }
 		public Collider2D collider { get { return m_Collider; } }
-		public Rigidbody2D rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
-
-		public Transform transform
-		{
-			get
-			{
-				Rigidbody2D body = rigidbody;
-				if (body != null) return body.transform;
-				return m_Collider != null ? m_Collider.transform : null;
-			}
-		}
 
 		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
 	}
@@ -68,11 +49,9 @@ namespace UnityEngine
 	{
 		public const int IgnoreRaycastLayer = 1 << 2;
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-		public const int AllLayers = -1;
 
 		public static bool queriesHitTriggers = true;
 		public static bool queriesStartInColliders = true;
-		public static Vector2 gravity = new Vector2(0f, -9.81f);
 
 		static List<KeyValuePair<Collider2D, Shape2D>> Candidates(int layerMask, float minDepth, float maxDepth)
 		{
@@ -123,22 +102,6 @@ namespace UnityEngine
 			return result.ToArray();
 		}
 
-		public static Collider2D OverlapArea(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-		{
-			Collider2D[] all = OverlapAreaAll(pointA, pointB, layerMask, minDepth, maxDepth);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-		{
-			Vector2 lo = Vector2.Min(pointA, pointB), hi = Vector2.Max(pointA, pointB);
-			var result = new List<Collider2D>();
-			foreach (var c in Candidates(layerMask, minDepth, maxDepth))
-				if (c.Value.OverlapsBox(lo, hi))
-					result.Add(c.Key);
-			return result.ToArray();
-		}
-
 		// Every hit of a circle (radius 0: a ray) swept along direction, nearest first.
 		static RaycastHit2D[] Cast(Vector2 origin, float radius, Vector2 direction, float distance, int layerMask, float minDepth, float maxDepth)
 		{
@@ -147,18 +110,13 @@ namespace UnityEngine
 			foreach (var c in Candidates(layerMask, minDepth, maxDepth))
 			{
 				float d;
-				Vector2 point, normal;
-				if (!c.Value.Cast(origin, radius, dir, distance, out d, out point, out normal))
+				if (!c.Value.Cast(origin, radius, dir, distance, out d))
 					continue;
 				if (d == 0f && !queriesStartInColliders)
 					continue;
 				RaycastHit2D hit = new RaycastHit2D();
 				hit.m_Collider = c.Key;
 				hit.m_Distance = d;
-				hit.m_Fraction = float.IsInfinity(distance) || distance == 0f ? 0f : d / distance;
-				hit.m_Point = point;
-				hit.m_Normal = normal;
-				hit.m_Centroid = origin + dir * d;
 				hits.Add(hit);
 			}
 			return hits.OrderBy(h => h.distance).ToArray();
@@ -168,11 +126,6 @@ namespace UnityEngine
 		{
 			RaycastHit2D[] all = Cast(origin, 0f, direction, distance, layerMask, minDepth, maxDepth);
 			return all.Length > 0 ? all[0] : new RaycastHit2D();
-		}
-
-		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-		{
-			return Cast(origin, 0f, direction, distance, layerMask, minDepth, maxDepth);
 		}
 
 		public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
@@ -190,11 +143,6 @@ namespace UnityEngine
 		{
 			RaycastHit2D[] all = Cast(origin, radius, direction, distance, layerMask, minDepth, maxDepth);
 			return all.Length > 0 ? all[0] : new RaycastHit2D();
-		}
-
-		public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-		{
-			return Cast(origin, radius, direction, distance, layerMask, minDepth, maxDepth);
 		}
 	}
 }

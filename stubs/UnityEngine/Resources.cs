@@ -21,16 +21,6 @@ namespace UnityEngine
 			s_Loaded[(path, systemTypeInstance)] = o;
 			return o;
 		}
-		public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
-		public static Object[] LoadAll(string path) { return new Object[0]; }
-		public static Object[] LoadAll(string path, Type systemTypeInstance) { return new Object[0]; }
-		public static ResourceRequest LoadAsync(string path, Type type)
-		{
-			var r = new ResourceRequest { m_Asset = Load(path, type) };
-			r.Finish();
-			return r;
-		}
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
 
 		/// Every object of the type, inactive ones too.
 		public static Object[] FindObjectsOfTypeAll(Type type) { return EngineHost.FindObjects(type, true).ToArray(); }
@@ -50,12 +40,6 @@ namespace UnityEngine
 		internal static void Reset() { s_Loaded.Clear(); }
 	}
 
-	public class ResourceRequest : AsyncOperation
-	{
-		internal Object m_Asset;
-		public Object asset { get { return m_Asset; } }
-	}
-
 	// Stand-in for Unity's UnityEngine.ScriptableObject: a data object made by CreateInstance.
 	public class ScriptableObject : Object
 	{
@@ -66,10 +50,5 @@ namespace UnityEngine
 			return o;
 		}
 		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-		public static ScriptableObject CreateInstance(string className)
-		{
-			Type t = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(className)).FirstOrDefault(x => x != null);
-			return t == null ? null : CreateInstance(t);
-		}
 	}
 }

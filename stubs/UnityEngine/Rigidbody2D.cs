@@ -4,11 +4,7 @@ namespace UnityEngine
 	public partial class Rigidbody2D : Component
 	{
 		public Vector2 velocity;
-		public float angularVelocity;
 		public bool isKinematic;
-		public float gravityScale = 1f;
-		public float mass = 1f;
-		public bool simulated = true;
 
 		public Vector2 position
 		{

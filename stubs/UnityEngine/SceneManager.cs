@@ -11,7 +11,6 @@ namespace UnityEngine.SceneManagement
 		public string name = "";
 		public int buildIndex = -1;
 		public int handle;
-		public bool isLoaded = true;
 	}
 
 	public struct Scene : IEquatable<Scene>
@@ -21,19 +20,8 @@ namespace UnityEngine.SceneManagement
 
 		public string name { get { return data?.name; } }
 		public int buildIndex { get { return data != null ? data.buildIndex : -1; } }
-		public bool isLoaded { get { return data != null && data.isLoaded; } }
-		public string path { get { return data == null ? "" : "Assets/Scenes/" + data.name + ".unity"; } }
 		public int handle { get { return data != null ? data.handle : 0; } }
-		public bool IsValid() { return data != null; }
-		public int rootCount { get { return GetRootGameObjects().Length; } }
-		public GameObject[] GetRootGameObjects()
-		{
-			SceneData d = data;
-			return EngineHost.AllGameObjects().Where(g => g.m_Scene == d && ReferenceEquals(g.transform.m_Parent, null)).ToArray();
-		}
 
-		public static bool operator ==(Scene lhs, Scene rhs) { return lhs.data == rhs.data; }
-		public static bool operator !=(Scene lhs, Scene rhs) { return lhs.data != rhs.data; }
 		public bool Equals(Scene other) { return data == other.data; }
 		public override bool Equals(object other) { return other is Scene s && Equals(s); }
 		public override int GetHashCode() { return handle; }
@@ -65,28 +53,12 @@ namespace UnityEngine.SceneManagement
 			}
 		}
 
-		public static int sceneCount { get { _ = ActiveSceneData; return s_Loaded.Count; } }
-		public static int sceneCountInBuildSettings { get { return s_BuildList.Count; } }
 		public static Scene GetActiveScene() { return new Scene(ActiveSceneData); }
-		public static bool SetActiveScene(Scene scene)
-		{
-			SceneData d = s_Loaded.FirstOrDefault(s => new Scene(s) == scene);
-			if (d == null) return false;
-			Scene old = GetActiveScene();
-			s_Active = d;
-			activeSceneChanged?.Invoke(old, scene);
-			return true;
-		}
-		public static Scene GetSceneAt(int index) { _ = ActiveSceneData; return new Scene(s_Loaded[index]); }
-		public static Scene GetSceneByName(string name) { return new Scene(s_Loaded.FirstOrDefault(s => s.name == name)); }
-		public static Scene GetSceneByBuildIndex(int buildIndex) { return new Scene(s_Loaded.FirstOrDefault(s => s.buildIndex == buildIndex)); }
 
 		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
 		public static void LoadScene(string sceneName, LoadSceneMode mode) { Queue(IndexOf(sceneName), mode, null); }
 		public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
 		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { Queue(sceneBuildIndex, mode, null); }
-		public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(IndexOf(sceneName), LoadSceneMode.Single); }
-		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return LoadSceneAsync(IndexOf(sceneName), mode); }
 		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single); }
 		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
 		{
@@ -132,7 +104,7 @@ namespace UnityEngine.SceneManagement
 				foreach (GameObject go in EngineHost.AllGameObjects())
 					if (Object.IsAlive(go) && go.m_Scene != DontDestroyScene && ReferenceEquals(go.transform.m_Parent, null))
 						go.DestroyNow();
-				foreach (SceneData s in s_Loaded) { s.isLoaded = false; sceneUnloaded?.Invoke(new Scene(s)); }
+				foreach (SceneData s in s_Loaded) sceneUnloaded?.Invoke(new Scene(s));
 				s_Loaded.Clear();
 			}
 			var d = new SceneData { name = s_BuildList[p.index].name, buildIndex = p.index, handle = ++s_NextHandle };

@@ -1,4 +1,5 @@
-// Stand-in for Unity's Texture, Texture2D, RenderTexture and Sprite: sizes and pixels are kept, nothing is uploaded or drawn.
+// Stand-in for Unity's Texture, Texture2D, RenderTexture and Sprite: texture sizes and pixels are kept, a sprite is named after
+// its texture; nothing is uploaded or drawn.
 using System;
 
 namespace UnityEngine
@@ -48,11 +49,8 @@ namespace UnityEngine
 			if (x < 0 || y < 0 || x >= _width || y >= _height) return;
 			pixels[y * _width + x] = color;
 		}
-		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-		public void SetPixels(Color[] colors) { Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length)); }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
-		public void ReadPixels(Rect source, int destX, int destY) { }
 
 		// Takes the size from a PNG or JPEG header; the picture itself is not decoded.
 		public bool LoadImage(byte[] data)
@@ -106,38 +104,13 @@ namespace UnityEngine
 
 	public partial class Sprite : Object
 	{
-		Texture2D _texture;
-		Rect _rect;
-		Vector2 _pivot;
-		float _ppu = 100f;
-
 		Sprite() { }
 
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
 			Sprite s = new Sprite();
-			s._texture = texture;
-			s._rect = rect;
-			// Unity hands the pivot in as a fraction of the rect and keeps it in pixels.
-			s._pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
-			s._ppu = pixelsPerUnit;
 			if (texture != null) s.name = texture.name;
 			return s;
-		}
-
-		public Texture2D texture { get { return _texture; } }
-		public Rect rect { get { return _rect; } }
-		public Vector2 pivot { get { return _pivot; } }
-		public float pixelsPerUnit { get { return _ppu; } }
-		public Bounds bounds
-		{
-			get
-			{
-				Vector3 size = new Vector3(_rect.width / _ppu, _rect.height / _ppu, 0f);
-				Vector3 center = new Vector3((_rect.width * 0.5f - _pivot.x) / _ppu, (_rect.height * 0.5f - _pivot.y) / _ppu, 0f);
-				return new Bounds(center, size);
-			}
 		}
 	}
 }

@@ -3,26 +3,20 @@ namespace UnityEngine
 {
 	public class Time
 	{
-		internal static float s_Time, s_DeltaTime, s_UnscaledTime, s_UnscaledDeltaTime, s_LevelLoadTime, s_FixedTime;
+		internal static float s_Time, s_DeltaTime, s_UnscaledTime, s_UnscaledDeltaTime, s_LevelLoadTime;
 		internal static int s_FrameCount;
-		internal static bool s_InFixed;
 		static float s_TimeScale = 1f, s_FixedDeltaTime = 0.02f;
 
 		public static float time { get { return s_Time; } }
 		public static float deltaTime { get { return s_DeltaTime; } }
-		public static float smoothDeltaTime { get { return s_DeltaTime; } }
 		public static float unscaledTime { get { return s_UnscaledTime; } }
 		public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
-		public static float fixedTime { get { return s_FixedTime; } }
-		public static float fixedUnscaledDeltaTime { get { return s_FixedDeltaTime; } }
 		public static float fixedDeltaTime { get { return s_FixedDeltaTime; } set { s_FixedDeltaTime = value; } }
 		public static float maximumDeltaTime { get; set; } = 0.3333333f;
 		public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = value; } }
 		public static int frameCount { get { return s_FrameCount; } }
 		public static float timeSinceLevelLoad { get { return s_Time - s_LevelLoadTime; } }
 		public static float realtimeSinceStartup { get { return s_UnscaledTime; } }
-		public static bool inFixedTimeStep { get { return s_InFixed; } }
-		public static int captureFramerate { get; set; }
 
 		internal static void BeginFrame(float dt)
 		{
@@ -35,9 +29,8 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			s_Time = s_DeltaTime = s_UnscaledTime = s_UnscaledDeltaTime = s_LevelLoadTime = s_FixedTime = 0f;
+			s_Time = s_DeltaTime = s_UnscaledTime = s_UnscaledDeltaTime = s_LevelLoadTime = 0f;
 			s_FrameCount = 0;
-			s_InFixed = false;
 			s_TimeScale = 1f;
 			s_FixedDeltaTime = 0.02f;
 			maximumDeltaTime = 0.3333333f;

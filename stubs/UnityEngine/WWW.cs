@@ -16,7 +16,6 @@ namespace UnityEngine
 		bool multipart;
 
 		public void AddField(string fieldName, string value) { fields.Add((fieldName, Encoding.UTF8.GetBytes(value ?? string.Empty), null, "text/plain; charset=\"utf-8\"")); }
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
 		{
@@ -66,7 +65,6 @@ namespace UnityEngine
 
 		public string url { get; private set; }
 
-		public WWW(string url) : this(url, null, null) { }
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
 
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
@@ -103,7 +101,6 @@ namespace UnityEngine
 
 		public bool isDone { get { return task.IsCompleted; } }
 		public string error { get { return isDone ? _error : null; } }
-		public byte[] bytes { get { return isDone ? _bytes : new byte[0]; } }
 		public string text { get { return isDone ? Encoding.UTF8.GetString(_bytes) : string.Empty; } }
 		public override bool keepWaiting { get { return !isDone; } }
 		public void Dispose() { }

@@ -113,7 +113,7 @@ public class NpcTests : WorldTest
 		SpotOnSight eyes = guard.GetComponent<SpotOnSight>();
 		eyes.viewDistance = 3f;
 		eyes.sightBlockers = 1 << 8;
-		eyes.detectGap = 4f;
+		eyes.DetectGap = 4f;
 		Confu_Trg_DelayedAlert alert = guard.GetComponent<Confu_Trg_DelayedAlert>();
 
 		EngineHost.Step(10);

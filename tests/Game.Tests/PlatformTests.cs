@@ -297,7 +297,6 @@ public class PlatformTests : WorldTest
 		Assert.Equal("0_menu", SceneManager.GetActiveScene().name);
 		Assert.True(Jump.pfManager);
 		Assert.Equal(0, Jump.pfManager.currency);
-		Assert.Empty(Jump.pfManager.characters);
 		Assert.Equal("chapter3", Jump.pfManager.GetDataValueForKey("progress"));
 		Assert.Equal("None", Jump.pfManager.GetDataValueForKey("unknown"));
 		Assert.NotNull(LocalTitle.Find("player"));
@@ -316,7 +315,6 @@ public class PlatformTests : WorldTest
 		Assert.Equal(2, account.VirtualCurrency[PlayFabManager.CURRENCY]);
 		Assert.Empty(account.Inventory);
 		Assert.Equal("Lucius", Assert.Single(account.Characters).CharacterName);
-		Assert.Equal("Lucius", Assert.Single(Jump.pfManager.characters).CharacterName);
 		Assert.Equal(2, Jump.pfManager.currency);
 	}
 

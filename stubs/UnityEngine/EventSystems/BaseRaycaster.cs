@@ -10,7 +10,6 @@ namespace UnityEngine.EventSystems
 		public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
 		public abstract Camera eventCamera { get; }
 		public virtual int sortOrderPriority { get { return int.MinValue; } }
-		public virtual int renderOrderPriority { get { return int.MinValue; } }
 
 		protected override void OnEnable() { base.OnEnable(); if (!s_Raycasters.Contains(this)) s_Raycasters.Add(this); }
 		protected override void OnDisable() { s_Raycasters.Remove(this); base.OnDisable(); }

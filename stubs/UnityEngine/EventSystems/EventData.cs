@@ -19,7 +19,6 @@ namespace UnityEngine.EventSystems
 
 		public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
 
-		public BaseInputModule currentInputModule { get { return m_EventSystem != null ? m_EventSystem.currentInputModule : null; } }
 		public GameObject selectedObject
 		{
 			get { return m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null; }
@@ -38,9 +37,6 @@ namespace UnityEngine.EventSystems
 	public class PointerEventData : BaseEventData
 	{
 		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-		public enum FramePressState { Pressed, Released, PressedAndReleased, NotChanged }
-
-		public List<GameObject> hovered = new List<GameObject>();
 
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem)
 		{
@@ -50,10 +46,8 @@ namespace UnityEngine.EventSystems
 			useDragThreshold = true;
 		}
 
-		public GameObject pointerEnter { get; set; }
 		public GameObject lastPress { get; private set; }
 		public GameObject rawPointerPress { get; set; }
-		public GameObject pointerDrag { get; set; }
 		public RaycastResult pointerCurrentRaycast { get; set; }
 		public RaycastResult pointerPressRaycast { get; set; }
 		public bool eligibleForClick { get; set; }
@@ -61,11 +55,8 @@ namespace UnityEngine.EventSystems
 		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
 		public Vector2 pressPosition { get; set; }
-		public float clickTime { get; set; }
 		public int clickCount { get; set; }
-		public Vector2 scrollDelta { get; set; }
 		public bool useDragThreshold { get; set; }
-		public bool dragging { get; set; }
 		public InputButton button { get; set; }
 
 		GameObject m_PointerPress;
@@ -74,12 +65,6 @@ namespace UnityEngine.EventSystems
 			get { return m_PointerPress; }
 			set { if (m_PointerPress != value) { lastPress = m_PointerPress; m_PointerPress = value; } }
 		}
-
-		public Camera enterEventCamera { get { return pointerCurrentRaycast.module == null ? null : pointerCurrentRaycast.module.eventCamera; } }
-		public Camera pressEventCamera { get { return pointerPressRaycast.module == null ? null : pointerPressRaycast.module.eventCamera; } }
-
-		public bool IsPointerMoving() { return delta.sqrMagnitude > 0f; }
-		public bool IsScrolling() { return scrollDelta.sqrMagnitude > 0f; }
 	}
 
 	public struct RaycastResult
@@ -97,8 +82,6 @@ namespace UnityEngine.EventSystems
 		public Vector3 worldNormal;
 		public Vector2 screenPosition;
 
-		public bool isValid { get { return module != null && gameObject != null; } }
-		public void Clear() { this = default(RaycastResult); }
 		public override string ToString() { return "Name: " + gameObject + "\nmodule: " + module + "\ndistance: " + distance + "\ndepth: " + depth; }
 	}
 }

@@ -16,7 +16,6 @@ namespace UnityEngine.EventSystems
 
 		[SerializeField] GameObject m_FirstSelected;
 		[SerializeField] bool m_sendNavigationEvents = true;
-		[SerializeField] int m_DragThreshold = 10;
 		[NonSerialized] GameObject m_CurrentSelected;
 		[NonSerialized] BaseInputModule m_CurrentInputModule;
 		[NonSerialized] bool m_SelectionGuard;
@@ -25,10 +24,7 @@ namespace UnityEngine.EventSystems
 		public GameObject firstSelectedGameObject { get { return m_FirstSelected; } set { m_FirstSelected = value; } }
 		public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
 		public bool sendNavigationEvents { get { return m_sendNavigationEvents; } set { m_sendNavigationEvents = value; } }
-		public int pixelDragThreshold { get { return m_DragThreshold; } set { m_DragThreshold = value; } }
-		public BaseInputModule currentInputModule { get { return m_CurrentInputModule; } }
 		public bool alreadySelecting { get { return m_SelectionGuard; } }
-		public bool isFocused { get { return true; } }
 
 		BaseEventData baseEventDataCache { get { return m_DummyData ?? (m_DummyData = new BaseEventData(this)); } }
 
@@ -65,15 +61,6 @@ namespace UnityEngine.EventSystems
 				if (a.depth != b.depth) return b.depth.CompareTo(a.depth);
 				return a.index.CompareTo(b.index);
 			});
-		}
-
-		public bool IsPointerOverGameObject() { return IsPointerOverGameObject(-1); }
-		public bool IsPointerOverGameObject(int pointerId)
-		{
-			var data = new PointerEventData(this) { pointerId = pointerId, position = Input.mousePosition };
-			var hits = new List<RaycastResult>();
-			RaycastAll(data, hits);
-			return hits.Count > 0;
 		}
 
 		protected override void OnEnable() { base.OnEnable(); if (!s_Systems.Contains(this)) s_Systems.Add(this); }

@@ -14,7 +14,6 @@ namespace UnityEngine.EventSystems
 		public virtual void ActivateModule() { }
 		public virtual void DeactivateModule() { }
 		public virtual void UpdateModule() { }
-		public virtual bool IsModuleSupported() { return true; }
 
 		protected BaseEventData GetBaseEventData() { return new BaseEventData(eventSystem); }
 
@@ -27,15 +26,7 @@ namespace UnityEngine.EventSystems
 		}
 	}
 
-	public abstract class PointerInputModule : BaseInputModule
-	{
-		public const int kMouseLeftId = -1;
-		public const int kMouseRightId = -2;
-		public const int kMouseMiddleId = -3;
-		public const int kFakeTouchesId = -4;
-	}
-
-	public class StandaloneInputModule : PointerInputModule
+	public class StandaloneInputModule : BaseInputModule
 	{
 		[SerializeField] string m_HorizontalAxis = "Horizontal";
 		[SerializeField] string m_VerticalAxis = "Vertical";
@@ -43,7 +34,6 @@ namespace UnityEngine.EventSystems
 		[SerializeField] string m_CancelButton = "Cancel";
 		[SerializeField] float m_InputActionsPerSecond = 10;
 		[SerializeField] float m_RepeatDelay = 0.5f;
-		[SerializeField] bool m_ForceModuleActive;
 
 		float m_NextMoveTime;
 		int m_ConsecutiveMoveCount;
@@ -51,11 +41,7 @@ namespace UnityEngine.EventSystems
 
 		public string horizontalAxis { get { return m_HorizontalAxis; } set { m_HorizontalAxis = value; } }
 		public string verticalAxis { get { return m_VerticalAxis; } set { m_VerticalAxis = value; } }
-		public string submitButton { get { return m_SubmitButton; } set { m_SubmitButton = value; } }
-		public string cancelButton { get { return m_CancelButton; } set { m_CancelButton = value; } }
 		public float inputActionsPerSecond { get { return m_InputActionsPerSecond; } set { m_InputActionsPerSecond = value; } }
-		public float repeatDelay { get { return m_RepeatDelay; } set { m_RepeatDelay = value; } }
-		public bool forceModuleActive { get { return m_ForceModuleActive; } set { m_ForceModuleActive = value; } }
 
 		// The selection falls to the current one, else the event system's first selected object.
 		public override void ActivateModule()

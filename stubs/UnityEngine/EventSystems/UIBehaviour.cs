@@ -10,10 +10,5 @@ namespace UnityEngine.EventSystems
 		protected virtual void OnDestroy() { }
 
 		public virtual bool IsActive() { return isActiveAndEnabled; }
-		public bool IsDestroyed() { return this == null; }
-
-		protected virtual void OnRectTransformDimensionsChange() { }
-		protected virtual void OnTransformParentChanged() { }
-		protected virtual void OnCanvasGroupChanged() { }
 	}
 }

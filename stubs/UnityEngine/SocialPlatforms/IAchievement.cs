@@ -1,10 +1,5 @@
-// Stand-in for Unity's UnityEngine.SocialPlatforms.IAchievement: an achievement's id and progress.
+// Stand-in for Unity's UnityEngine.SocialPlatforms.IAchievement: the type of the achievements handed back when they are loaded.
 namespace UnityEngine.SocialPlatforms
 {
-	public interface IAchievement
-	{
-		string id { get; set; }
-		double percentCompleted { get; set; }
-		bool completed { get; }
-	}
+	public interface IAchievement { }
 }

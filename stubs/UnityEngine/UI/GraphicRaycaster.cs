@@ -8,11 +8,6 @@ namespace UnityEngine.UI
 	[RequireComponent(typeof(Canvas))]
 	public class GraphicRaycaster : BaseRaycaster
 	{
-		public enum BlockingObjects { None = 0, TwoD = 1, ThreeD = 2, All = 3 }
-
-		public bool ignoreReversedGraphics = true;
-		public BlockingObjects blockingObjects = BlockingObjects.None;
-
 		Canvas canvas { get { return GetComponent<Canvas>(); } }
 
 		public override int sortOrderPriority { get { Canvas c = canvas; return c != null && c.renderMode == RenderMode.ScreenSpaceOverlay ? c.sortingOrder : base.sortOrderPriority; } }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI.Selectable with Navigation, ColorBlock and SpriteState: selection, interactability
+// Stand-in for Unity's UnityEngine.UI.Selectable with Navigation and ColorBlock: selection, interactability
 // and navigation to neighbours (explicit targets, or the nearest one in the direction by transform position).
 using System;
 using System.Collections.Generic;
@@ -65,29 +65,9 @@ namespace UnityEngine.UI
 		}
 	}
 
-	[Serializable]
-	public struct SpriteState
-	{
-		public Sprite highlightedSprite { get; set; }
-		public Sprite pressedSprite { get; set; }
-		public Sprite selectedSprite { get; set; }
-		public Sprite disabledSprite { get; set; }
-	}
-
-	[Serializable]
-	public class AnimationTriggers
-	{
-		public string normalTrigger = "Normal";
-		public string highlightedTrigger = "Highlighted";
-		public string pressedTrigger = "Pressed";
-		public string selectedTrigger = "Selected";
-		public string disabledTrigger = "Disabled";
-	}
-
 	public class Selectable : UIBehaviour, IMoveHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
 	{
 		public enum Transition { None, ColorTint, SpriteSwap, Animation }
-		protected enum SelectionState { Normal, Highlighted, Pressed, Selected, Disabled }
 
 		static readonly List<Selectable> s_Selectables = new List<Selectable>();
 
@@ -97,22 +77,13 @@ namespace UnityEngine.UI
 		[SerializeField] Navigation m_Navigation = Navigation.defaultNavigation;
 		[SerializeField] Transition m_Transition = Transition.ColorTint;
 		[SerializeField] ColorBlock m_Colors = ColorBlock.defaultColorBlock;
-		[SerializeField] SpriteState m_SpriteState;
-		[SerializeField] AnimationTriggers m_AnimationTriggers = new AnimationTriggers();
 		[SerializeField] bool m_Interactable = true;
 		[SerializeField] Graphic m_TargetGraphic;
-
-		[NonSerialized] bool isPointerInside;
-		[NonSerialized] bool isPointerDown;
-		[NonSerialized] bool hasSelection;
 
 		public Navigation navigation { get { return m_Navigation; } set { m_Navigation = value; } }
 		public Transition transition { get { return m_Transition; } set { m_Transition = value; } }
 		public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; } }
-		public SpriteState spriteState { get { return m_SpriteState; } set { m_SpriteState = value; } }
-		public AnimationTriggers animationTriggers { get { return m_AnimationTriggers; } set { m_AnimationTriggers = value; } }
 		public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
-		public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
 
 		// Turning interaction off drops the selection from this object, as Unity does.
 		public bool interactable
@@ -143,25 +114,8 @@ namespace UnityEngine.UI
 			return true;
 		}
 
-		protected SelectionState currentSelectionState
-		{
-			get
-			{
-				if (!IsInteractable()) return SelectionState.Disabled;
-				if (isPointerDown) return SelectionState.Pressed;
-				if (hasSelection) return SelectionState.Selected;
-				if (isPointerInside) return SelectionState.Highlighted;
-				return SelectionState.Normal;
-			}
-		}
-
 		protected override void OnEnable() { base.OnEnable(); if (!s_Selectables.Contains(this)) s_Selectables.Add(this); }
-		protected override void OnDisable()
-		{
-			s_Selectables.Remove(this);
-			isPointerInside = isPointerDown = hasSelection = false;
-			base.OnDisable();
-		}
+		protected override void OnDisable() { s_Selectables.Remove(this); base.OnDisable(); }
 
 		// The nearest enabled, interactable, navigable selectable whose position lies ahead in dir.
 		public Selectable FindSelectable(Vector3 dir)
@@ -209,27 +163,18 @@ namespace UnityEngine.UI
 			}
 		}
 
-		protected bool IsHighlighted() { return IsActive() && IsInteractable() && isPointerInside && !isPointerDown && !hasSelection; }
-		protected bool IsPressed() { return IsActive() && IsInteractable() && isPointerDown; }
-
 		public virtual void OnPointerDown(PointerEventData eventData)
 		{
 			if (eventData.button != PointerEventData.InputButton.Left) return;
 			if (IsInteractable() && navigation.mode != Navigation.Mode.None && EventSystem.current != null)
 				EventSystem.current.SetSelectedGameObject(gameObject, eventData);
-			isPointerDown = true;
 		}
 
-		public virtual void OnPointerUp(PointerEventData eventData)
-		{
-			if (eventData.button != PointerEventData.InputButton.Left) return;
-			isPointerDown = false;
-		}
-
-		public virtual void OnPointerEnter(PointerEventData eventData) { isPointerInside = true; }
-		public virtual void OnPointerExit(PointerEventData eventData) { isPointerInside = false; }
-		public virtual void OnSelect(BaseEventData eventData) { hasSelection = true; }
-		public virtual void OnDeselect(BaseEventData eventData) { hasSelection = false; }
+		public virtual void OnPointerUp(PointerEventData eventData) { }
+		public virtual void OnPointerEnter(PointerEventData eventData) { }
+		public virtual void OnPointerExit(PointerEventData eventData) { }
+		public virtual void OnSelect(BaseEventData eventData) { }
+		public virtual void OnDeselect(BaseEventData eventData) { }
 
 		public virtual void Select()
 		{

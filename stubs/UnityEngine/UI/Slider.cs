@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI.Slider and Scrollbar: the value is kept within its range and onValueChanged is raised
+// Stand-in for Unity's UnityEngine.UI.Slider: the value is kept within its range and onValueChanged is raised
 // when it changes; moving along the slider's axis steps the value.
 using System;
 using UnityEngine.Events;
@@ -7,15 +7,13 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.UI
 {
 	[RequireComponent(typeof(RectTransform))]
-	public class Slider : Selectable, IDragHandler, IInitializePotentialDragHandler
+	public class Slider : Selectable, IDragHandler
 	{
 		public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
 
 		[Serializable]
 		public class SliderEvent : UnityEvent<float> { }
 
-		[SerializeField] RectTransform m_FillRect;
-		[SerializeField] RectTransform m_HandleRect;
 		[SerializeField] Direction m_Direction = Direction.LeftToRight;
 		[SerializeField] float m_MinValue = 0f;
 		[SerializeField] float m_MaxValue = 1f;
@@ -23,8 +21,6 @@ namespace UnityEngine.UI
 		[SerializeField] protected float m_Value;
 		[SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
-		public RectTransform fillRect { get { return m_FillRect; } set { m_FillRect = value; } }
-		public RectTransform handleRect { get { return m_HandleRect; } set { m_HandleRect = value; } }
 		public Direction direction { get { return m_Direction; } set { m_Direction = value; } }
 		public float minValue { get { return m_MinValue; } set { if (m_MinValue != value) { m_MinValue = value; Set(m_Value); } } }
 		public float maxValue { get { return m_MaxValue; } set { if (m_MaxValue != value) { m_MaxValue = value; Set(m_Value); } } }
@@ -32,13 +28,6 @@ namespace UnityEngine.UI
 		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
 		public virtual float value { get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; } set { Set(value); } }
-		public float normalizedValue
-		{
-			get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); }
-			set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
-		}
-
-		public virtual void SetValueWithoutNotify(float input) { Set(input, false); }
 
 		float ClampValue(float input)
 		{
@@ -75,47 +64,6 @@ namespace UnityEngine.UI
 		public override Selectable FindSelectableOnUp() { return navigation.mode == Navigation.Mode.Automatic && !horizontal ? null : base.FindSelectableOnUp(); }
 		public override Selectable FindSelectableOnDown() { return navigation.mode == Navigation.Mode.Automatic && !horizontal ? null : base.FindSelectableOnDown(); }
 
-		public virtual void OnDrag(PointerEventData eventData) { }
-		public virtual void OnInitializePotentialDrag(PointerEventData eventData) { eventData.useDragThreshold = false; }
-	}
-
-	[RequireComponent(typeof(RectTransform))]
-	public class Scrollbar : Selectable, IDragHandler, IBeginDragHandler
-	{
-		public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
-
-		[Serializable]
-		public class ScrollEvent : UnityEvent<float> { }
-
-		[SerializeField] RectTransform m_HandleRect;
-		[SerializeField] Direction m_Direction = Direction.LeftToRight;
-		[SerializeField] float m_Value;
-		[SerializeField] float m_Size = 0.2f;
-		[SerializeField] int m_NumberOfSteps;
-		[SerializeField] ScrollEvent m_OnValueChanged = new ScrollEvent();
-
-		public RectTransform handleRect { get { return m_HandleRect; } set { m_HandleRect = value; } }
-		public Direction direction { get { return m_Direction; } set { m_Direction = value; } }
-		public float size { get { return m_Size; } set { m_Size = Mathf.Clamp01(value); } }
-		public int numberOfSteps { get { return m_NumberOfSteps; } set { m_NumberOfSteps = value; Set(m_Value); } }
-		public ScrollEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-
-		public float value
-		{
-			get { return m_NumberOfSteps > 1 ? Mathf.Round(m_Value * (m_NumberOfSteps - 1)) / (m_NumberOfSteps - 1) : m_Value; }
-			set { Set(value); }
-		}
-		public virtual void SetValueWithoutNotify(float input) { Set(input, false); }
-
-		void Set(float input, bool sendCallback = true)
-		{
-			float v = Mathf.Clamp01(input);
-			if (m_Value == v) return;
-			m_Value = v;
-			if (sendCallback) m_OnValueChanged.Invoke(value);
-		}
-
-		public virtual void OnBeginDrag(PointerEventData eventData) { }
 		public virtual void OnDrag(PointerEventData eventData) { }
 	}
 }

@@ -11,12 +11,9 @@ namespace UnityEngine.UI
 	[RequireComponent(typeof(RectTransform))]
 	public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
 	{
-		public enum ToggleTransition { None, Fade }
-
 		[Serializable]
 		public class ToggleEvent : UnityEvent<bool> { }
 
-		public ToggleTransition toggleTransition = ToggleTransition.Fade;
 		public Graphic graphic;
 		public ToggleEvent onValueChanged = new ToggleEvent();
 
@@ -110,18 +107,6 @@ namespace UnityEngine.UI
 		public bool AnyTogglesOn() { return m_Toggles.Exists(t => t != null && t.isOn); }
 		public IEnumerable<Toggle> ActiveToggles() { return m_Toggles.Where(t => t != null && t.isOn); }
 		public Toggle GetFirstActiveToggle() { return ActiveToggles().FirstOrDefault(); }
-
-		public void SetAllTogglesOff(bool sendCallback = true)
-		{
-			bool oldAllow = m_AllowSwitchOff;
-			m_AllowSwitchOff = true;
-			foreach (Toggle t in m_Toggles.ToArray())
-			{
-				if (sendCallback) t.isOn = false;
-				else t.SetIsOnWithoutNotify(false);
-			}
-			m_AllowSwitchOff = oldAllow;
-		}
 
 		// One toggle on, unless switching all off is allowed: the first on is kept.
 		public void EnsureValidState()
