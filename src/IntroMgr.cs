@@ -86,7 +86,7 @@ public class IntroMgr : MonoBehaviour {
 		if (startupSettingMgr.hasSetAnalytics) {
 			analyticsPanel.SetActive(false);
 			// A child Toggle must exist, or this line fails.
-			analyticsPanel.GetComponentInChildren<Toggle>().isOn = true; // turn it on by default so we don't ask the question again.
+			analyticsPanel.GetComponentInChildren<Toggle>(true).isOn = true; // turn it on by default so we don't ask the question again.
 		} else {
 			analyticsPanel.SetActive(true);
 		}

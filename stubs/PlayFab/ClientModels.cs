@@ -6,7 +6,6 @@ namespace PlayFab.ClientModels
 	public class ItemInstance
 	{
 		public string ItemId;
-		public string ItemInstanceId;
 		public string CatalogVersion;
 	}
 
@@ -14,7 +13,6 @@ namespace PlayFab.ClientModels
 	{
 		public string CharacterId;
 		public string CharacterName;
-		public string CharacterType;
 	}
 
 	public class UserDataRecord
@@ -31,7 +29,6 @@ namespace PlayFab.ClientModels
 	public class LoginResult
 	{
 		public string PlayFabId;
-		public bool NewlyCreated;
 	}
 
 	public class GetUserDataRequest { }
@@ -57,17 +54,11 @@ namespace PlayFab.ClientModels
 		public string VirtualCurrency;
 	}
 
-	public class PurchaseItemResult
-	{
-		public List<ItemInstance> Items;
-	}
+	public class PurchaseItemResult { }
 
 	public class ListUsersCharactersRequest { }
 
-	public class ListUsersCharactersResult
-	{
-		public List<CharacterResult> Characters;
-	}
+	public class ListUsersCharactersResult { }
 
 	public class GrantCharacterToUserRequest
 	{
@@ -79,6 +70,5 @@ namespace PlayFab.ClientModels
 	public class GrantCharacterToUserResult
 	{
 		public string CharacterId;
-		public string CharacterType;
 	}
 }

@@ -14,7 +14,7 @@ namespace PlayFab
 			bool created = LocalTitle.Find(request.CustomId) == null;
 			if (created && request.CreateAccount != true) { Fail(errorCallback, "User not found"); return; }
 			LocalTitle.session = LocalTitle.FindOrCreate(request.CustomId);
-			resultCallback(new LoginResult { PlayFabId = LocalTitle.session.PlayFabId, NewlyCreated = created });
+			resultCallback(new LoginResult { PlayFabId = LocalTitle.session.PlayFabId });
 		}
 
 		public static void GetUserData(GetUserDataRequest request, Action<GetUserDataResult> resultCallback, Action<PlayFabError> errorCallback)
@@ -54,15 +54,15 @@ namespace PlayFab
 			LocalTitle.session.VirtualCurrency.TryGetValue(currency, out balance);
 			if (balance < price) { Fail(errorCallback, "Insufficient funds"); return; }
 			LocalTitle.session.VirtualCurrency[currency] = balance - price;
-			ItemInstance item = new ItemInstance { ItemId = request.ItemId, ItemInstanceId = LocalTitle.NewId(), CatalogVersion = request.CatalogVersion };
+			ItemInstance item = new ItemInstance { ItemId = request.ItemId, CatalogVersion = request.CatalogVersion };
 			LocalTitle.session.Inventory.Add(item);
-			resultCallback(new PurchaseItemResult { Items = new List<ItemInstance> { item } });
+			resultCallback(new PurchaseItemResult());
 		}
 
 		public static void GetAllUsersCharacters(ListUsersCharactersRequest request, Action<ListUsersCharactersResult> resultCallback, Action<PlayFabError> errorCallback)
 		{
 			if (!LoggedIn(errorCallback)) { return; }
-			resultCallback(new ListUsersCharactersResult { Characters = new List<CharacterResult>(LocalTitle.session.Characters) });
+			resultCallback(new ListUsersCharactersResult());
 		}
 
 		/// <summary>Spends an owned character token (the item) on a new character of that type.</summary>
@@ -72,9 +72,9 @@ namespace PlayFab
 			ItemInstance token = LocalTitle.session.Inventory.Find(i => i.ItemId == request.ItemId && i.CatalogVersion == request.CatalogVersion);
 			if (token == null) { Fail(errorCallback, "Item " + request.ItemId + " not owned"); return; }
 			LocalTitle.session.Inventory.Remove(token);
-			CharacterResult character = new CharacterResult { CharacterId = LocalTitle.NewId(), CharacterName = request.CharacterName, CharacterType = request.ItemId };
+			CharacterResult character = new CharacterResult { CharacterId = LocalTitle.NewId(), CharacterName = request.CharacterName };
 			LocalTitle.session.Characters.Add(character);
-			resultCallback(new GrantCharacterToUserResult { CharacterId = character.CharacterId, CharacterType = character.CharacterType });
+			resultCallback(new GrantCharacterToUserResult { CharacterId = character.CharacterId });
 		}
 
 		static bool LoggedIn(Action<PlayFabError> errorCallback)

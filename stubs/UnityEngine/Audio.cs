@@ -5,7 +5,7 @@ namespace UnityEngine
 {
 	public partial class AudioClip : Object
 	{
-		int _samples, _channels, _frequency;
+		int _samples, _frequency;
 
 		AudioClip() { }
 
@@ -13,7 +13,7 @@ namespace UnityEngine
 		{
 			AudioClip c = new AudioClip();
 			c.name = name;
-			c._samples = lengthSamples; c._channels = channels; c._frequency = frequency;
+			c._samples = lengthSamples; c._frequency = frequency;
 			return c;
 		}
 

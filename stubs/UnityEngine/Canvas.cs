@@ -9,7 +9,6 @@ namespace UnityEngine
 		public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
 		public Camera worldCamera;
 		public int sortingOrder;
-		public int sortingLayerID;
 	}
 
 	public partial class CanvasGroup : Behaviour

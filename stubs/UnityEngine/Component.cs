@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.Component and Behaviour: the part of a GameObject, and its enabled flag.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {

@@ -17,7 +17,6 @@ namespace UnityEngine
 		{
 			Write(exception.GetType().FullName + ": " + exception.Message, LogType.Exception, exception.StackTrace ?? "");
 		}
-		public static void Break() { }
 
 		static void Write(object message, LogType type, string stackTrace = "")
 		{

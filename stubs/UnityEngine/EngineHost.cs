@@ -169,7 +169,6 @@ namespace UnityEngine
 
 		internal static void QueueDestroy(Object obj, float t)
 		{
-			obj.m_DestroyQueued = true;
 			s_Destroys.Add(new DestroyEntry { obj = obj, time = Time.time + t });
 		}
 

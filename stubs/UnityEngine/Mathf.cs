@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Mathf: float math with Unity's semantics (banker's rounding, Sign(0) == 1, clamped lerps).
+// Stand-in for Unity's UnityEngine.Mathf: float math with Unity's semantics (banker's rounding, clamped lerps).
 using System;
 using System.Globalization;
 
@@ -31,7 +31,6 @@ namespace UnityEngine
 		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f); }
-		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 
 		public static float Clamp(float value, float min, float max)
 		{

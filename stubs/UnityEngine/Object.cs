@@ -15,7 +15,6 @@ namespace UnityEngine
 		[NonSerialized] internal int m_InstanceID;
 		[NonSerialized] internal string m_Name = "";
 		[NonSerialized] internal bool m_Destroyed;
-		[NonSerialized] internal bool m_DestroyQueued;
 		[NonSerialized] public HideFlags hideFlags;
 
 		public Object() { m_InstanceID = nextInstanceId++; EngineHost.RegisterObject(this); }

@@ -1,5 +1,4 @@
 // Stand-in for Unity's UnityEngine.Physics2D queries: answered from the shapes of the enabled colliders on active objects.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,12 +1,10 @@
-// Stand-in for Unity's UnityEngine.Quaternion: exact math, Unity's Euler order (Z, then X, then Y) and tolerances.
+// Stand-in for Unity's UnityEngine.Quaternion: exact math and Unity's Euler order (Z, then X, then Y).
 using System;
 
 namespace UnityEngine
 {
 	public partial struct Quaternion : IEquatable<Quaternion>
 	{
-		public const float kEpsilon = 1E-06f;
-
 		public float x;
 		public float y;
 		public float z;
@@ -76,65 +74,6 @@ namespace UnityEngine
 			return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(h));
 		}
 
-		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
-
-		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
-		{
-			Vector3 f = forward.normalized;
-			if (f.sqrMagnitude == 0f)
-				return identity;
-			Vector3 r = Vector3.Cross(upwards, f).normalized;
-			if (r.sqrMagnitude == 0f)
-				return FromToRotation(Vector3.forward, f);
-			Vector3 u = Vector3.Cross(f, r);
-			return FromMatrix(r.x, u.x, f.x, r.y, u.y, f.y, r.z, u.z, f.z);
-		}
-
-		// Rotation matrix (rows) to quaternion.
-		static Quaternion FromMatrix(float m00, float m01, float m02, float m10, float m11, float m12, float m20, float m21, float m22)
-		{
-			double trace = m00 + m11 + m22;
-			double qx, qy, qz, qw;
-			if (trace > 0)
-			{
-				double s = Math.Sqrt(trace + 1.0) * 2;
-				qw = 0.25 * s; qx = (m21 - m12) / s; qy = (m02 - m20) / s; qz = (m10 - m01) / s;
-			}
-			else if (m00 > m11 && m00 > m22)
-			{
-				double s = Math.Sqrt(1.0 + m00 - m11 - m22) * 2;
-				qw = (m21 - m12) / s; qx = 0.25 * s; qy = (m01 + m10) / s; qz = (m02 + m20) / s;
-			}
-			else if (m11 > m22)
-			{
-				double s = Math.Sqrt(1.0 + m11 - m00 - m22) * 2;
-				qw = (m02 - m20) / s; qx = (m01 + m10) / s; qy = 0.25 * s; qz = (m12 + m21) / s;
-			}
-			else
-			{
-				double s = Math.Sqrt(1.0 + m22 - m00 - m11) * 2;
-				qw = (m10 - m01) / s; qx = (m02 + m20) / s; qy = (m12 + m21) / s; qz = 0.25 * s;
-			}
-			return Normalize(new Quaternion((float)qx, (float)qy, (float)qz, (float)qw));
-		}
-
-		public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
-		{
-			Vector3 a = fromDirection.normalized, b = toDirection.normalized;
-			float d = Vector3.Dot(a, b);
-			if (d >= 1f - kEpsilon)
-				return identity;
-			if (d <= -1f + kEpsilon)
-			{
-				Vector3 axis = Vector3.Cross(Vector3.right, a);
-				if (axis.sqrMagnitude < 1E-06f)
-					axis = Vector3.Cross(Vector3.up, a);
-				return AngleAxis(180f, axis);
-			}
-			Vector3 c = Vector3.Cross(a, b);
-			return Normalize(new Quaternion(c.x, c.y, c.z, 1f + d));
-		}
-
 		public static Quaternion Inverse(Quaternion rotation)
 		{
 			float n = Dot(rotation, rotation);
@@ -144,14 +83,6 @@ namespace UnityEngine
 		}
 
 		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
-
-		public static Quaternion Normalize(Quaternion q)
-		{
-			float mag = (float)Math.Sqrt(Dot(q, q));
-			if (mag < Mathf.Epsilon)
-				return identity;
-			return new Quaternion(q.x / mag, q.y / mag, q.z / mag, q.w / mag);
-		}
 
 		public static Quaternion operator *(Quaternion lhs, Quaternion rhs)
 		{

@@ -21,9 +21,7 @@ namespace UnityEngine
 
 	public partial class Material : Object
 	{
-		public Shader shader;
-
-		public Material(Shader shader) { this.shader = shader; name = string.Empty; }
+		public Material(Shader shader) { name = string.Empty; }
 
 		public void SetFloat(string name, float value) { }
 		public void SetInt(string name, int value) { }

@@ -50,7 +50,6 @@ namespace UnityEngine
 			pixels[y * _width + x] = color;
 		}
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
 
 		// Takes the size from a PNG or JPEG header; the picture itself is not decoded.
 		public bool LoadImage(byte[] data)
@@ -93,9 +92,8 @@ namespace UnityEngine
 	public partial class RenderTexture : Texture
 	{
 		bool created;
-		public int depth;
 
-		public RenderTexture(int width, int height, int depth) { _width = width; _height = height; this.depth = depth; }
+		public RenderTexture(int width, int height, int depth) { _width = width; _height = height; }
 
 		public bool Create() { created = true; return true; }
 		public bool IsCreated() { return created; }

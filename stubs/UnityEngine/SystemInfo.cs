@@ -8,16 +8,14 @@ namespace UnityEngine
 	public static partial class SystemInfo
 	{
 		// Settable, so that a run can stand for another device.
-		public static string deviceModel, deviceName, deviceUniqueIdentifier, operatingSystem;
+		public static string deviceModel, deviceUniqueIdentifier;
 
 		static SystemInfo() { Reset(); EngineHost.Resetting += Reset; }
 
 		static void Reset()
 		{
 			deviceModel = "Standalone PC";
-			deviceName = Environment.MachineName;
 			deviceUniqueIdentifier = Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName))).ToLowerInvariant();
-			operatingSystem = Environment.OSVersion.ToString();
 		}
 	}
 }

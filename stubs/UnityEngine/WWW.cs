@@ -63,13 +63,10 @@ namespace UnityEngine
 		byte[] _bytes = new byte[0];
 		string _error;
 
-		public string url { get; private set; }
-
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
 
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
-			this.url = url;
 			HttpRequestMessage req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
 			if (postData != null)
 			{

@@ -22,7 +22,6 @@ public static class UniversalAnalytics
 	/// <summary>Every hit logged since Initialize, in order (a test reads or clears it).</summary>
 	public static readonly List<Hit> Hits = new List<Hit>();
 
-	public static string trackingId;
 	public static string appName;
 	public static string appVersion;
 	public static bool gatherSystemInformation;
@@ -44,7 +43,6 @@ public static class UniversalAnalytics
 
 	public static void Initialize(string trackingId, string appName, string appVersion)
 	{
-		UniversalAnalytics.trackingId = trackingId;
 		UniversalAnalytics.appName = appName;
 		UniversalAnalytics.appVersion = appVersion;
 		initialized = true;

@@ -1,6 +1,4 @@
 // Stand-in for Unity's UnityEngine.EventSystems event data: BaseEventData, PointerEventData, AxisEventData, RaycastResult.
-using System.Collections.Generic;
-
 namespace UnityEngine.EventSystems
 {
 	public enum MoveDirection { Left, Up, Right, Down, None }
@@ -9,7 +7,6 @@ namespace UnityEngine.EventSystems
 	{
 		protected bool m_Used;
 		public virtual bool used { get { return m_Used; } }
-		public virtual void Reset() { m_Used = false; }
 		public virtual void Use() { m_Used = true; }
 	}
 
@@ -42,11 +39,8 @@ namespace UnityEngine.EventSystems
 		{
 			eligibleForClick = false;
 			pointerId = -1;
-			clickCount = 0;
-			useDragThreshold = true;
 		}
 
-		public GameObject lastPress { get; private set; }
 		public GameObject rawPointerPress { get; set; }
 		public RaycastResult pointerCurrentRaycast { get; set; }
 		public RaycastResult pointerPressRaycast { get; set; }
@@ -55,16 +49,8 @@ namespace UnityEngine.EventSystems
 		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
 		public Vector2 pressPosition { get; set; }
-		public int clickCount { get; set; }
-		public bool useDragThreshold { get; set; }
 		public InputButton button { get; set; }
-
-		GameObject m_PointerPress;
-		public GameObject pointerPress
-		{
-			get { return m_PointerPress; }
-			set { if (m_PointerPress != value) { lastPress = m_PointerPress; m_PointerPress = value; } }
-		}
+		public GameObject pointerPress { get; set; }
 	}
 
 	public struct RaycastResult
@@ -76,10 +62,7 @@ namespace UnityEngine.EventSystems
 		public float distance;
 		public float index;
 		public int depth;
-		public int sortingLayer;
 		public int sortingOrder;
-		public Vector3 worldPosition;
-		public Vector3 worldNormal;
 		public Vector2 screenPosition;
 
 		public override string ToString() { return "Name: " + gameObject + "\nmodule: " + module + "\ndistance: " + distance + "\ndepth: " + depth; }

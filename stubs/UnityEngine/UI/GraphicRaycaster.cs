@@ -37,8 +37,7 @@ namespace UnityEngine.UI
 				resultAppendList.Add(new RaycastResult
 				{
 					gameObject = g.gameObject, module = this, depth = i, index = resultAppendList.Count,
-					sortingLayer = c.sortingLayerID, sortingOrder = c.sortingOrder,
-					screenPosition = eventData.position, worldPosition = g.transform.position, worldNormal = -g.transform.forward
+					sortingOrder = c.sortingOrder, screenPosition = eventData.position
 				});
 			}
 		}
