@@ -32,7 +32,7 @@ public class MenuOptionsInputTests : WorldTest
 	}
 
 	/// <summary>The menu scene's menu object: its InputManager, the menu with its pages, prefabs and prompt, and an EventSystem.</summary>
-	static MenuMgr Menu(bool openOnStartup)
+	internal static MenuMgr Menu(bool openOnStartup)
 	{
 		NpcScene.Localization();
 		new GameObject("EventSystem").AddComponent<EventSystem>();
