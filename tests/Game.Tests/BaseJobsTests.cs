@@ -10,6 +10,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static ScenePieces;
 
 /// <summary>
 /// Issue 2: the jobs that the first build's files do on their own: trigger relays, the local
@@ -18,14 +19,6 @@ using Xunit;
 [Collection("World")]
 public class BaseJobsTests : WorldTest
 {
-	static GameObject UI(string name, GameObject parent, params Type[] components)
-	{
-		var go = new GameObject(name, typeof(RectTransform));
-		if (parent) go.transform.SetParent(parent.transform, false);
-		foreach (Type t in components) go.AddComponent(t);
-		return go;
-	}
-
 	static void Press(KeyCode key)
 	{
 		EngineHost.SetKey(key, true);

@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static ScenePieces;
 
 /// <summary>
 /// The front end: the credits and gallery scenes, the touch controls of a level, the Android layout
@@ -741,14 +742,6 @@ public class FrontEndTests : WorldTest
 	static void SetDebugUnlocked(bool on)
 	{
 		typeof(DebugMgr).GetField("_debugAllowed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, on);
-	}
-
-	static void Press(KeyCode key)
-	{
-		EngineHost.SetKey(key, true);
-		EngineHost.Frame();
-		EngineHost.SetKey(key, false);
-		EngineHost.Frame();
 	}
 
 	static void Type(string text)

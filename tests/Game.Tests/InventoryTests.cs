@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static ScenePieces;
 
 /// <summary>
 /// Issue 8: picking items up, browsing and holstering them, combining, using them in the world,
@@ -19,25 +20,12 @@ public class InventoryTests : WorldTest
 	EventSystem events;
 	TargetingMgr targeting;
 
-	static GameObject UI(string name, GameObject parent, params Type[] components)
-	{
-		var go = new GameObject(name, typeof(RectTransform));
-		if (parent) go.transform.SetParent(parent.transform, false);
-		foreach (Type t in components) go.AddComponent(t);
-		return go;
-	}
-
-	static CustomButton Button(string name, KeyCode key)
-	{
-		return new CustomButton { name = name, bcode = new[] { key, KeyCode.None } };
-	}
-
 	void BuildLevel()
 	{
 		EngineHost.Build(() =>
 		{
 			Make("Input", Vector3.zero, typeof(InputManager)).GetComponent<InputManager>().buttonList.AddRange(new[] {
-				Button("Use", KeyCode.E), Button("Toggle Inventory", KeyCode.I), Button("Use Flashlight", KeyCode.F) });
+				Bind("Use", KeyCode.E), Bind("Toggle Inventory", KeyCode.I), Bind("Use Flashlight", KeyCode.F) });
 			Make("Menus", Vector3.zero, typeof(MenuStacking));
 			Make("Dialog", Vector3.zero, typeof(DialogMgr));
 			targeting = Make("Targeting", Vector3.zero, typeof(TargetingMgr)).GetComponent<TargetingMgr>();
@@ -45,12 +33,7 @@ public class InventoryTests : WorldTest
 			Make("Main Camera", new Vector3(0f, 0f, -10f), typeof(Camera)).tag = "MainCamera";
 
 			// the player carries the inventory, whose menu lives on the canvas
-			player = Make("Player", Vector3.zero, typeof(Rigidbody2D));
-			GameObject cloud = new GameObject("chr_cloudface");
-			cloud.transform.SetParent(player.transform);
-			cloud.SetActive(false);
-			player.AddComponent<Telekinesis>();
-			player.AddComponent<Movement>();
+			player = TargetingTests.MakePlayer(Vector3.zero);
 			inv = player.AddComponent<Inventory>();
 
 			GameObject canvas = UI("Canvas", null, typeof(Canvas), typeof(GraphicRaycaster));
@@ -88,14 +71,6 @@ public class InventoryTests : WorldTest
 		});
 		// past the first tenth of a second, which counts as a dialog just skipped
 		EngineHost.Step(10);
-	}
-
-	static void Press(KeyCode key)
-	{
-		EngineHost.SetKey(key, true);
-		EngineHost.Frame();
-		EngineHost.SetKey(key, false);
-		EngineHost.Frame();
 	}
 
 	GameObject WorldItem(string name, Vector3 position, string item)

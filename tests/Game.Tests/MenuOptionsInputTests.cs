@@ -5,6 +5,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static ScenePieces;
 
 [Collection("World")]
 public class MenuOptionsInputTests : WorldTest
@@ -140,14 +141,6 @@ public class MenuOptionsInputTests : WorldTest
 	static void Click(GameObject go)
 	{
 		ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-	}
-
-	static void Press(KeyCode key)
-	{
-		EngineHost.SetKey(key, true);
-		EngineHost.Step(1);
-		EngineHost.SetKey(key, false);
-		EngineHost.Step(1);
 	}
 
 	[Fact]

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static ScenePieces;
 
 /// <summary>
 /// Issue 3: on-screen messages, the menu stack, the game over, the health bar and the HUD icons,
@@ -10,14 +11,6 @@ using Xunit;
 [Collection("World")]
 public class MenusTests : WorldTest
 {
-	static GameObject UI(string name, GameObject parent, params Type[] components)
-	{
-		var go = new GameObject(name, typeof(RectTransform));
-		if (parent) go.transform.SetParent(parent.transform, false);
-		foreach (Type t in components) go.AddComponent(t);
-		return go;
-	}
-
 	[Fact]
 	public void TriggersShowASystemLineAndATimedFullscreenText()
 	{

@@ -7,6 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static ScenePieces;
 
 /// <summary>
 /// Issue 14: the jobs that no other issue's tests reach: the intro, hazards, the set-pieces that
@@ -37,19 +38,6 @@ public class MiscJobsTests : WorldTest
 	void NoErrors()
 	{
 		Assert.True(errors.Count == 0, string.Join("\n", errors));
-	}
-
-	static GameObject UI(string name, GameObject parent, params Type[] components)
-	{
-		var go = new GameObject(name, typeof(RectTransform));
-		if (parent) go.transform.SetParent(parent.transform, false);
-		foreach (Type t in components) go.AddComponent(t);
-		return go;
-	}
-
-	static CustomButton Bind(string name, KeyCode key)
-	{
-		return new CustomButton { name = name, bcode = new[] { key, KeyCode.None } };
 	}
 
 	void Level()
@@ -148,14 +136,6 @@ public class MiscJobsTests : WorldTest
 		});
 		// past the first tenth of a second, which counts as a dialog just skipped
 		EngineHost.Step(10);
-	}
-
-	static void Press(KeyCode key)
-	{
-		EngineHost.SetKey(key, true);
-		EngineHost.Frame();
-		EngineHost.SetKey(key, false);
-		EngineHost.Frame();
 	}
 
 	static GameObject Hidden(string name)

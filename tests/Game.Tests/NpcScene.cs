@@ -172,3 +172,31 @@ internal static class NpcScene
 		};
 	}
 }
+
+/// <summary>The small pieces most test scenes are built of: a UI object and a key binding.</summary>
+internal static class ScenePieces
+{
+	/// <summary>A UI object with the given components, under a parent when one is given.</summary>
+	public static GameObject UI(string name, GameObject parent, params System.Type[] components)
+	{
+		var go = new GameObject(name, typeof(RectTransform));
+		if (parent) go.transform.SetParent(parent.transform, false);
+		foreach (System.Type t in components) go.AddComponent(t);
+		return go;
+	}
+
+	/// <summary>A button of the InputManager bound to one key.</summary>
+	public static CustomButton Bind(string name, KeyCode key)
+	{
+		return new CustomButton { name = name, bcode = new[] { key, KeyCode.None } };
+	}
+
+	/// <summary>A key pressed for one frame and let go the next.</summary>
+	public static void Press(KeyCode key)
+	{
+		EngineHost.SetKey(key, true);
+		EngineHost.Frame();
+		EngineHost.SetKey(key, false);
+		EngineHost.Frame();
+	}
+}

@@ -1,10 +1,11 @@
 using UnityEngine;
 using Xunit;
+using static ScenePieces;
 
 [Collection("World")]
 public class NpcTests : WorldTest
 {
-	static WaypointData Waypoints(bool loop, params Vector3[] points)
+	internal static WaypointData Waypoints(bool loop, params Vector3[] points)
 	{
 		WaypointData wpd = Make("Route", Vector3.zero, typeof(WaypointData)).GetComponent<WaypointData>();
 		wpd.loop = loop;
@@ -138,14 +139,6 @@ public class NpcTests : WorldTest
 		Assert.True(GameOverMgr.GetInstance().gameOverUI.activeSelf);
 		Assert.False(alert.alert);
 		NpcScene.NoErrors(errors);
-	}
-
-	static void Press(KeyCode key)
-	{
-		EngineHost.SetKey(key, true);
-		EngineHost.Step(1);
-		EngineHost.SetKey(key, false);
-		EngineHost.Step(1);
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static NpcTests;
 
 /// <summary>
 /// The triggers and helpers around the NPCs: route and speech triggers, chore triggers, the guards'
@@ -8,14 +9,6 @@ using Xunit;
 [Collection("World")]
 public class NpcTriggersTests : WorldTest
 {
-	static WaypointData Waypoints(bool loop, params Vector3[] points)
-	{
-		WaypointData wpd = Make("Route", Vector3.zero, typeof(WaypointData)).GetComponent<WaypointData>();
-		wpd.loop = loop;
-		wpd.waypoints = System.Array.ConvertAll(points, p => new WaypointData.Waypoint { position = p });
-		return wpd;
-	}
-
 	static T Add<T>(string name, Vector3 position) where T : Component
 	{
 		return Make(name, position, typeof(T)).GetComponent<T>();

@@ -8,6 +8,7 @@ using UnityEngine.Analytics;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static ScenePieces;
 
 /// <summary>
 /// Issue 10: achievements, analytics and the cloud profile screen over the platform stand-ins.
@@ -26,14 +27,6 @@ public class PlatformTests : WorldTest
 		LocalTitle.Reset();
 		PlayFabManager.errorMsg = null;
 		PlayFabManager.dataReady = PlayFabManager.inventoryReady = PlayFabManager.characterReady = false;
-	}
-
-	static GameObject UI(string name, GameObject parent, params Type[] components)
-	{
-		var go = new GameObject(name, typeof(RectTransform));
-		if (parent) go.transform.SetParent(parent.transform, false);
-		foreach (Type t in components) go.AddComponent(t);
-		return go;
 	}
 
 	/// <summary>Runs the body with the sign-in stand-ins' local user set, then puts the setting back.</summary>

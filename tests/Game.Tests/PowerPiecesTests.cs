@@ -4,6 +4,8 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static ScenePieces;
+using static PowersTests;
 
 /// <summary>
 /// The powers' set-pieces and switches: what each Tel_Target_*, MindCon_Trg_* and Combustion_Trg_*
@@ -26,95 +28,11 @@ public class PowerPiecesTests : WorldTest, IDisposable
 	/// <summary>The level of PowersTests, cut to what these pieces reach; a Fire TV model drives the powers by their buttons.</summary>
 	void BuildLevel(bool androidTV = true)
 	{
-		SystemInfo.deviceModel = androidTV ? "AFTMM" : "Standalone PC";
 		errors = NpcScene.Errors();
-		EngineHost.Build(() =>
-		{
-			GameObject prefabs = new GameObject("Prefabs");
-			prefabs.SetActive(false);
-			new GameObject("MenuMgr").AddComponent<MenuMgr>().enabled = false;
-			player = new GameObject("Lucius");
-			player.tag = "Player";
-			player.AddComponent<Rigidbody2D>();
-			new GameObject("chr_cloudface").transform.SetParent(player.transform);
-			player.transform.Find("chr_cloudface").gameObject.SetActive(false);
-			tk = player.AddComponent<Telekinesis>();
-			MindControl mc = player.AddComponent<MindControl>();
-			player.AddComponent<Confusion>();
-			comb = player.AddComponent<Combustion>();
-			player.AddComponent<Movement>();
-			mgr = player.AddComponent<PowerMgr>();
-			GameObject fireball = new GameObject("Fireball");
-			fireball.transform.SetParent(prefabs.transform);
-			fireball.AddComponent<SpriteRenderer>();
-			fireball.AddComponent<AnimationSystem>();
-			fireball.AddComponent<FireballSys>();
-			comb.fireballPrefab = fireball.transform;
-
-			hud = new GameObject("ui_mainhud");
-			hud.AddComponent<RectTransform>();
-			hud.AddComponent<Canvas>();
-			mc.ui_hook_targetIcon = new GameObject("TargetIcon").AddComponent<RectTransform>();
-			mc.ui_hook_targetIcon.SetParent(hud.transform);
-			GameObject camGo = new GameObject("Main Camera");
-			camGo.tag = "MainCamera";
-			camGo.AddComponent<Camera>().orthographic = true;
-			camGo.AddComponent<CameraFollowing>().target = player.transform;
-
-			GameObject m = new GameObject("Managers");
-			m.AddComponent<MenuStacking>();
-			m.AddComponent<SavingManager>();
-			m.AddComponent<GameOverMgr>();
-			new GameObject("FullMotionVideo").AddComponent<FullMotionVideo>();
-			m.AddComponent<AudioMgr>().audioSets = new AudioMgr.AudioSet[0];
-			targeting = m.AddComponent<TargetingMgr>();
-			msg = m.AddComponent<MessageMgr>();
-			GameObject fullscreen = new GameObject("FullscreenMessage");
-			fullscreen.SetActive(false);
-			msg.msgHostFullscreen = fullscreen.transform;
-			msg.msgHostSystem = new GameObject("SystemMessages").AddComponent<Text>();
-			HealthBarSys bar = m.AddComponent<HealthBarSys>();
-			bar.barRoot = new GameObject("HealthBar");
-			bar.fill = bar.barRoot.AddComponent<Image>();
-			bar.barRoot.SetActive(false);
-			hudIconSpawner icons = m.AddComponent<hudIconSpawner>();
-			icons.hudRoot = hud.transform;
-			icons.prefabs = Enum.GetNames(typeof(hudIconSpawner.SpawnType)).Select(n =>
-			{
-				GameObject icon = new GameObject(n);
-				icon.transform.SetParent(prefabs.transform);
-				icon.AddComponent<HUDtrackingSys>();
-				return icon;
-			}).ToArray();
-			TouchMgr touch = m.AddComponent<TouchMgr>();
-			touch.presets = new[] { new TouchMgr.VJoyPresets() };
-			touch.touchArea = touch.visualJoypad = touch.edgeArea = new GameObject[0];
-			touch.player = player.GetComponent<Movement>();
-			m.AddComponent<InputManager>().buttonList = new[] {
-				Bind("Telekinesis", TkKey), Bind("Mind control", McKey), Bind("Combustion", FireKey), Bind("Move Right", RightKey), Bind("Move Left", LeftKey)
-			}.ToList();
-			journal = m.AddComponent<JournalMgr>();
-			journal.enabled = false;
-			journal.stats = new JournalMgr.Statistics();
-			journal.killPages = new[] { new JournalMgr.KillPage(), new JournalMgr.KillPage() };
-			journal.hook.notificationIcon = new GameObject("JournalNotification").AddComponent<Image>();
-			journal.chores = new JournalMgr.Chore[0];
-
-			GameObject rooms = new GameObject("Rooms");
-			rooms.AddComponent<StaticRoomBinding>().activateByObject = player.transform;
-			floor = new GameObject("Floor1");
-			floor.transform.SetParent(rooms.transform);
-			GameObject room = new GameObject("Hall");
-			room.transform.SetParent(floor.transform);
-			room.AddComponent<ActivationTrigger>().triggers = new[] { new ActivationTrigger.ActTrigger { min = new Vector3(-10f, 10f), max = new Vector3(10f, -10f) } };
-		});
-		StaticRoomBinding.GetInstance().ChangeFloor("Floor1", false);
+		Level l = Level.Build(androidTV, false, Bind("Telekinesis", TkKey), Bind("Mind control", McKey), Bind("Combustion", FireKey), Bind("Move Right", RightKey), Bind("Move Left", LeftKey));
+		player = l.player; floor = l.floor; hud = l.hud; mgr = l.mgr; tk = l.tk; comb = l.comb;
+		msg = l.msg; targeting = l.targeting; journal = l.journal;
 		TargetingTests.LoadEnglish();
-	}
-
-	static CustomButton Bind(string name, KeyCode key)
-	{
-		return new CustomButton { name = name, bcode = new[] { key, KeyCode.None } };
 	}
 
 	static GameObject Hidden(string name)
@@ -141,28 +59,6 @@ public class PowerPiecesTests : WorldTest, IDisposable
 	static T Piece<T>(float x, float y = 0.5f) where T : Component
 	{
 		return Make(typeof(T).Name, new Vector3(x, y), typeof(T)).GetComponent<T>();
-	}
-
-	static ItemUseArea Area(Vector3 min, Vector3 max)
-	{
-		ItemUseArea area = Make("Area", Vector3.zero, typeof(ItemUseArea)).GetComponent<ItemUseArea>();
-		area.areas = new[] { new Area_Base.SingularArea { min = min, max = max } };
-		return area;
-	}
-
-	static WaypointData Waypoints(params Vector3[] points)
-	{
-		WaypointData wpd = Make("Waypoints", Vector3.zero, typeof(WaypointData)).GetComponent<WaypointData>();
-		wpd.waypoints = points.Select(p => new WaypointData.Waypoint { position = p }).ToArray();
-		return wpd;
-	}
-
-	static void Press(KeyCode key)
-	{
-		EngineHost.SetKey(key, true);
-		EngineHost.Frame();
-		EngineHost.SetKey(key, false);
-		EngineHost.Frame();
 	}
 
 	/// <summary>Telekinesis on a piece: chosen, the button held the full second the set-piece needs.</summary>
@@ -541,14 +437,9 @@ public class PowerPiecesTests : WorldTest, IDisposable
 		NpcScene.NoErrors(errors);
 	}
 
-	// A Fire TV run leaves MenuMgr's device reading behind; the next level reads a plain device again.
 	void IDisposable.Dispose()
 	{
-		SystemInfo.deviceModel = "Standalone PC";
-		GameObject menu = new GameObject("MenuMgr");
-		menu.SetActive(false);
-		menu.AddComponent<MenuMgr>().enabled = false;
-		menu.SetActive(true);
+		PlainDevice();
 		Dispose();
 	}
 }

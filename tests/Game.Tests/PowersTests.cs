@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static ScenePieces;
 
 /// <summary>
 /// The player's four powers and the mana they share, in a level joined as a scene joins it: the
@@ -34,108 +35,128 @@ public class PowersTests : WorldTest, IDisposable
 	/// </summary>
 	void BuildLevel(bool androidTV = false)
 	{
-		SystemInfo.deviceModel = androidTV ? "AFTMM" : "Standalone PC";
-		EngineHost.Build(() =>
-		{
-			GameObject prefabs = new GameObject("Prefabs");
-			prefabs.SetActive(false);
-			new GameObject("MenuMgr").AddComponent<MenuMgr>().enabled = false;
-
-			player = new GameObject("Lucius");
-			player.tag = "Player";
-			player.AddComponent<Rigidbody2D>();
-			GameObject cloud = new GameObject("chr_cloudface");
-			cloud.transform.SetParent(player.transform);
-			cloud.SetActive(false);
-			tk = player.AddComponent<Telekinesis>();
-			mc = player.AddComponent<MindControl>();
-			player.AddComponent<Confusion>();
-			comb = player.AddComponent<Combustion>();
-			player.AddComponent<Movement>();
-			mgr = player.AddComponent<PowerMgr>();
-
-			GameObject fireball = new GameObject("Fireball");
-			fireball.transform.SetParent(prefabs.transform);
-			fireball.AddComponent<SpriteRenderer>();
-			fireball.AddComponent<AnimationSystem>();
-			fireball.AddComponent<FireballSys>();
-			comb.fireballPrefab = fireball.transform;
-
-			GameObject hud = new GameObject("ui_mainhud");
-			hud.AddComponent<RectTransform>();
-			hud.AddComponent<Canvas>();
-			mc.ui_hook_targetIcon = new GameObject("TargetIcon").AddComponent<RectTransform>();
-			mc.ui_hook_targetIcon.SetParent(hud.transform);
-
-			GameObject camGo = new GameObject("Main Camera");
-			camGo.tag = "MainCamera";
-			camGo.AddComponent<Camera>().orthographic = true;
-			cam = camGo.AddComponent<CameraFollowing>();
-			cam.target = player.transform;
-
-			GameObject m = new GameObject("Managers");
-			m.AddComponent<MenuStacking>();
-			m.AddComponent<SavingManager>();
-			m.AddComponent<GameOverMgr>();
-			fmv = new GameObject("FullMotionVideo").AddComponent<FullMotionVideo>();
-			m.AddComponent<InGameMusicSys>();
-			m.AddComponent<AudioMgr>().audioSets = new AudioMgr.AudioSet[0];
-			targeting = m.AddComponent<TargetingMgr>();
-			msg = m.AddComponent<MessageMgr>();
-			GameObject fullscreen = new GameObject("FullscreenMessage");
-			fullscreen.SetActive(false);
-			msg.msgHostFullscreen = fullscreen.transform;
-			msg.msgHostSystem = new GameObject("SystemMessages").AddComponent<Text>();
-			bar = m.AddComponent<HealthBarSys>();
-			bar.barRoot = new GameObject("HealthBar");
-			bar.fill = bar.barRoot.AddComponent<Image>();
-			bar.barRoot.SetActive(false);
-			hudIconSpawner icons = m.AddComponent<hudIconSpawner>();
-			icons.hudRoot = hud.transform;
-			icons.prefabs = Enum.GetNames(typeof(hudIconSpawner.SpawnType)).Select(n =>
-			{
-				GameObject icon = new GameObject(n);
-				icon.transform.SetParent(prefabs.transform);
-				icon.AddComponent<HUDtrackingSys>();
-				if (n == "AndroidAlertIndicator")
-				{
-					icon.AddComponent<Image>();
-					icon.AddComponent<Button>();
-					icon.AddComponent<ConfusionButton>();
-				}
-				return icon;
-			}).ToArray();
-			TouchMgr touch = m.AddComponent<TouchMgr>();
-			touch.presets = new[] { new TouchMgr.VJoyPresets() };
-			touch.touchArea = touch.visualJoypad = touch.edgeArea = new GameObject[0];
-			touch.player = player.GetComponent<Movement>();
-			m.AddComponent<InputManager>().buttonList = new[] {
-				Bind("Telekinesis", TkKey), Bind("Mind control", McKey), Bind("Combustion", FireKey), Bind("Memory erase", EraseKey),
-				Bind("Move Right", RightKey), Bind("Move Left", LeftKey), Bind("Move Up", UpKey), Bind("Move Down", DownKey)
-			}.ToList();
-
-			// The journal only keeps its statistics here; its pages are not part of these scenes.
-			journal = m.AddComponent<JournalMgr>();
-			journal.enabled = false;
-			journal.stats = new JournalMgr.Statistics();
-			journal.killPages = new[] { new JournalMgr.KillPage(), new JournalMgr.KillPage() };
-			journal.hook.notificationIcon = new GameObject("JournalNotification").AddComponent<Image>();
-			journal.chores = new JournalMgr.Chore[0];
-
-			GameObject rooms = new GameObject("Rooms");
-			rooms.AddComponent<StaticRoomBinding>().activateByObject = player.transform;
-			floor = new GameObject("Floor1");
-			floor.transform.SetParent(rooms.transform);
-			GameObject room = new GameObject("Hall");
-			room.transform.SetParent(floor.transform);
-			room.AddComponent<ActivationTrigger>().triggers = new[] { new ActivationTrigger.ActTrigger { min = new Vector3(-10f, 10f), max = new Vector3(10f, -10f) } };
-		});
-		StaticRoomBinding.GetInstance().ChangeFloor("Floor1", false);
+		Level l = Level.Build(androidTV, true, Bind("Telekinesis", TkKey), Bind("Mind control", McKey), Bind("Combustion", FireKey), Bind("Memory erase", EraseKey),
+			Bind("Move Right", RightKey), Bind("Move Left", LeftKey), Bind("Move Up", UpKey), Bind("Move Down", DownKey));
+		player = l.player; floor = l.floor; mgr = l.mgr; tk = l.tk; mc = l.mc; comb = l.comb; bar = l.bar;
+		msg = l.msg; targeting = l.targeting; journal = l.journal; cam = l.cam; fmv = l.fmv;
 	}
 
-	static CustomButton Bind(string name, KeyCode key)
+	/// <summary>The level's objects the tests reach; PowerPiecesTests builds it too.</summary>
+	internal sealed class Level
 	{
-		return new CustomButton { name = name, bcode = new[] { key, KeyCode.None } };
+		public GameObject player, floor, hud;
+		public PowerMgr mgr;
+		public Telekinesis tk;
+		public MindControl mc;
+		public Combustion comb;
+		public HealthBarSys bar;
+		public MessageMgr msg;
+		public TargetingMgr targeting;
+		public JournalMgr journal;
+		public CameraFollowing cam;
+		public FullMotionVideo fmv;
+
+		/// <summary>The player with the powers, the managers, one lit room, the camera and the HUD; full adds
+		/// the music and the alert icon's confusion button.</summary>
+		internal static Level Build(bool androidTV, bool full, params CustomButton[] buttons)
+		{
+			Level l = new Level();
+			SystemInfo.deviceModel = androidTV ? "AFTMM" : "Standalone PC";
+			EngineHost.Build(() =>
+			{
+				GameObject prefabs = new GameObject("Prefabs");
+				prefabs.SetActive(false);
+				new GameObject("MenuMgr").AddComponent<MenuMgr>().enabled = false;
+
+				GameObject player = l.player = new GameObject("Lucius");
+				player.tag = "Player";
+				player.AddComponent<Rigidbody2D>();
+				GameObject cloud = new GameObject("chr_cloudface");
+				cloud.transform.SetParent(player.transform);
+				cloud.SetActive(false);
+				l.tk = player.AddComponent<Telekinesis>();
+				MindControl mc = l.mc = player.AddComponent<MindControl>();
+				player.AddComponent<Confusion>();
+				Combustion comb = l.comb = player.AddComponent<Combustion>();
+				player.AddComponent<Movement>();
+				l.mgr = player.AddComponent<PowerMgr>();
+
+				GameObject fireball = new GameObject("Fireball");
+				fireball.transform.SetParent(prefabs.transform);
+				fireball.AddComponent<SpriteRenderer>();
+				fireball.AddComponent<AnimationSystem>();
+				fireball.AddComponent<FireballSys>();
+				comb.fireballPrefab = fireball.transform;
+
+				GameObject hud = l.hud = new GameObject("ui_mainhud");
+				hud.AddComponent<RectTransform>();
+				hud.AddComponent<Canvas>();
+				mc.ui_hook_targetIcon = new GameObject("TargetIcon").AddComponent<RectTransform>();
+				mc.ui_hook_targetIcon.SetParent(hud.transform);
+
+				GameObject camGo = new GameObject("Main Camera");
+				camGo.tag = "MainCamera";
+				camGo.AddComponent<Camera>().orthographic = true;
+				l.cam = camGo.AddComponent<CameraFollowing>();
+				l.cam.target = player.transform;
+
+				GameObject m = new GameObject("Managers");
+				m.AddComponent<MenuStacking>();
+				m.AddComponent<SavingManager>();
+				m.AddComponent<GameOverMgr>();
+				l.fmv = new GameObject("FullMotionVideo").AddComponent<FullMotionVideo>();
+				if (full) m.AddComponent<InGameMusicSys>();
+				m.AddComponent<AudioMgr>().audioSets = new AudioMgr.AudioSet[0];
+				l.targeting = m.AddComponent<TargetingMgr>();
+				MessageMgr msg = l.msg = m.AddComponent<MessageMgr>();
+				GameObject fullscreen = new GameObject("FullscreenMessage");
+				fullscreen.SetActive(false);
+				msg.msgHostFullscreen = fullscreen.transform;
+				msg.msgHostSystem = new GameObject("SystemMessages").AddComponent<Text>();
+				HealthBarSys bar = l.bar = m.AddComponent<HealthBarSys>();
+				bar.barRoot = new GameObject("HealthBar");
+				bar.fill = bar.barRoot.AddComponent<Image>();
+				bar.barRoot.SetActive(false);
+				hudIconSpawner icons = m.AddComponent<hudIconSpawner>();
+				icons.hudRoot = hud.transform;
+				icons.prefabs = Enum.GetNames(typeof(hudIconSpawner.SpawnType)).Select(n =>
+				{
+					GameObject icon = new GameObject(n);
+					icon.transform.SetParent(prefabs.transform);
+					icon.AddComponent<HUDtrackingSys>();
+					if (full && n == "AndroidAlertIndicator")
+					{
+						icon.AddComponent<Image>();
+						icon.AddComponent<Button>();
+						icon.AddComponent<ConfusionButton>();
+					}
+					return icon;
+				}).ToArray();
+				TouchMgr touch = m.AddComponent<TouchMgr>();
+				touch.presets = new[] { new TouchMgr.VJoyPresets() };
+				touch.touchArea = touch.visualJoypad = touch.edgeArea = new GameObject[0];
+				touch.player = player.GetComponent<Movement>();
+				m.AddComponent<InputManager>().buttonList = buttons.ToList();
+
+				// The journal only keeps its statistics here; its pages are not part of these scenes.
+				JournalMgr journal = l.journal = m.AddComponent<JournalMgr>();
+				journal.enabled = false;
+				journal.stats = new JournalMgr.Statistics();
+				journal.killPages = new[] { new JournalMgr.KillPage(), new JournalMgr.KillPage() };
+				journal.hook.notificationIcon = new GameObject("JournalNotification").AddComponent<Image>();
+				journal.chores = new JournalMgr.Chore[0];
+
+				GameObject rooms = new GameObject("Rooms");
+				rooms.AddComponent<StaticRoomBinding>().activateByObject = player.transform;
+				GameObject floor = l.floor = new GameObject("Floor1");
+				floor.transform.SetParent(rooms.transform);
+				GameObject room = new GameObject("Hall");
+				room.transform.SetParent(floor.transform);
+				room.AddComponent<ActivationTrigger>().triggers = new[] { new ActivationTrigger.ActTrigger { min = new Vector3(-10f, 10f), max = new Vector3(10f, -10f) } };
+			});
+			StaticRoomBinding.GetInstance().ChangeFloor("Floor1", false);
+			return l;
+		}
 	}
 
 	/// <summary>A cross of the level, upright or turned over as it stands in the scene.</summary>
@@ -154,26 +175,18 @@ public class PowersTests : WorldTest, IDisposable
 		return go;
 	}
 
-	static WaypointData Waypoints(params Vector3[] points)
+	internal static WaypointData Waypoints(params Vector3[] points)
 	{
 		WaypointData wpd = Make("Waypoints", Vector3.zero, typeof(WaypointData)).GetComponent<WaypointData>();
 		wpd.waypoints = points.Select(p => new WaypointData.Waypoint { position = p }).ToArray();
 		return wpd;
 	}
 
-	static ItemUseArea Area(Vector3 min, Vector3 max)
+	internal static ItemUseArea Area(Vector3 min, Vector3 max)
 	{
 		ItemUseArea area = Make("Area", Vector3.zero, typeof(ItemUseArea)).GetComponent<ItemUseArea>();
 		area.areas = new[] { new Area_Base.SingularArea { min = min, max = max } };
 		return area;
-	}
-
-	static void Press(KeyCode key)
-	{
-		EngineHost.SetKey(key, true);
-		EngineHost.Frame();
-		EngineHost.SetKey(key, false);
-		EngineHost.Frame();
 	}
 
 	static void Hold(KeyCode key, float seconds)
@@ -634,13 +647,18 @@ public class PowersTests : WorldTest, IDisposable
 	}
 
 	// A Fire TV run leaves MenuMgr's device reading behind; the next level reads a plain device again.
-	void IDisposable.Dispose()
+	internal static void PlainDevice()
 	{
 		SystemInfo.deviceModel = "Standalone PC";
 		GameObject menu = new GameObject("MenuMgr");
 		menu.SetActive(false);
 		menu.AddComponent<MenuMgr>().enabled = false;
 		menu.SetActive(true);
+	}
+
+	void IDisposable.Dispose()
+	{
+		PlainDevice();
 		Dispose();
 	}
 }

@@ -4,6 +4,8 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static ScenePieces;
+using static WorldTests;
 
 /// <summary>
 /// Issue 12, the smaller pieces of the world: what follows the night, the day and season triggers,
@@ -18,21 +20,6 @@ public class WorldPiecesTests : WorldTest
 	AudioMgr audio;
 	Text systemText;
 	readonly List<string> errors = NpcScene.Errors();
-
-	static GameObject Child(string name, GameObject parent, Vector3 position, params Type[] components)
-	{
-		GameObject go = Make(name, position, components);
-		if (parent) go.transform.SetParent(parent.transform);
-		return go;
-	}
-
-	static GameObject UI(string name, GameObject parent, params Type[] components)
-	{
-		var go = new GameObject(name, typeof(RectTransform));
-		if (parent) go.transform.SetParent(parent.transform, false);
-		foreach (Type t in components) go.AddComponent(t);
-		return go;
-	}
 
 	static AudioClip Clip(string name, float seconds) => AudioClip.Create(name, (int)(44100 * seconds), 1, 44100, false);
 
@@ -64,25 +51,6 @@ public class WorldPiecesTests : WorldTest
 		player = NpcScene.Player(playerAt);
 	}
 
-	/// <summary>The player's inventory with its menu panel, grid cell and HUD icon.</summary>
-	Inventory Bag()
-	{
-		Make("EventSystem", Vector3.zero, typeof(EventSystem));
-		Inventory inv = player.gameObject.AddComponent<Inventory>();
-		inv.inventoryObject = UI("InventoryPanel", null);
-		inv.inventoryObject.SetActive(false);
-		inv.inventoryContainer = UI("Grid", inv.inventoryObject, typeof(GridLayoutGroup));
-		inv.inventoryName = UI("Name", inv.inventoryObject, typeof(Text)).GetComponent<Text>();
-		inv.inventoryDescription = UI("Description", inv.inventoryObject, typeof(Text)).GetComponent<Text>();
-		GameObject prefabs = UI("Prefabs", null);
-		prefabs.SetActive(false);
-		inv.inventory_gridItemPref = UI("Cell", prefabs, typeof(Image), typeof(Selectable), typeof(GridItemData)).transform;
-		inv.invIconBg = UI("IconBg", null, typeof(Image)).GetComponent<Image>();
-		inv.invIconImg = UI("Icon", null, typeof(Image)).GetComponent<Image>();
-		inv.invIconOverlay = UI("Overlay", null, typeof(Image), typeof(uiInvOverlayEffect)).GetComponent<Image>();
-		return inv;
-	}
-
 	/// <summary>An object holding one piece, its fields set before it wakes.</summary>
 	static GameObject Trigger<T>(string name, Action<T> set, bool active = true) where T : Component
 	{
@@ -111,7 +79,7 @@ public class WorldPiecesTests : WorldTest
 		EngineHost.Build(() =>
 		{
 			World(Vector3.zero);
-			Bag();
+			WorldTests.Bag(player, false);
 			torch = player.gameObject.AddComponent<Flashlight_Controller>();
 			torch.flashlightObj = Child("Beam", player.gameObject, Vector3.zero, typeof(SpriteRenderer));
 			torch.flashlightDayObj = Child("DayBeam", player.gameObject, Vector3.zero, typeof(SpriteRenderer));
@@ -314,7 +282,7 @@ public class WorldPiecesTests : WorldTest
 		EngineHost.Build(() =>
 		{
 			World(Vector3.zero, "bell", "item_use_correct");
-			inv = Bag();
+			inv = WorldTests.Bag(player, false);
 			night.gameObject.AddComponent<CameraFollowing>().target = player.transform;
 			setups = Make("Setups", Vector3.zero, typeof(SetupManager)).GetComponent<SetupManager>();
 			Child("Setup007", setups.gameObject, Vector3.zero);

@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static ScenePieces;
 
 /// <summary>
 /// Issue 12: floors and rooms, chapter setups, day and night, the safe and the crosses, sound and
@@ -25,16 +26,11 @@ public class WorldTests : WorldTest
 		Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(text); };
 	}
 
-	static GameObject Child(string name, GameObject parent, Vector3 position, params Type[] components)
+	internal static GameObject Child(string name, GameObject parent, Vector3 position, params Type[] components)
 	{
 		GameObject go = Make(name, position, components);
 		if (parent) go.transform.SetParent(parent.transform);
 		return go;
-	}
-
-	static CustomButton Button(string name, KeyCode key)
-	{
-		return new CustomButton { name = name, bcode = new[] { key, KeyCode.None } };
 	}
 
 	/// <summary>A room of a floor: the strip from x0 to x1, ten units high.</summary>
@@ -70,8 +66,8 @@ public class WorldTests : WorldTest
 		gameOver.gameOverUI.SetActive(false);
 		gameOver.reloadDelay = 1000f;
 		Make("Input", Vector3.zero, typeof(InputManager)).GetComponent<InputManager>().buttonList.AddRange(new[] {
-			Button("Use", KeyCode.E), Button("Move Left", KeyCode.A), Button("Move Right", KeyCode.D),
-			Button("Move Up", KeyCode.W), Button("Move Down", KeyCode.S) });
+			Bind("Use", KeyCode.E), Bind("Move Left", KeyCode.A), Bind("Move Right", KeyCode.D),
+			Bind("Move Up", KeyCode.W), Bind("Move Down", KeyCode.S) });
 
 		GameObject body = Make("Lucius", playerAt, typeof(Rigidbody2D));
 		body.tag = "Player";
@@ -106,19 +102,16 @@ public class WorldTests : WorldTest
 		setups.GetComponent<SetupManager>().staticRoomBinding = binding;
 	}
 
-	static GameObject UI(string name, GameObject parent, params Type[] components)
-	{
-		var go = new GameObject(name, typeof(RectTransform));
-		if (parent) go.transform.SetParent(parent.transform, false);
-		foreach (Type t in components) go.AddComponent(t);
-		return go;
-	}
-
-	/// <summary>The player's inventory with its menu panel, grid cell and HUD icon.</summary>
 	Inventory Bag()
 	{
+		return Bag(player, true);
+	}
+
+	/// <summary>The player's inventory with its menu panel, grid cell and HUD icon, and the speech box when asked.</summary>
+	internal static Inventory Bag(Movement player, bool dialog)
+	{
 		Make("EventSystem", Vector3.zero, typeof(EventSystem));
-		Make("Dialog", Vector3.zero, typeof(DialogMgr));
+		if (dialog) Make("Dialog", Vector3.zero, typeof(DialogMgr));
 		Inventory inv = player.gameObject.AddComponent<Inventory>();
 		GameObject panel = UI("InventoryPanel", null);
 		panel.SetActive(false);
