@@ -37,6 +37,7 @@ public class Jump : MonoBehaviour
         pfManager = new GameObject("PlayFabManager").AddComponent<PlayFabManager>();
         jumpPlugin = gameObject.AddComponent<JumpPlugin>();
         jumpPlugin.Initialized += JumpPlugin_Initialized;
+        StartCoroutine(ErrorCoroutine());
     }
 
     IEnumerator ErrorCoroutine()

@@ -157,6 +157,7 @@ public class SavingManager : MonoBehaviour {
             }
 
             DisplayMsg("Loading failed. File doesn't exist.");
+            MenuMgr.GetInstance().CloseLoadScreen();
             yield break;
         }
 

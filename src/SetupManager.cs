@@ -33,6 +33,11 @@ public class SetupManager : MonoBehaviour
         // An unmatched name deactivates every setup but is still stored as current.
         currentSetup = n;
 
+        // Every other setup is off before the new one is told, so its autosave holds it alone.
+        for(int i = 0; i < transform.childCount; i++)
+            if(transform.GetChild(i).name != n)
+                transform.GetChild(i).gameObject.SetActive(false);
+
         for(int i = 0; i < transform.childCount; i++)
         {
             GameObject curSetup = transform.GetChild(i).gameObject;

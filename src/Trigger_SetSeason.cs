@@ -11,9 +11,11 @@ public class Trigger_SetSeason : MonoBehaviour
 		if(returnCache)
 		if(env_systems.Length>0)
 		{
-			// Stores the season from before the change in returnCache, so firing that trigger
-			// later restores it.
-			returnCache.setSeason = env_systems[0].objectSeason;
+			// Stores the season shown before the change (an active one's) in returnCache, so
+			// firing that trigger later restores it.
+			for (int i = 0; i < env_systems.Length; i++)
+				if (env_systems[i].gameObject.activeSelf)
+					returnCache.setSeason = env_systems[i].objectSeason;
 		}
         for (int i = 0; i < env_systems.Length; i++)
         {

@@ -51,6 +51,7 @@ public class WorldInteraction_PianoFix : WorldInteraction_Base
 			newPiano.SetActive(true);
 			// successUseSpeaker must be assigned and carry a DialogOverTime when this fires.
 			Invoke("deferred_BrokenComments", 0.1f);
+			Invoke("EndFix", 10f);
 		}
 		else
 		{

@@ -467,13 +467,17 @@ public class MiscJobsTests : WorldTest
 		piano.successUseSpeaker = commenter;
 		piano.lineBroken = "ID0624";
 		piano.lineIntact = "ID2368";
+		piano.activateWhenFixed = Hidden("PianoFixed");
 		piano.Interact(gene);
 		Assert.True(piano.isFixing);
 		Assert.False(gene.activeSelf || oldPiano.activeSelf);
 		Assert.True(fixing.activeSelf);
 		EngineHost.Run(0.2f);
 		Assert.Equal(new[] { "ID0624" }, commenter.GetComponent<DialogOverTime>().lines);
-		piano.gameObject.SetActive(false);
+		// the fix ends by itself a while later
+		EngineHost.Run(10f);
+		Assert.False(piano.isFixing || piano.gameObject.activeSelf);
+		Assert.True(piano.activateWhenFixed.activeSelf);
 		piano.Interact(commenter);
 		Assert.Equal(new[] { "ID2368" }, commenter.GetComponent<DialogOverTime>().lines);
 		NoErrors();

@@ -322,15 +322,18 @@ public class PlatformTests : WorldTest
 		Assert.True(message.gameObject.activeSelf);
 		Assert.Equal("Item LuciusToken not found in catalog main", message.text);
 
-		// No local user: Jump never signs in, and the screen waits.
+		// No local user: Jump never signs in, and the screen waits, showing so after 2 s.
 		EngineHost.Reset();
 		PlayFabManager.errorMsg = null;
 		AsUser(" ", () =>
 		{
 			message = LoadJumpScreen();
 			EngineHost.Run(1f);
+			Assert.False(message.gameObject.activeSelf);
+			EngineHost.Run(1.5f);
 		});
 		Assert.Equal("jump", SceneManager.GetActiveScene().name);
+		Assert.True(message.gameObject.activeSelf);
 		Assert.StartsWith("Waiting for Jump", message.text);
 		Assert.Null(LocalTitle.Find(" "));
 	}

@@ -245,8 +245,11 @@ public class SavingTests : WorldTest
 	public void MissingFilesDuplicatedIdsAndOldSavesAreRecognised()
 	{
 		BuildLevel();
-		LoadAndWait(Path.Combine(dataDir, "nothing.sav"));
+		// loaded as the pause menu's list does; the loading screen closes again
+		MenuMgr.GetInstance().StartLoadingGame(Path.Combine(dataDir, "nothing.sav"));
+		EngineHost.Step(10);
 		Assert.Contains("Loading failed. File doesn't exist.", systemText.text);
+		Assert.False(loadScreen.activeSelf);
 
 		// a second door with the first one's id
 		GameObject twin = Make("Twin door", Vector3.zero);

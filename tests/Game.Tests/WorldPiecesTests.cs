@@ -163,7 +163,7 @@ public class WorldPiecesTests : WorldTest
 	public void TheDayTriggerSwapsTheFirstDaysPlacesAlsoThoseNotShownAndTheSeasonTriggerRemembersTheOldSeason()
 	{
 		GameObject firstDay = null, laterDay = null, porchFirst = null, porchLater = null, nextDay = null, winter = null, back = null;
-		GameObject lawn = null, snow = null;
+		GameObject hell = null, lawn = null, snow = null;
 		EngineHost.Build(() =>
 		{
 			World(Vector3.zero);
@@ -183,8 +183,9 @@ public class WorldPiecesTests : WorldTest
 			snow = Make("Snow", Vector3.zero, typeof(EnvironmentSeasonSys));
 			snow.GetComponent<EnvironmentSeasonSys>().objectSeason = EnvironmentSeasonSys.Season.Winter;
 			snow.SetActive(false);
-			back = Trigger<Trigger_SetSeason>("Thaw", t => t.setSeason = EnvironmentSeasonSys.Season.Hell);
-			winter = Trigger<Trigger_SetSeason>("Frost", t => { t.setSeason = EnvironmentSeasonSys.Season.Winter; t.returnCache = back.GetComponent<Trigger_SetSeason>(); });
+			back = Trigger<Trigger_SetSeason>("Thaw", t => t.setSeason = EnvironmentSeasonSys.Season.Normal);
+			winter = Trigger<Trigger_SetSeason>("Frost", t => t.setSeason = EnvironmentSeasonSys.Season.Winter);
+			hell = Trigger<Trigger_SetSeason>("Hellfire", t => { t.setSeason = EnvironmentSeasonSys.Season.Hell; t.returnCache = back.GetComponent<Trigger_SetSeason>(); });
 		});
 		EngineHost.Step(2);
 		Assert.True(firstDay.activeSelf);
@@ -198,13 +199,16 @@ public class WorldPiecesTests : WorldTest
 		Assert.False(porchFirst.activeSelf);
 		Assert.True(porchLater.activeSelf);
 
-		// the frost covers the lawn, and the thaw brings back the season from before it
+		// the frost covers the lawn, the hellfire both, and the thaw brings back the season shown
+		// before the hellfire
 		TriggerHandler.FireTrigger(winter);
 		Assert.False(lawn.activeSelf);
 		Assert.True(snow.activeSelf);
-		TriggerHandler.FireTrigger(back);
-		Assert.True(lawn.activeSelf);
+		TriggerHandler.FireTrigger(hell);
 		Assert.False(snow.activeSelf);
+		TriggerHandler.FireTrigger(back);
+		Assert.False(lawn.activeSelf);
+		Assert.True(snow.activeSelf);
 		NpcScene.NoErrors(errors);
 	}
 

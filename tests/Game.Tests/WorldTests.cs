@@ -265,6 +265,7 @@ public class WorldTests : WorldTest
 			fmv = Make("Video", Vector3.zero, typeof(FullMotionVideo)).GetComponent<FullMotionVideo>();
 			fmv.videos = new[] { new FullMotionVideo.Video { name = "kill17", length = 2f } };
 			first = Setup("Setup017", true, "Floor1", new Vector3(-3f, 0f, 0f));
+			first.saveFileName = "Chapter 17";
 			next = Setup("Setup018", false, "Floor2", new Vector3(3f, 0f, 0f));
 			next.setupGraphicalName = "ID1181";
 			next.setupDateString = "ID0007";
@@ -321,6 +322,12 @@ public class WorldTests : WorldTest
 		Assert.Contains("data=\"18 - ID1181\"", save);
 		Assert.Matches("id=\"Setup018\" data=\"[^\"]*True", save);
 		Assert.Matches("id=\"Setup017\" data=\"[^\"]*False", save);
+
+		// back to the earlier chapter (as the debug key does): its autosave holds it alone
+		setups.GetComponent<SetupManager>().ActivateSetup("Setup017");
+		save = File.ReadAllText(SaveFileMgr.GetAutosaveFilename("Chapter17"));
+		Assert.Matches("id=\"Setup017\" data=\"[^\"]*True", save);
+		Assert.Matches("id=\"Setup018\" data=\"[^\"]*False", save);
 		Assert.Empty(errors);
 	}
 
