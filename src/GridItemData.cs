@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// One inventory slot. itemIndex indexes Inventory.inventory and is used for selection, the Use
 /// button, and drag-to-combine.
 /// </summary>
-public class GridItemData : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler {
+public class GridItemData : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, ISelectHandler {
 
 	public int itemIndex;
 	SpriteRenderer _sprRen;

@@ -26,6 +26,9 @@ public class inv_item_ChargedCamera : Inventory_Item
 	
 	public override void Use(GameObject ownerObj)
 	{
+		// One picture a use: the Use that ends the walk to a use area is the same picture.
+		if (JournalMgr.GetInstance() && !(Movement.GetInstance() && Movement.GetInstance().pathfindMode == Movement.PathfindMode.ItemUse))
+			JournalMgr.GetInstance().stats.TakePicture();
 		GenericUse(ownerObj);
 	}
 }

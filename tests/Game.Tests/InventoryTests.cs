@@ -118,8 +118,10 @@ public class InventoryTests : WorldTest
 		Assert.Equal(Name<inv_item_PaintThinner>(), nameText.text);
 		Assert.Equal(new inv_item_PaintThinner().GetDescription(), descText.text);
 
-		// Use on the selected rag holsters it; closed, its icon shows on the HUD
+		// the selected rag is described; Use on it holsters it; closed, its icon shows on the HUD
 		events.SetSelectedGameObject(Cell(1));
+		Assert.Equal(Name<inv_item_DryRag>(), nameText.text);
+		Assert.Equal(new inv_item_DryRag().GetDescription(), descText.text);
 		Press(KeyCode.E);
 		Assert.Equal(1, inv.HolsteredItem);
 		Press(KeyCode.I);

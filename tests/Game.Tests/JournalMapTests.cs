@@ -182,6 +182,7 @@ public class JournalMapTests : WorldTest
 		Assert.True(player.transform.position.x > 1f);
 		float walked = j.stats.distanceTravelledOnFoot;
 		Assert.True(walked > 5f);
+		new inv_item_ChargedCamera().Use(player);
 
 		// The statistics page of the menu.
 		GameObject menuObj = new GameObject("Menu");
@@ -196,6 +197,7 @@ public class JournalMapTests : WorldTest
 		menu.cb_Stats();
 		Assert.True(menu.uiSubmenuStats.gameObject.activeSelf);
 		Assert.StartsWith("Distance walked: " + Mathf.Round(walked) + "m", menu.statsUIcntHook.text);
+		Assert.Contains("\nPhotos taken: 1\n", menu.statsUIcntHook.text);
 
 		// Each chore done is worth 100; at 300 the helper achievement is granted, shown and stored.
 		Assert.Equal(0, PlayerPrefs.GetInt("achievement_Mommy's little helper", 0));
