@@ -1203,6 +1203,7 @@ public class MiscJobsTests : WorldTest
 		Assert.False(inv.HasItem(typeof(inv_item_Panty_White)));
 		Assert.True(inv.HasItem(typeof(inv_item_Sock_Blue)));
 		Assert.Contains(LocalizationSys.GetWithKey("ID1187") + new inv_item_Panty_White().GetName(), systemText.text);
+		Assert.Contains("Used: White panties", systemText.text);
 		NoErrors();
 	}
 }
