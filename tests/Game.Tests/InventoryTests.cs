@@ -138,6 +138,7 @@ public class InventoryTests : WorldTest
 	public void TwoPickedItemsWithARecipeBecomeItsProductAndOthersFail()
 	{
 		BuildLevel();
+		TargetingTests.LoadEnglish();
 		inv.AddItem(typeof(inv_item_PaintThinner));
 		inv.AddItem(typeof(inv_item_DryRag));
 		inv.AddItem(typeof(inv_item_Camera));
@@ -147,7 +148,7 @@ public class InventoryTests : WorldTest
 		Press(KeyCode.E);
 		events.SetSelectedGameObject(Cell(2));
 		Press(KeyCode.E);
-		Assert.Contains(LocalizationSys.GetWithKey("ID0648"), systemText.text);
+		Assert.Contains("These two things don't go together.", systemText.text);
 		Assert.Equal(3, inv.inventory.Count);
 
 		// thinner then dry rag: a wet rag, holstered, in place of both
