@@ -134,9 +134,16 @@ namespace UnityEngine
 			Broadcast("OnApplicationPause", paused, true);
 		}
 
-		/// Two colliders touch: OnCollisionEnter2D on the scripts of both objects, as the engine's physics sends it.
+		/// Two colliders touch: OnCollisionEnter2D on the scripts of both objects, as the engine's physics sends it,
+		/// or OnTriggerEnter2D with the other collider when either of them is a trigger.
 		public static void Collide(Collider2D a, Collider2D b)
 		{
+			if (a.isTrigger || b.isTrigger)
+			{
+				a.gameObject.SendMessage("OnTriggerEnter2D", b, SendMessageOptions.DontRequireReceiver);
+				b.gameObject.SendMessage("OnTriggerEnter2D", a, SendMessageOptions.DontRequireReceiver);
+				return;
+			}
 			a.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(b, a), SendMessageOptions.DontRequireReceiver);
 			b.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(a, b), SendMessageOptions.DontRequireReceiver);
 		}

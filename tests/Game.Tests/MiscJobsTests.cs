@@ -188,7 +188,9 @@ public class MiscJobsTests : WorldTest
 		EngineHost.Frame();
 		Assert.False(gameOver.gameOverTriggered);
 
-		killer.SendMessage("OnTriggerEnter2D", player.GetComponent<Collider2D>());
+		// the spikes are a trigger area, entered as the physics would
+		killer.GetComponent<BoxCollider2D>().isTrigger = true;
+		EngineHost.Collide(player.GetComponent<Collider2D>(), killer.GetComponent<Collider2D>());
 		EngineHost.Step(2);
 		Assert.True(gameOver.IsMenuOpen());
 		Assert.Equal("death", player.GetComponent<avatarAnimationMgr>().overrideAnimation);
