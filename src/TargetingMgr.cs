@@ -7,6 +7,8 @@ using System.Collections.Generic;
 /// spots, world items, NPCs) are gathered every frame; without a manual choice the nearest within
 /// maxAutoTargetRange of the player is taken. A target that goes inactive or stops being
 /// targetable is dropped, and nothing is targeted while a registered cutscene plays.
+/// A manual choice ends once the player walks on by keys, pad or stick, not while a path is
+/// walked (a tapped target or an item use); a power that holds its target keeps the player still.
 /// </summary>
 public class TargetingMgr : MonoBehaviour
 {
@@ -48,7 +50,8 @@ public class TargetingMgr : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A chosen target stays until it is lost or another is set; null goes back to automatic.
+	/// A chosen target stays until it is lost, another is set or the player walks on; null goes
+	/// back to automatic.
 	/// </summary>
 	public void SetTarget(GameObject target)
 	{
@@ -143,6 +146,10 @@ public class TargetingMgr : MonoBehaviour
 	void Update()
 	{
 		RefreshTargetable();
+
+		Movement player = Movement.GetInstance();
+		if(targetingIsManual && player && player.movVec != Vector3.zero && player.pathfindMode == Movement.PathfindMode.None)
+			targetingIsManual = false;
 
 		if(currentTarget && !targetable.Contains(currentTarget))
 			currentTarget = null;

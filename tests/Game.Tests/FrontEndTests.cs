@@ -180,8 +180,11 @@ public class FrontEndTests : WorldTest
 		Assert.Same(box, targeting.GetCurrentTarget());
 		Assert.True(targeting.targetingIsManual);
 		Assert.Equal(Movement.PathfindMode.Touch, move.pathfindMode);
+		// it stays chosen while the player walks there, out of auto-targeting's reach
+		EngineHost.Run(0.3f);
+		Assert.Same(box, targeting.GetCurrentTarget());
 
-		EngineHost.Run(3f);
+		EngineHost.Run(2.7f);
 		Assert.InRange(((Vector2)(player.transform.position - box.transform.position)).magnitude, 0f, 1f);
 		Assert.True(box.GetComponent<TargetableItemObject>().used);
 		Assert.Equal(LocalizationSys.GetWithKey("ID0668"), msg.msgHostSystem.text);

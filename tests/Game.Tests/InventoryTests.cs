@@ -25,7 +25,7 @@ public class InventoryTests : WorldTest
 		EngineHost.Build(() =>
 		{
 			Make("Input", Vector3.zero, typeof(InputManager)).GetComponent<InputManager>().buttonList.AddRange(new[] {
-				Bind("Use", KeyCode.E), Bind("Toggle Inventory", KeyCode.I), Bind("Use Flashlight", KeyCode.F) });
+				Bind("Use", KeyCode.E), Bind("Toggle Inventory", KeyCode.I), Bind("Use Flashlight", KeyCode.F), Bind("Move Left", KeyCode.A) });
 			Make("Menus", Vector3.zero, typeof(MenuStacking));
 			Make("Dialog", Vector3.zero, typeof(DialogMgr));
 			targeting = Make("Targeting", Vector3.zero, typeof(TargetingMgr)).GetComponent<TargetingMgr>();
@@ -246,6 +246,16 @@ public class InventoryTests : WorldTest
 		Assert.True((player.transform.position - altar.transform.position).magnitude < 0.6f);
 		Assert.True(altar.GetComponent<ItemTrigger_PlaceItem>().hasPlaced);
 		Assert.False(inv.HasItem(typeof(inv_item_Dagger)));
+
+		// walking on by keys, the nearest thing is targeted again and can be used
+		GameObject thinner = WorldItem("Thinner", new Vector3(1.5f, 0f, 0f), "inv_item_PaintThinner");
+		EngineHost.SetKey(KeyCode.A, true);
+		EngineHost.Run(0.3f);
+		EngineHost.SetKey(KeyCode.A, false);
+		EngineHost.Step(2);
+		Assert.Same(thinner, targeting.GetCurrentTarget());
+		Press(KeyCode.E);
+		Assert.True(inv.HasItem(typeof(inv_item_PaintThinner)));
 	}
 
 	[Fact]
