@@ -183,6 +183,7 @@ public class MindControl : Power_Base {
 	
 	public void End() {
 		potential = null;
+		mcStartTime = Mathf.Infinity; // a charge let go before it completes does not carry over
 		// Releasing with no controlled source after a destination was chosen turns the power off.
 		if (!source && destination) {
 			powerActive = false;

@@ -471,9 +471,15 @@ public class PowersTests : WorldTest, IDisposable
 		TouchControl targetButton = Make("TargetButton", Vector3.zero, typeof(TouchControl)).GetComponent<TouchControl>();
 		targetButton.moveCommand = TouchControl.MoveCommand.Target;
 		PointerEventData touch = new PointerEventData(null);
+		GameObject lagel = Npc("Lagel", new Vector3(0f, 1f), typeof(MindCon_Trg_Will));
 		EngineHost.Run(4f);
 		mgr.ToggleMC(); // the HUD's mind control button
 
+		// A weak mind let go before the charge is full leaves no charge for the next touch.
+		targeting.SetTarget(lagel);
+		ExecuteEvents.Execute(targetButton.gameObject, touch, ExecuteEvents.pointerDownHandler);
+		EngineHost.Run(0.3f);
+		ExecuteEvents.Execute(targetButton.gameObject, touch, ExecuteEvents.pointerUpHandler);
 		foreach (GameObject npc in new[] { guard, will })
 		{
 			targeting.SetTarget(npc);
