@@ -332,6 +332,7 @@ public class Telekinesis : Power_Base
 				{
 					DeferredTarget.Interact( this );
 					DeferredTarget = null;
+					CurrentTarget = null;
 					hudIconSpawner.GetInstance().Spawn( transform, hudIconSpawner.SpawnType.PowerTelekinesis );
 					if( AudioMgr.GetInstance() )
 					{
@@ -397,6 +398,7 @@ public class Telekinesis : Power_Base
 			if( PowerMgr.GetInstance().mana <= 0 )
 			{
 				Cancel();
+				DeferredTarget = null;
 			}
 		}
 

@@ -368,6 +368,10 @@ public class PowersTests : WorldTest, IDisposable
 		Assert.True(bar.barRoot.activeSelf);
 		Assert.InRange(bar.fill.fillAmount, 0.4f, 0.6f);
 		EngineHost.Run(0.6f);
+		// Once it has acted, holding on drains no more mana.
+		float mana = mgr.mana;
+		EngineHost.Run(0.3f);
+		Assert.True(mgr.mana > mana);
 		EngineHost.SetKey(TkKey, false);
 		EngineHost.Frame();
 		Assert.False(chandelier.gameObject.activeSelf);
