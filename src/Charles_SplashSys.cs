@@ -48,7 +48,7 @@ public class Charles_SplashSys : MonoBehaviour
         lifeLeft -= Time.deltaTime;
         if (lifeLeft<0)
         {
-            Destroy(gameObject);
+            Kill();
             return;
         }
 

@@ -138,7 +138,7 @@ public class FireballSys : MonoBehaviour
 		// Expires life seconds after spawn, even without a hit.
 		if (Time.time >= spawnTime + life)
 		{
-			UnityEngine.Object.Destroy(base.gameObject);
+			Kill();
 			return;
 		}
 		base.transform.Translate(movementVector.normalized * speed * Time.deltaTime);
