@@ -193,6 +193,7 @@ public class AnimationSystem : MonoBehaviour
 	public void Stop()
 	{
 		_current = null;
+		_isPlaying = false;
 	}
 	
 	

@@ -116,8 +116,8 @@ public class NpcAnimationMgr : MonoBehaviour
 		{
 			// While an override is set, movement is ignored and oldPos is not updated, so the
 			// first frame after it ends sees all the movement made meanwhile.
-			asys.Play(asys.GetByKey(overrideAnimation), 0);
-			if(!asys.isPlaying && _ovrCallback != null)
+			if(asys) asys.Play(asys.GetByKey(overrideAnimation), 0);
+			if((!asys || !asys.isPlaying) && _ovrCallback != null)
 			{
 				_ovrCallback();
 				_ovrCallback = null;

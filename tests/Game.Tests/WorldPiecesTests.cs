@@ -522,6 +522,14 @@ public class WorldPiecesTests : WorldTest
 		TriggerHandler.FireTrigger(die);
 		EngineHost.Step(2);
 		Assert.Equal("death", Shows(player.gameObject));
+
+		// an NPC shown by an Animator alone ends its override at once, and walks on
+		NpcAnimationMgr ann = Make("Ann", new Vector3(2f, 0f, 0f), typeof(Animator), typeof(NpcAnimationMgr)).GetComponent<NpcAnimationMgr>();
+		ann.PlayOverrideOnce("sit", ann.ClearOverride);
+		EngineHost.Step(2);
+		ann.transform.position += new Vector3(1f, 0f, 0f);
+		EngineHost.Step(1);
+		Assert.Equal(1f, ann.GetComponent<Animator>().GetFloat("xspeed"));
 		NpcScene.NoErrors(errors);
 	}
 }

@@ -667,6 +667,7 @@ public class WorldTests : WorldTest
 		EngineHost.SetKey(KeyCode.W, false);
 		EngineHost.Step(3);
 		Assert.Equal(string.Empty, walk.GetCurrentAnimationName());
+		Assert.False(walk.isPlaying);
 		Assert.Equal("up0", look.sprite.name);
 		Assert.Empty(errors);
 	}
