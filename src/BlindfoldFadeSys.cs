@@ -100,6 +100,11 @@ public class BlindfoldFadeSys : MonoBehaviour
 	
 	public void CancelFade()
 	{
+		// OnGUI stops at once, so it would leave the music muted: give it its volume back here.
+		if (IsInProgress && isVolumeMuting && InGameMusicSys.GetInstance())
+		{
+			InGameMusicSys.GetInstance().SetMusicVolume(1f);
+		}
 		progress = 0.0f;
 		IsInProgress = false;
 		CurrentPhase = 0;

@@ -38,7 +38,7 @@ public class ContinuousSound : MonoBehaviour
     {
         get
         {
-            return PlayerPrefs.GetFloat("set_sound_volume", 50);
+            return PlayerPrefs.GetFloat("set_sound_volume", 0.5f);
         }
     }
 

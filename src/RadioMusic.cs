@@ -5,7 +5,7 @@ public class RadioMusic : MonoBehaviour
     public AudioClip musicTrack;
     private bool IsNight
     {
-        get { return DaynightMgr.GetInstance().currentState == DaynightMgr.DayState.Night; }
+        get { return DaynightMgr.GetInstance() && DaynightMgr.GetInstance().currentState == DaynightMgr.DayState.Night; }
     }
 
     /// <summary>

@@ -42,7 +42,7 @@ public class uiSoundSys : MonoBehaviour {
     {
         get
         {
-            return PlayerPrefs.GetFloat("set_sound_volume", 50);
+            return PlayerPrefs.GetFloat("set_sound_volume", 0.5f);
         }
     }
 
@@ -99,8 +99,7 @@ public class uiSoundSys : MonoBehaviour {
             }
         }
 
-        // Passed as stored. AudioSource.volume is limited to 0..1, so the default 50 plays at full
-        // volume.
+        // Passed as stored, on the options' 0..1 scale; the default is the options' 0.5.
         asource.volume = SoundVolume;
         asource.clip = cl;
         asource.Play();

@@ -65,6 +65,11 @@ public class MenuWidgetsTests : WorldTest
 		Click(back.gameObject);
 		Assert.Same(select, src.clip);
 		EngineHost.Run(0.2f);
+		// With no volume stored, the options' default of 0.5.
+		PlayerPrefs.DeleteKey("set_sound_volume");
+		Click(play.gameObject);
+		Assert.Equal(0.5f, src.volume);
+		EngineHost.Run(0.2f);
 
 		// Muted for a second, a new selection stays silent while clicks still sound; it sounds when the time is up.
 		sys.CancelUIsoundsFor(1f);

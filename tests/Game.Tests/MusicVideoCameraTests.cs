@@ -76,6 +76,16 @@ public class MusicVideoCameraTests : WorldTest
 		Assert.Same(calm, music.CurrentAudioClip);
 		Assert.True(music.MusicAudioSource.isPlaying);
 
+		// A blindfold fade mutes the music; cancelled while it holds, the music comes back.
+		BlindfoldFadeSys blind = Make("Blindfold", Vector3.zero, typeof(BlindfoldFadeSys)).GetComponent<BlindfoldFadeSys>();
+		EngineHost.Step(1);
+		blind.StartFade(true);
+		EngineHost.Run(1.2f);
+		Assert.Equal(0f, music.MusicAudioSource.volume);
+		blind.CancelFade();
+		EngineHost.Step(2);
+		Assert.Equal(0.5f, music.MusicAudioSource.volume, 3);
+
 		music.isMuted = true;
 		EngineHost.Step(1);
 		Assert.Equal(0f, music.MusicAudioSource.volume);

@@ -402,6 +402,14 @@ public class WorldPiecesTests : WorldTest
 		PlayerPrefs.SetInt("set_enable_sound", 1);
 		EngineHost.Run(1f);
 		Assert.True(ambience.isPlaying);
+
+		// where no day and night is kept, the radio plays
+		UnityEngine.Object.Destroy(DaynightMgr.GetInstance().gameObject);
+		radio.SetActive(false);
+		EngineHost.Step(2);
+		radio.SetActive(true);
+		EngineHost.Step(2);
+		Assert.Same(song, InGameMusicSys.GetInstance().CurrentAudioClip);
 		NpcScene.NoErrors(errors);
 	}
 

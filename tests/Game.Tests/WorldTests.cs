@@ -578,6 +578,10 @@ public class WorldTests : WorldTest
 		Assert.Equal(0.4f, door.volume);
 		audio.HaltSound("door");
 		Assert.False(door.isPlaying);
+		// with no volume stored the fridge hums at the options' default of 0.5
+		PlayerPrefs.DeleteKey("set_sound_volume");
+		EngineHost.Step(1);
+		Assert.Equal(0.5f, Array.Find(audio.AudioSourcesArray, a => a.isPlaying && a.clip.name == "hum").volume);
 
 		// the walk clip's trigger: left foot on the carpet, right foot on the tiles, then the rug
 		TriggerHandler.FireTrigger(player.gameObject, "Audio_Footstep");
