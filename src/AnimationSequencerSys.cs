@@ -731,6 +731,7 @@ public class AnimationSequencerSys : MonoBehaviour {
         }
       }
       AllowMovement(true);
+      oldMovementAllowed = false;
       autoSkip = false;
       curIndex = -1;
       CameraFollowing.GetInstance().ResetZoom(false);

@@ -178,7 +178,9 @@ public class MusicVideoCameraTests : WorldTest
 		Assert.False(seq.IsPlaying);
 		Assert.True(aftermath.activeSelf);
 
-		// Held skip jumps to the end, still doing the triggers and activations on the way.
+		// Held skip jumps to the end, still doing the triggers and activations on the way; movement stopped before stays stopped.
+		Assert.True(Movement.GetInstance().allowed);
+		Movement.GetInstance().allowed = false;
 		poster.sprite = null;
 		aftermath.SetActive(false);
 		cam.TargetAccessor = Movement.GetInstance().transform;
@@ -193,6 +195,7 @@ public class MusicVideoCameraTests : WorldTest
 		Assert.Same(setSprite.spr, poster.sprite);
 		Assert.Same(window.transform, cam.TargetAccessor);
 		Assert.True(aftermath.activeSelf);
+		Assert.False(Movement.GetInstance().allowed);
 	}
 
 	static AnimationSequencerSys.SeqItem Item(AnimationSequencerSys.SeqItem.ItmType type, string meta, float duration, GameObject target)
