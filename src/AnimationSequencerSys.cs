@@ -257,7 +257,7 @@ public class AnimationSequencerSys : MonoBehaviour {
               if (sequence[curIndex].meta != string.Empty) {
                 RawImage d = FullMotionVideo.GetInstance().stillFrameDisplay;
                 if (d) {
-                  d.texture = null;
+                  if (nextIsStill) d.texture = null;
                   d.gameObject.SetActive(false);
                 }
                 if (previousIsStill) {

@@ -13,6 +13,7 @@ public class DaynightMgr : MonoBehaviour
         if (instance != null)
         {
             Destroy(this);
+            return;
         }
         instance = this;
     }

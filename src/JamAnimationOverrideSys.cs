@@ -46,7 +46,8 @@ public class JamAnimationOverrideSys : MonoBehaviour
 		if (this.CurrentAnimationMgr) {
 			// Dances only while on the jamming route, standing still, and with the jam clip
 			// playing; otherwise the override is cleared with an empty name.
-			var hook = Jamming() && !InMotion() && IsMusicPlaying();
+			var moving = InMotion();
+			var hook = Jamming() && !moving && IsMusicPlaying();
 			this.CurrentAnimationMgr.overrideAnimation = hook ? jamName : string.Empty;
 		}
 	}

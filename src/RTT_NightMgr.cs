@@ -43,11 +43,13 @@ public class RTT_NightMgr : MonoBehaviour {
 			// the lightmap is enough because the two are always resized together.
 			if (Screen.width/lightDiv != lightmap.width || Screen.height/lightDiv != lightmap.height){
 				lightmap.Release();
+				Destroy(lightmap);
 				lightmap = new RenderTexture(Screen.width/lightDiv, Screen.height/lightDiv, 0);
 				lightmap.Create();
 				nightLightmapCam.targetTexture = lightmap;
 				
 				shadowTex.Release();
+				Destroy(shadowTex);
 				shadowTex = new RenderTexture(Screen.width/shadowDiv, Screen.height/shadowDiv, 0);
 				shadowTex.Create();
 				nightShadowCam.targetTexture = shadowTex;
