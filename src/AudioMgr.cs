@@ -93,9 +93,9 @@ public class AudioMgr : MonoBehaviour
     {
         get
         {
-            // The stored value goes straight into AudioSource.volume, so it must be saved on a
-            // 0..1 scale. The fallback of 50 is above that range.
-            return PlayerPrefs.GetFloat(type == VolumeType.Music ? musicVolume : sfxVolume, 50);
+            // The stored value goes straight into AudioSource.volume, so it is saved on a 0..1
+            // scale; the fallback is the options' default of 0.5.
+            return PlayerPrefs.GetFloat(type == VolumeType.Music ? musicVolume : sfxVolume, 0.5f);
         }
     }
 

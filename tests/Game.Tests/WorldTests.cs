@@ -582,6 +582,8 @@ public class WorldTests : WorldTest
 		PlayerPrefs.DeleteKey("set_sound_volume");
 		EngineHost.Step(1);
 		Assert.Equal(0.5f, Array.Find(audio.AudioSourcesArray, a => a.isPlaying && a.clip.name == "hum").volume);
+		Assert.Equal(0.5f, audio.PlaySound("door").volume);
+		audio.HaltSound("door");
 
 		// the walk clip's trigger: left foot on the carpet, right foot on the tiles, then the rug
 		TriggerHandler.FireTrigger(player.gameObject, "Audio_Footstep");
