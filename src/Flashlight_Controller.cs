@@ -86,7 +86,7 @@ public class Flashlight_Controller : MonoBehaviour
         }
 
         // if the flashlight is on and isn't in the inventory, turn it off
-        if (flashlightObj.activeSelf && !Inventory.GetInstance().HasItem(typeof(inv_item_ChargedFlashlight)))
+        if (IsLightOn() && !Inventory.GetInstance().HasItem(typeof(inv_item_ChargedFlashlight)))
         {
             ToggleLight();
         }

@@ -245,13 +245,14 @@ public class Inventory : Menu_Base
             GridLayoutGroup lg = inventoryContainer.GetComponent<GridLayoutGroup>();
             if (lg)
             {
-                // The pitch adds only half the horizontal spacing. Example: width 500, cell 100
-                // and spacing 20 give a pitch of 110 and floor(4.54) = 4 columns.
-                float itemPitch = lg.cellSize.x + (lg.spacing.x * 0.5f);
+                // As the grid lays its cells: n cells take n pitches less one spacing, and at least
+                // one column. Example: width 500, cell 100 and spacing 20 give a pitch of 120 and
+                // floor(520 / 120) = 4 columns.
+                float itemPitch = lg.cellSize.x + lg.spacing.x;
 
                 RectTransform rt = (RectTransform)inventoryContainer.transform;
                 float width = rt.sizeDelta.x;
-                int columns = Mathf.FloorToInt(width / itemPitch);
+                int columns = Mathf.Max(1, Mathf.FloorToInt((width + lg.spacing.x) / itemPitch));
 
                 Debug.Log("Columns: " + columns + " (" + width + " / " + itemPitch + ")");
 

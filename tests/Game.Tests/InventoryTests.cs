@@ -191,6 +191,18 @@ public class InventoryTests : WorldTest
 		Assert.Empty(UnityEngine.Object.FindObjectsOfType<uiCombineEffect>());
 	}
 
+	[Fact]
+	public void AGridNarrowerThanACellLaysItsCellsInOneColumn()
+	{
+		BuildLevel();
+		// stretched anchors leave a sizeDelta of zero
+		((RectTransform)grid.transform).sizeDelta = Vector2.zero;
+		inv.AddItem(typeof(inv_item_PaintThinner));
+		inv.AddItem(typeof(inv_item_DryRag));
+		Assert.True(System.Threading.Tasks.Task.Run(() => inv.RefreshUI()).Wait(5000));
+		Assert.Same(Cell(1).GetComponent<Selectable>(), Cell(0).GetComponent<Selectable>().navigation.selectOnDown);
+	}
+
 	GameObject Altar(Vector3 position)
 	{
 		GameObject altar = Make("Altar", position, typeof(ItemUseArea), typeof(TargetingItem), typeof(ItemTrigger_PlaceItem));
@@ -303,5 +315,14 @@ public class InventoryTests : WorldTest
 		inv.RemoveItemNow("inv_item_ChargedFlashlight");
 		EngineHost.Step(1);
 		Assert.False(flashlight.flashlightObj.activeSelf);
+
+		// by day the day light goes out the same way
+		RTT_NightMgr.GetInstance().Disable();
+		inv.AddItem(typeof(inv_item_ChargedFlashlight));
+		Press(KeyCode.F);
+		Assert.True(flashlight.flashlightDayObj.activeSelf);
+		inv.RemoveItemNow("inv_item_ChargedFlashlight");
+		EngineHost.Step(1);
+		Assert.False(flashlight.flashlightDayObj.activeSelf);
 	}
 }
