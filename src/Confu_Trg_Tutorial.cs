@@ -19,6 +19,11 @@ public class Confu_Trg_Tutorial : Confusion_Trg_Base {
 		if (SavingManager.GetInstance()) SavingManager.GetInstance().OnLoaded += OnTrigger;
 	}
 
+	// a destroyed target no longer hears the loads
+	void OnDestroy(){
+		if (SavingManager.GetInstance()) SavingManager.GetInstance().OnLoaded -= OnTrigger;
+	}
+
 	public void OnTrigger() {
 		// A load while the object is inactive leaves the running state unchanged.
 		if (!base.gameObject.activeInHierarchy) return;

@@ -40,9 +40,9 @@ public class TargetableItemObject : MonoBehaviour
                 }
 
 				// If unused and an item is required, the right item uses it and anything else
-				// shows the description. If unused with no requirement, it is used. Once used, the
-				// used text is shown.
-				if(!used && UsableWithThisItem.Length > 0)
+				// shows the description. If unused with no requirement (empty or "NONE"), it is
+				// used. Once used, the used text is shown.
+				if(!used && UsableWithThisItem.Length > 0 && UsableWithThisItem != "NONE")
 				{
 					if(Inventory.GetInstance().GetSelectedItem() != null && Inventory.GetInstance().GetSelectedItem().GetType().ToString() == UsableWithThisItem)
 					{

@@ -346,8 +346,8 @@ public class FrontEndTests : WorldTest
 		Assert.Equal(5f, cam.orthographicSize);
 
 		// With a thing targeted, the use button lights up and uses it.
+		// left at its default, it asks for no item
 		GameObject box = Make("Box", player.transform.position + new Vector3(0.5f, 0f), typeof(TargetingItem), typeof(TargetableItemObject));
-		box.GetComponent<TargetableItemObject>().UsableWithThisItem = string.Empty;
 		EngineHost.Step(2);
 		Assert.Same(box, targeting.GetCurrentTarget());
 		Assert.False(use.disabledOverlay.activeSelf);
@@ -457,6 +457,11 @@ public class FrontEndTests : WorldTest
 		Assert.False(icon);
 		Assert.True(powers.mana < mana - 45f);
 		Assert.Same(dummy, targeting.GetCurrentTarget());
+		// gone with its scene, the dummy no longer hears the loads
+		Object.Destroy(dummy);
+		EngineHost.Frame();
+		var loaded = (System.Delegate)typeof(SavingManager).GetField("OnLoaded", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(SavingManager.GetInstance());
+		Assert.DoesNotContain(loaded?.GetInvocationList() ?? new System.Delegate[0], d => d.Target is Confu_Trg_Tutorial);
 		NoErrors();
 	}
 
