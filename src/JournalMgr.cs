@@ -230,7 +230,7 @@ public class JournalMgr : Menu_Base
 
 			// A page counts as finished only when every hint is visible. The read count is still
 			// recorded for partially revealed pages.
-			if(killPages[this.currentPage].hints.Length == killPages[this.currentPage].hintsVisible)
+			if(killPages[this.currentPage].hints.Length <= killPages[this.currentPage].hintsVisible)
 			{
 				this.stats.SetPageAsRead(this.currentPage);
 			}
@@ -459,7 +459,7 @@ public class JournalMgr : Menu_Base
 	public void AdvanceJournal(int chapter, int amount = 1)
 	{
 		// There is no cap here, so hintsVisible can exceed hints.Length. SetCurrentPage's bounds
-		// checks cope with that, but the page-read check compares for equality.
+		// checks and its page-read check cope with that.
 		killPages[chapter].hintsVisible += amount;
 		OpenJournalNotification(NotificationLinkTarget.KillPage);
 	}
@@ -486,9 +486,9 @@ public class JournalMgr : Menu_Base
 	{
 		int max = Mathf.Min(this.currentChapter, hook.killPageLinks.Length - 1);
 
-		// The right column exists only past index 9. Only then is the speech log or close button
+		// The right column exists only from index 9. Only then is the speech log or close button
 		// wired to its first tab.
-		if(max > 9)
+		if(max >= 9)
 		{
 			if(isMain)
 			{
@@ -511,9 +511,9 @@ public class JournalMgr : Menu_Base
 			nv.selectOnRight = isMain ? hook.killPageLinks[Math.Min(i + 9, max)] : hook.killPageCloseBtn;
 			nv.selectOnLeft = hook.killPageLinks[Math.Min(i + 9, max)];
 			// Up from tab 0 wraps to the bottom of the left column, which is index 8 or max if
-			// fewer are unlocked. Down from 8 wraps to 0, even when max is less than 8.
+			// fewer are unlocked. Down from that bottom tab wraps to 0.
 			nv.selectOnUp = hook.killPageLinks[i > 0 ? i - 1 : Math.Min(8, max)];
-			nv.selectOnDown = hook.killPageLinks[i < 8 ? i + 1 : 0];
+			nv.selectOnDown = hook.killPageLinks[i < Math.Min(8, max) ? i + 1 : 0];
 			hook.killPageLinks[i].navigation = nv;
 		}
 

@@ -19,11 +19,12 @@ public class WorldInteraction_LawnmowerBreak : WorldInteraction_Base
 
 	/// <summary>
 	/// Moves animan's object by (0.05, -0.125, 0). It runs 0.1 s after the override is set, and
-	/// each call moves it again.
+	/// each call moves it again. Without animan nothing moves.
 	/// </summary>
 	private void MoveAntonio()
 	{
-		animan.gameObject.transform.position += new Vector3(0.05f, -0.125f, 0f);
+		if ((bool)animan)
+			animan.gameObject.transform.position += new Vector3(0.05f, -0.125f, 0f);
 	}
 
 	public override void Interact(GameObject user)
