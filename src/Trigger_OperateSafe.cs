@@ -91,6 +91,11 @@ private void Start () {
 	for (int i = 0; i < codePieces.Length; i++) codePieces[i]	= System.Convert.ToInt32(pieces[i]);
 }
 
+// A destroyed safe no longer hears the loads.
+private void OnDestroy () {
+	if (SavingManager.GetInstance()) SavingManager.GetInstance().OnLoaded	-= DeferredClose;
+}
+
 
 public void OnTrigger () {
 	// Ignored while the inventory is locked.

@@ -423,6 +423,7 @@ public class WorldTests : WorldTest
 		{
 			Level(new Vector3(1f, 0f, 0f));
 			Child("Setup011", setups, Vector3.zero);
+			Make("Saving", Vector3.zero, typeof(SavingManager));
 			inv = Bag();
 			journal = Journal(11);
 			safe = Make("Safe", new Vector3(1f, 1f, 0f), typeof(Trigger_OperateSafe), typeof(IndependentActivator)).GetComponent<Trigger_OperateSafe>();
@@ -477,6 +478,11 @@ public class WorldTests : WorldTest
 		Assert.True(player.enabled);
 		Assert.Null(InGameMusicSys.GetInstance().eventOverride);
 		Assert.Equal(3, journal.killPages[11].hintsVisible);
+		// destroyed, it no longer hears the loads
+		UnityEngine.Object.Destroy(safe.gameObject);
+		EngineHost.Frame();
+		var loaded = (System.Delegate)typeof(SavingManager).GetField("OnLoaded", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(SavingManager.GetInstance());
+		Assert.DoesNotContain(loaded?.GetInvocationList() ?? new System.Delegate[0], d => d.Target is Trigger_OperateSafe);
 		Assert.Empty(errors);
 	}
 
