@@ -89,8 +89,8 @@ public class AchievementLocalStorageSys : MonoBehaviour
 	}
 	public void BatchCountUse(string item, int ammo)
 	{
-		// SortedList.Add throws if the same item is batched twice before the lists are cleared.
-		hs_countUses.Add(item, ammo);
+		// An item batched twice keeps the last count.
+		hs_countUses[item] = ammo;
 	}
 	public void BatchUniqueItemUse(string item)
 	{
@@ -99,20 +99,20 @@ public class AchievementLocalStorageSys : MonoBehaviour
 	SortedList<string, int> hs_countUses = new SortedList<string, int>();
 	List<string> hs_uniqueItemUses = new List<string>();
 	/// <summary>
-	/// Reads the file once, merges both batch lists and writes once, yielding between items so the
-	/// work spans several frames. The batch lists are cleared only after the write and the checker
-	/// run.
+	/// Waits a moment, then reads the file, merges both batch lists, writes once and clears the
+	/// batch lists in the same frame, so no other write and no later batch falls between the read
+	/// and the write. The checker runs a frame later.
 	/// </summary>
 	IEnumerator FBatchSave()
 	{
+		yield return new WaitForSeconds(0.005f);
+
 		List<string> lines = new List<string>();
 		if (Exists(AchievementLocalFilename))
 		{
 			string[] l = ReadAllLines(AchievementLocalFilename);
 			lines = new List<string>(l);
 		}
-
-		yield return new WaitForSeconds(0.005f);
 
 		// Unique item uses
 		for (int i = 0; i < hs_uniqueItemUses.Count; i++)
@@ -132,11 +132,7 @@ public class AchievementLocalStorageSys : MonoBehaviour
 
 			if (allow)
 				lines.Add(hs_uniqueItemUses[i]);
-
-			yield return new WaitForSeconds(0.001f);
 		}
-
-		yield return new WaitForSeconds(0.005f);
 
 		// Add counted items
 		for (int i = 0; i < hs_countUses.Count; i++)
@@ -158,21 +154,15 @@ public class AchievementLocalStorageSys : MonoBehaviour
 
 			if (!noNeedToAppend)
 				lines.Add(hs_countUses.Keys[i] + "=" + hs_countUses.Values[i]);
-
-			yield return new WaitForSeconds(0.001f);
 		}
 
-		yield return new WaitForSeconds(0.005f);
-
 		WriteAllLines(AchievementLocalFilename, lines.ToArray());
+
+		InitBatchSave();
 
 		yield return new WaitForSeconds(0.001f);
 
 		AutoCheckerTick();
-
-		yield return new WaitForSeconds(0.001f);
-
-		InitBatchSave();
 	}
 	public void FinalizeBatchSave()
 	{

@@ -131,6 +131,22 @@ public class BaseJobsTests : WorldTest
 		// An unreadable count starts again from nothing.
 		store.AddCountUse("crossTurns");
 		Assert.Equal(1, store.GetCountUses("crossTurns"));
+
+		// A count batched twice keeps its last value; a use added while the save waits, and a batch
+		// begun a frame later, are written too.
+		store.InitBatchSave();
+		store.BatchCountUse("spottings", 1);
+		store.BatchCountUse("spottings", 2);
+		store.FinalizeBatchSave();
+		store.AddUniqueItemUse("bath");
+		EngineHost.Frame();
+		store.InitBatchSave();
+		store.BatchCountUse("failures", 3);
+		store.FinalizeBatchSave();
+		EngineHost.Run(0.2f);
+		Assert.Equal(2, store.GetCountUses("spottings"));
+		Assert.True(store.CheckUniqueItemUse("bath"));
+		Assert.Equal(3, store.GetCountUses("failures"));
 	}
 
 	[Fact]
