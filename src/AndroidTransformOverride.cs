@@ -32,8 +32,8 @@ public class AndroidTransformOverride : MonoBehaviour
 
         string[] parts = string.Join (string.Empty, str.Split (new System.Char[] { '(', ')', '[', ']', ' ' })).Split (new System.Char[] { ',' });
         // A part that is empty after stripping, e.g. "(,3)", throws IndexOutOfRange on [0].
-        float x = parts[0][0] == '#' ? float.NaN : System.Convert.ToSingle (parts[0]);
-        float y = parts[1][0] == '#' ? float.NaN : System.Convert.ToSingle (parts[1]);
+        float x = parts[0][0] == '#' ? float.NaN : System.Convert.ToSingle (parts[0], System.Globalization.CultureInfo.InvariantCulture);
+        float y = parts[1][0] == '#' ? float.NaN : System.Convert.ToSingle (parts[1], System.Globalization.CultureInfo.InvariantCulture);
         Vector2 vect = new Vector2 (x, y);
 
         Debug.Log (str + " ==> " + x + ", " + y);
@@ -51,10 +51,10 @@ public class AndroidTransformOverride : MonoBehaviour
         }
 
         string[] parts = string.Join (string.Empty, str.Split (new System.Char[] { '(', ')', '[', ']', ' ' })).Split (new System.Char[] { ',' });
-        float x = parts[0][0] == '#' ? float.NaN : System.Convert.ToSingle (parts[0]);
-        float y = parts[1][0] == '#' ? float.NaN : System.Convert.ToSingle (parts[1]);
+        float x = parts[0][0] == '#' ? float.NaN : System.Convert.ToSingle (parts[0], System.Globalization.CultureInfo.InvariantCulture);
+        float y = parts[1][0] == '#' ? float.NaN : System.Convert.ToSingle (parts[1], System.Globalization.CultureInfo.InvariantCulture);
         // The z part is optional: "(1,2)" keeps the current z.
-        float z = parts.Length < 3 ? float.NaN : (parts[2][0] == '#' ? float.NaN : System.Convert.ToSingle (parts[2]));
+        float z = parts.Length < 3 ? float.NaN : (parts[2][0] == '#' ? float.NaN : System.Convert.ToSingle (parts[2], System.Globalization.CultureInfo.InvariantCulture));
 
         Vector3 vect = new Vector3 (x, y, z);
 

@@ -67,6 +67,8 @@ public class ScrollSnap : MonoBehaviour {
         // The count is reduced by 3, probably because several items are visible at once. The
         // result is never less than 1, so the divisions below stay finite.
         elements = Mathf.Max(elements - 3, 1);
+        // Presses past either end are dropped, so the other direction moves at once.
+        targetIndex = Mathf.Clamp(targetIndex, 0, elements);
 
 
         // The offset is a tenth of one step. For example, with 5 steps the step is 0.2 and the

@@ -338,7 +338,8 @@ public class TouchArea : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, 
                 Vector3 direction = new Vector3(0, 0, 0);
                 // Sectors are about 45 degrees wide, centred on each of the eight directions, with
                 // borders near 22.5, 67.5, 112.5 and 157.5.
-                if (Mathf.Abs(angle) < 23f)
+                // With no drag recorded (on from a long press alone) the direction stays zero.
+                if (avgHistory.magnitude > 0 && Mathf.Abs(angle) < 23f)
                 {
                     direction = new Vector3(0, 1, 0);
                 }

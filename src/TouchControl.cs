@@ -163,9 +163,8 @@ public class TouchControl : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
 
             GameObject target = TargetingMgr.GetInstance().GetCurrentTarget();
 
-            // Requires a current target; with none, GetComponent is called on null and this
-            // throws.
-            if (target.GetComponent<Tel_Target_Base>() != null && playerTk.powerActive)
+            // With no current target the press is an ordinary use.
+            if (target != null && target.GetComponent<Tel_Target_Base>() != null && playerTk.powerActive)
             {
                 //character, telekinesing
             }
@@ -175,7 +174,7 @@ public class TouchControl : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
                 TouchMgr.use = true;
             }
 
-            if (playerTk.powerActive)
+            if (playerTk.powerActive && target != null)
             {
                 playerTk.Begin(target);
             }

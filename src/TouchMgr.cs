@@ -92,7 +92,10 @@ public class TouchMgr : MonoBehaviour {
     private void OnDestroy()
     {
 
-        _instance = null;
+        if (_instance == this)
+        {
+            _instance = null;
+        }
 
     }
 

@@ -217,6 +217,13 @@ public class FrontEndTests : WorldTest
 		EngineHost.Run(0.5f);
 		Assert.InRange(player.transform.position.x, x - 0.1f, x);
 		Assert.Equal(Movement.PathfindMode.None, move.pathfindMode);
+
+		// A finger held still, past the half second that turns the stick on, walks the player nowhere.
+		EngineHost.SetTouches(Finger(0, at, TouchPhase.Began));
+		EngineHost.Frame();
+		EngineHost.SetTouches(Finger(0, at, TouchPhase.Stationary));
+		EngineHost.Run(1f);
+		Assert.Equal(0f, player.transform.position.y, 2);
 		NoErrors();
 	}
 
@@ -307,10 +314,14 @@ public class FrontEndTests : WorldTest
 		button(pad.transform, new Vector2(200f, 300f), TouchControl.MoveCommand.Up);
 		TouchControl use = button(hud.transform, new Vector2(1800f, 300f), TouchControl.MoveCommand.Use);
 		use.disabledOverlay = UI("UseDisabled", use.transform, new Vector2(1800f, 300f), new Vector2(100f, 100f));
+		button(hud.transform, new Vector2(1800f, 500f), TouchControl.MoveCommand.Target);
 		touchMgr.visualJoypad = new[] { pad };
 		EngineHost.Step(2);
 		Assert.False(pad.activeSelf);
 		Assert.True(use.disabledOverlay.activeSelf);
+		// The target button with nothing targeted is a plain use, and throws nothing.
+		Tap(new Vector2(1800f, 500f));
+		NoErrors();
 
 		// The options as the menu saves them, read again as its options page opens.
 		PlayerPrefs.SetInt("tap_movement", 0);
@@ -639,6 +650,11 @@ public class FrontEndTests : WorldTest
 		Assert.InRange(scroll.horizontalNormalizedPosition, 2f / 3f - 0.01f, 2f / 3f + 0.01f);
 		press(KeyCode.LeftArrow);
 		Assert.InRange(scroll.horizontalNormalizedPosition, 1f / 3f - 0.01f, 1f / 3f + 0.01f);
+		// Presses past the first page are dropped: one press right turns the page again.
+		press(KeyCode.LeftArrow);
+		press(KeyCode.LeftArrow);
+		press(KeyCode.RightArrow);
+		Assert.InRange(scroll.horizontalNormalizedPosition, 1f / 3f - 0.01f, 1f / 3f + 0.01f);
 
 		press(KeyCode.Escape);
 		Assert.Equal("0_mainmenu", ActiveScene);
@@ -742,6 +758,21 @@ public class FrontEndTests : WorldTest
 		EngineHost.Step(2);
 		Assert.Equal(1f, camIcon.localScale.x, 3);
 		Assert.Equal(1.997f, dpiIcon.localScale.x, 2);
+
+		// Where the phone's language writes a decimal comma, the values still read with a dot.
+		System.Globalization.CultureInfo comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		System.Globalization.CultureInfo.CurrentCulture = comma;
+		EngineHost.Build(() =>
+		{
+			AndroidTransformOverride over = UI("Badge", button.parent, Vector2.zero, Vector2.one).AddComponent<AndroidTransformOverride>();
+			over.anchorMin = over.anchorMax = over.pivot = over.anchoredPosition = over.offsetMin = over.offsetMax = over.localPosition = over.sizeDelta = string.Empty;
+			over.localScale = "(0.5,2.5)";
+			dpiIcon = over.GetComponent<RectTransform>();
+		});
+		System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+		Assert.Equal(new Vector3(0.5f, 2.5f, 1f), dpiIcon.localScale);
 		NoErrors();
 	}
 
