@@ -74,7 +74,10 @@ public class Jump : MonoBehaviour
             yield return new WaitForSeconds(.2f);
         }
         msgString = null;
-        errorMsg.text = "Loaded";
+        if (errorMsg != null)
+        {
+            errorMsg.text = "Loaded";
+        }
 
         // A token is bought only when there is currency; the purchase refreshes the inventory,
         // which the next loop waits for.
@@ -111,8 +114,10 @@ public class Jump : MonoBehaviour
                 },
                 error =>
                 {
-                    // On error only a log is written, and the flag stays false.
+                    // The error shows as the other PlayFab errors do; the flag stays false, so the
+                    // screen waits with it as after a failed purchase.
                     Debug.Log("Error creating character: " + error.ErrorMessage);
+                    PlayFabManager.errorMsg = error.ErrorMessage;
                 }
             );
         }
@@ -149,7 +154,7 @@ public class Jump : MonoBehaviour
             errorMsg.text = msgString + dots;
         }
         // Checked after the animation, so a PlayFab error replaces the status text every frame.
-        if (PlayFabManager.errorMsg != null)
+        if (PlayFabManager.errorMsg != null && errorMsg != null)
         {
             errorMsg.text = PlayFabManager.errorMsg;
         }

@@ -322,6 +322,17 @@ public class PlatformTests : WorldTest
 		Assert.True(message.gameObject.activeSelf);
 		Assert.Equal("Item LuciusToken not found in catalog main", message.text);
 
+		// A token that the character grant cannot spend: its error shows too, and the screen waits.
+		EngineHost.Reset();
+		LocalTitle.Reset();
+		PlayFabManager.errorMsg = null;
+		LocalTitle.SetUserData("player", "progress", "chapter3");
+		LocalTitle.Find("player").Inventory.Add(new PlayFab.ClientModels.ItemInstance { ItemId = "LuciusToken", CatalogVersion = "old" });
+		message = LoadJumpScreen();
+		EngineHost.Run(1f);
+		Assert.Equal("jump", SceneManager.GetActiveScene().name);
+		Assert.Equal("Item LuciusToken not owned", message.text);
+
 		// No local user: Jump never signs in, and the screen waits, showing so after 2 s.
 		EngineHost.Reset();
 		PlayFabManager.errorMsg = null;
