@@ -80,9 +80,9 @@ public class CreditsMgr : MonoBehaviour
 
             if (Input.anyKey || flag == true)
             {
-                // Held input sets the next wait to tickSpeed * fastMod. A value above 1 slows the
-                // scroll, and one below 1 speeds it up.
-                timer = tickSpeed * fastMod;
+                // Held input sets the next wait to tickSpeed / fastMod. A value above 1 speeds the
+                // scroll up, and one below 1 slows it.
+                timer = tickSpeed / fastMod;
             }
 
             TickScroll();

@@ -189,6 +189,8 @@ public class DebugMgr_internalGui : MonoBehaviour
             // The graph is scaled between the window's own min and max, so the line fills the box
             // height.
             float diff = max - min;
+            // Equal samples span nothing; a span of 1 lays them flat on the bottom.
+            if (diff <= 0) diff = 1;
             float warningThreshold = (1f / fpFpsWarningThreshold);
 
             Vector2 gPos = fpGraphPos;
@@ -245,9 +247,10 @@ public class DebugMgr_internalGui : MonoBehaviour
             // RELATIVE RESIDUALS
             //
             GL.Color(Color.red);
-            // Height of the threshold inside the min..max range, capped at the box top. Example:
-            // min 10 ms, max 30 ms and threshold 16.7 ms give (16.7-10)/20 = 0.33 of the height.
-            float diffThreshold = (Mathf.Min(1, (warningThreshold - min) / diff)) * (gSize.y / Screen.height);
+            // Height of the threshold inside the min..max range, kept between the box bottom and
+            // top. Example: min 10 ms, max 30 ms and threshold 16.7 ms give (16.7-10)/20 = 0.33 of
+            // the height.
+            float diffThreshold = (Mathf.Clamp01((warningThreshold - min) / diff)) * (gSize.y / Screen.height);
             GL.Vertex3(gPos.x / Screen.width, gPos.y / Screen.height + diffThreshold, 0);
             GL.Vertex3(gPos.x / Screen.width + (gSize.x / Screen.width), gPos.y / Screen.height + diffThreshold, 0);
             GL.Color(Color.green);

@@ -269,8 +269,13 @@ public class QuickReportMgr : MonoBehaviour
         if (File.Exists(ScreenshotName))
             File.Delete(ScreenshotName);
 
-        // Only the file name is passed, while the preview and upload read from persistentDataPath.
+        // On Android a bare file name is saved under persistentDataPath, where the preview and
+        // upload read it; elsewhere it would land in the working folder, so the full path is passed.
+#if UNITY_ANDROID
         Application.CaptureScreenshot(Path.GetFileName(ScreenshotName));
+#else
+        Application.CaptureScreenshot(ScreenshotName);
+#endif
         previewScreenshot = null;
         StartCoroutine(LoadScreenPreview());
 
@@ -312,6 +317,7 @@ public class QuickReportMgr : MonoBehaviour
     {
         reportingState = State.Closed;
         Time.timeScale = 1;
+        Destroy(previewScreenshot);
         previewScreenshot = null;
         EnableEventSending();
     }
@@ -360,6 +366,10 @@ public class QuickReportMgr : MonoBehaviour
         WWW w = new WWW(uploadUrl, form);
 
         yield return w;
+
+        // A report closed or begun anew meanwhile keeps its own state.
+        if (reportingState != State.Sending)
+            yield break;
 
         // Error text is shown to the player unchanged; on success the server's response body is
         // appended.
@@ -484,6 +494,7 @@ public class QuickReportMgr : MonoBehaviour
         {
             reportingState = State.Closed;
             Time.timeScale = 1;
+            Destroy(previewScreenshot);
             previewScreenshot = null;
             EnableEventSending();
         }
