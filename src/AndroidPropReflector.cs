@@ -26,8 +26,8 @@ public class AndroidPropReflector : MonoBehaviour {
 	/// </summary>
 	private Vector2 str2vec2(string str) {
 		string[] parts = string.Join(string.Empty, str.Split(new Char[] {'(', ')', ' '})).Split(new Char[] {','});
-		float x = System.Convert.ToSingle(parts[0]);
-		float y = System.Convert.ToSingle(parts[1]);
+		float x = System.Convert.ToSingle(parts[0], System.Globalization.CultureInfo.InvariantCulture);
+		float y = System.Convert.ToSingle(parts[1], System.Globalization.CultureInfo.InvariantCulture);
 		Vector2 vect = new Vector2(x,y); 
 		
 		return vect;
@@ -39,9 +39,9 @@ public class AndroidPropReflector : MonoBehaviour {
 	/// </summary>
 	private Vector3 str2vec3(string str) {
 		string[] parts = string.Join(string.Empty, str.Split(new Char[] {'[', ']', ' '})).Split(new Char[] {','});
-		float x = System.Convert.ToSingle(parts[0]);
-		float y = System.Convert.ToSingle(parts[1]);
-		float z = System.Convert.ToSingle(parts[2]);
+		float x = System.Convert.ToSingle(parts[0], System.Globalization.CultureInfo.InvariantCulture);
+		float y = System.Convert.ToSingle(parts[1], System.Globalization.CultureInfo.InvariantCulture);
+		float z = System.Convert.ToSingle(parts[2], System.Globalization.CultureInfo.InvariantCulture);
 		Vector3 vect = new Vector3(x,y,z); 
 		
 		return vect;
@@ -74,14 +74,14 @@ public class AndroidPropReflector : MonoBehaviour {
 						// Reads via double and converts back to the member's own type, so an int
 						// member truncates: 5 * 1.5 = 7.5 becomes 7 after ChangeType.
 						value = System.Convert.ToDouble(propInfo.GetValue(target, null));
-						// float.Parse uses the current culture, so "1.5" may fail where comma is
+						// Parsed with the invariant culture, so "1.5" reads the same where a comma is
 						// the decimal separator.
-						value *= float.Parse(set.value);
+						value *= float.Parse(set.value, System.Globalization.CultureInfo.InvariantCulture);
 	                    propInfo.SetValue(target, System.Convert.ChangeType(value, propInfo.PropertyType), null);
 	                    break;
 	                case PropertySet.Mode.Addition:
 						value = System.Convert.ToDouble(propInfo.GetValue(target, null));
-						value += float.Parse(set.value);
+						value += float.Parse(set.value, System.Globalization.CultureInfo.InvariantCulture);
 	                    propInfo.SetValue(target, System.Convert.ChangeType(value, propInfo.PropertyType), null);
 	                    break;
                         
@@ -120,12 +120,12 @@ public class AndroidPropReflector : MonoBehaviour {
 					switch (set.mode) {
 					case PropertySet.Mode.Multiplier:
 						value = System.Convert.ToDouble(fieldInfo.GetValue(target));
-						value *= float.Parse(set.value);
+						value *= float.Parse(set.value, System.Globalization.CultureInfo.InvariantCulture);
                         fieldInfo.SetValue(target, System.Convert.ChangeType(value, fieldInfo.FieldType));
 						break;
 					case PropertySet.Mode.Addition:
 						value = System.Convert.ToDouble(fieldInfo.GetValue(target));
-						value += float.Parse(set.value);
+						value += float.Parse(set.value, System.Globalization.CultureInfo.InvariantCulture);
 						fieldInfo.SetValue(target, System.Convert.ChangeType(value, fieldInfo.FieldType));
 						break;
 					case PropertySet.Mode.Absolute:

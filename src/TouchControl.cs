@@ -178,7 +178,7 @@ public class TouchControl : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
             {
                 playerTk.Begin(target);
             }
-            if (playerMC.powerActive)
+            if (playerMC.powerActive && target != null)
             {
                 playerMC.Begin(target);
             }

@@ -319,8 +319,13 @@ public class FrontEndTests : WorldTest
 		EngineHost.Step(2);
 		Assert.False(pad.activeSelf);
 		Assert.True(use.disabledOverlay.activeSelf);
-		// The target button with nothing targeted is a plain use, and throws nothing.
+		// The target button with nothing targeted is a plain use, and throws nothing, mind control on or off.
 		Tap(new Vector2(1800f, 500f));
+		EngineHost.Run(4f);
+		powers.ToggleMC();
+		Assert.True(player.GetComponent<MindControl>().powerActive);
+		Tap(new Vector2(1800f, 500f));
+		powers.ToggleMC();
 		NoErrors();
 
 		// The options as the menu saves them, read again as its options page opens.
@@ -770,9 +775,14 @@ public class FrontEndTests : WorldTest
 			over.anchorMin = over.anchorMax = over.pivot = over.anchoredPosition = over.offsetMin = over.offsetMax = over.localPosition = over.sizeDelta = string.Empty;
 			over.localScale = "(0.5,2.5)";
 			dpiIcon = over.GetComponent<RectTransform>();
+			hint.fontSize = 20;
+			AndroidPropReflector texts = hint.gameObject.AddComponent<AndroidPropReflector>();
+			texts.target = hint;
+			texts.propertySet = new[] { new AndroidPropReflector.PropertySet { property = "fontSize", value = "1.5", mode = AndroidPropReflector.PropertySet.Mode.Multiplier } };
 		});
 		System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
 		Assert.Equal(new Vector3(0.5f, 2.5f, 1f), dpiIcon.localScale);
+		Assert.Equal(30, hint.fontSize);
 		NoErrors();
 	}
 
