@@ -38,11 +38,12 @@ public class uiPagedListController : MonoBehaviour {
     }
 
     /// <summary>
-    /// The bottom-row selectables navigate up to child upTrg, the last item shown.
+    /// The bottom-row selectables navigate up to child upTrg, the last item shown, or to
+    /// nothing when upTrg is negative (no item shown).
     /// </summary>
     void SetMovUp(int upTrg)
     {
-        Selectable upTrgObj = transform.GetChild(upTrg).GetComponent<Selectable>();
+        Selectable upTrgObj = upTrg < 0 ? null : transform.GetChild(upTrg).GetComponent<Selectable>();
 
         for (int i = 0; i < moveUppableBottomRow.Length; i++)
         {
@@ -71,10 +72,10 @@ public class uiPagedListController : MonoBehaviour {
         { pg = 0; }
 
         // Last page index. 12 children at 5 per page gives 2.4, so pages 0-2 and "1/3". 10
-        // children gives exactly 2, so pages 0-1.
+        // children gives exactly 2, so pages 0-1. No children still gives page 0.
         float maxPg = transform.childCount / (float)itemsPerPage;
         int wholeMax = Mathf.FloorToInt(maxPg);
-        if (maxPg % 1 == 0)
+        if (maxPg % 1 == 0 && wholeMax > 0)
         {
             wholeMax--;
         }
@@ -93,7 +94,7 @@ public class uiPagedListController : MonoBehaviour {
         // Clamped to the child count so a short last page links to its real last item.
         SetMovUp(Mathf.Min(tgtMax, transform.childCount) - 1);
         
-        if (target)
+        if (target && tgtMin < transform.childCount)
         {
             FindObjectOfType<UnityEngine.EventSystems.EventSystem>().SetSelectedGameObject(transform.GetChild(tgtMin).gameObject);
         }

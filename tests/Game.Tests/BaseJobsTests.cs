@@ -356,6 +356,15 @@ public class BaseJobsTests : WorldTest
 
 		Press(KeyCode.LeftArrow);
 		Assert.Equal("2/3", count.text);
+
+		// With no rows, as with no saved games, one empty page shows and Back leads up nowhere.
+		var none = UI("NoSaves", null).AddComponent<uiPagedListController>();
+		none.pageCount = count;
+		none.moveUppableBottomRow = new Selectable[] { back };
+		none.Initialize();
+		EngineHost.Run(0.05f);
+		Assert.Equal("1/1", count.text);
+		Assert.Null(back.navigation.selectOnUp);
 	}
 
 	[Fact]
