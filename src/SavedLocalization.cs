@@ -42,9 +42,9 @@ public class SavedLocalization : MonoBehaviour
 
     public void Awake()
     {
-        // The first instance persists across scene loads. A later one destroys only its own
-        // component, leaving its GameObject.
-        if (!_instance)
+        // The first instance persists across scene loads, also when Get found it before this
+        // Awake. A later one destroys only its own component, leaving its GameObject.
+        if (!_instance || _instance == this)
         {
             _instance = this;
             DontDestroyOnLoad(gameObject);

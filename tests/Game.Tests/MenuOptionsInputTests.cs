@@ -217,7 +217,9 @@ public class MenuOptionsInputTests : WorldTest
 	public void LocalizedLinesBuildFromTheirElementsShowBoundKeysAndFollowTheLanguage()
 	{
 		var errors = NpcScene.Errors();
-		NpcScene.Localization();
+		// A script that reads the languages before their own Awake runs does not lose them.
+		SavedLocalization loc = null;
+		EngineHost.Build(() => { loc = NpcScene.Localization(); Assert.Same(loc, SavedLocalization.Get); });
 		NpcScene.Input();
 		uiLocLine line = UI<uiLocLine>("Line", null);
 		line.elements = new[] {
@@ -228,6 +230,7 @@ public class MenuOptionsInputTests : WorldTest
 			new uiLocLine.Element { type = uiLocLine.Element.ElmType.Var } };
 		Text text = UI<Text>("Text", line.transform);
 		EngineHost.Step(2);
+		Assert.True(loc);
 		Assert.Equal("New game: $(OOB)\n$(OOB)", text.text);
 		line.AssignVariables(new[] { "Lucius" });
 		Assert.Equal("New game: Lucius\n$(OOB)", text.text);
