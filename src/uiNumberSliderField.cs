@@ -68,9 +68,9 @@ public class uiNumberSliderField : Selectable
             value = Mathf.Clamp(value, min, max);
         }
 
-        // Rounds to multiples of 1/(allowedDecimals*100). With 2, 0.123 * 200 = 24.6, which rounds
-        // to 25 and gives 0.125.
-        value = (Mathf.Round(value * allowedDecimals * 100)) / (allowedDecimals * 100);
+        // Rounds to allowedDecimals decimals. With 2, 0.123 * 100 = 12.3, which rounds to 12 and
+        // gives 0.12.
+        value = (Mathf.Round(value * Mathf.Pow(10, allowedDecimals))) / Mathf.Pow(10, allowedDecimals);
         valueRepresentationField.text = value + "";
 
         // Blocks further steps in Update for one input-action interval, e.g. 10 actions per second
@@ -93,7 +93,7 @@ public class uiNumberSliderField : Selectable
             value = Mathf.Clamp(value, min, max);
         }
 
-        value = (Mathf.Round(value * allowedDecimals * 100)) / ( allowedDecimals * 100 );
+        value = (Mathf.Round(value * Mathf.Pow(10, allowedDecimals))) / Mathf.Pow(10, allowedDecimals);
         valueRepresentationField.text = value + "";
 
         if (inpMod)

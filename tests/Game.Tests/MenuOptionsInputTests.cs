@@ -459,6 +459,13 @@ public class MenuOptionsInputTests : WorldTest
 		EngineHost.Run(0.2f);
 		Press(KeyCode.A);
 		Assert.Equal("0.75", volume.valueRepresentationField.text);
+		// Set and the keys round to the allowed decimals.
+		volume.Set(0.123f);
+		Assert.Equal("0.12", volume.valueRepresentationField.text);
+		volume.allowedDecimals = 0;
+		EngineHost.Run(0.2f);
+		Press(KeyCode.D);
+		Assert.Equal("0", volume.valueRepresentationField.text);
 		NpcScene.NoErrors(errors);
 	}
 
