@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Shrinks the font one point per frame while the text is taller than its rect. The original size
-/// comes back once the preferred height changes.
+/// Shrinks the font one point per frame, down to size 1, while the text is taller than its rect.
+/// The original size comes back once the preferred height changes.
 /// </summary>
 public class TextOverflow : MonoBehaviour
 {
@@ -34,7 +34,7 @@ public class TextOverflow : MonoBehaviour
 			float height = LayoutUtility.GetPreferredHeight(text.rectTransform);
 			float pheight = parentRect.rect.height;
 
-			if(height > pheight)
+			if(height > pheight && text.fontSize > 1)
 			{
 				// 0 means not yet recorded. The size is taken before the first shrink.
 				if(origSize == 0)

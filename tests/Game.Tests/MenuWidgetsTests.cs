@@ -314,6 +314,10 @@ public class MenuWidgetsTests : WorldTest
 		title.text = "Epilogue";
 		EngineHost.Step(2);
 		Assert.Equal(20, title.fontSize);
+		// A box lower than any line stops the shrinking at size 1.
+		title.rectTransform.sizeDelta = new Vector2(100f, 0f);
+		EngineHost.Step(25);
+		Assert.Equal(1, title.fontSize);
 		NpcScene.NoErrors(errors);
 	}
 }
