@@ -159,6 +159,10 @@ public class IntroMgr : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
+		// A touch skip counts on the next frame only, like a key press, so one made while the
+		// question or the disclaimer shows is dropped.
+		var skipPressed = touchSkip;
+		touchSkip = false;
 		if (analyticsPanel) {
 			if (analyticsPanel.activeSelf) {
 				// While the opt-in question is open, any skip press is ignored until 0.1s after it
@@ -189,7 +193,7 @@ public class IntroMgr : MonoBehaviour {
 			}
 			return;
 		}
-		if (Input.GetKeyDown(KeyCode.Space) || Input.GetKeyDown(KeyCode.JoystickButton0) || touchSkip || Input.GetKeyDown(KeyCode.Escape)) {
+		if (Input.GetKeyDown(KeyCode.Space) || Input.GetKeyDown(KeyCode.JoystickButton0) || skipPressed || Input.GetKeyDown(KeyCode.Escape)) {
 			if (Time.timeSinceLevelLoad > cancelledSkipTime) {
 				if (loadingScreen) {
 					loadingScreen.SetActive(true);

@@ -824,6 +824,18 @@ public class MiscJobsTests : WorldTest
 		Press(KeyCode.Space);
 		EngineHost.Step(2);
 		Assert.Equal("1_menu", SceneManager.GetActiveScene().name);
+
+		// a touch skip while the analytics question shows does not skip once it is answered
+		PlayerPrefs.DeleteKey("set_analytics");
+		SceneManager.LoadScene(0);
+		EngineHost.Run(1.5f);
+		Assert.True(intro.analyticsPanel.activeSelf);
+		intro.Skip();
+		EngineHost.Step(2);
+		intro.analyticsPanel.SetActive(false);
+		EngineHost.Run(0.5f);
+		Assert.Equal("0_intro", SceneManager.GetActiveScene().name);
+		Assert.False(intro.loadingScreen.activeSelf);
 		NoErrors();
 	}
 
