@@ -121,7 +121,7 @@ public class IntroMgr : MonoBehaviour {
 		int nextIndex = SceneManager.GetActiveScene().buildIndex + 1;
 		SceneManager.LoadScene(nextIndex);
 		
-		if (!File.Exists(Application.dataPath)) {
+		if (!File.Exists(Application.dataPath) && !Directory.Exists(Application.dataPath) && loadingScreen) {
 			loadingScreen.SetActive(true);
 			var loc = loadingScreen.GetComponentInChildren<uiLocLine>(); Destroy(loc);
 			var txt = loadingScreen.GetComponentInChildren<Text>(); txt.text = "OBB Not Found";
