@@ -1846,6 +1846,7 @@ public class MenuMgr : Menu_Base {
 		// each other, and the slider minimum must not go below -1 or the square root gets a
 		// negative argument.
 		consideredValue = consideredValue * consideredValue + 2* consideredValue; //so that default 0 is at 0
+		preferencesUIhook.brightnessSliderAndroid.onValueChanged.RemoveAllListeners();
 		preferencesUIhook.brightnessSliderAndroid.value = consideredValue;
 		preferencesUIhook.brightnessScript.brightness = optionsData.set_brightness;
 
@@ -1853,7 +1854,6 @@ public class MenuMgr : Menu_Base {
 			menuCamera.SetActive(true);
 		}
 
-		preferencesUIhook.brightnessSliderAndroid.onValueChanged.RemoveAllListeners();
 		preferencesUIhook.brightnessSliderAndroid.onValueChanged.AddListener((float value) => { //revert settings
 			
 			optionsData.MarkDirty();
@@ -1869,9 +1869,10 @@ public class MenuMgr : Menu_Base {
 		});
 
 
+		// The listeners of the last opening go before each value is set, so setting it marks
+		// nothing dirty and the listeners do not pile up.
+		preferencesUIhook.dragSensitivitySliderAndroid.onValueChanged.RemoveAllListeners();
 		preferencesUIhook.dragSensitivitySliderAndroid.value = optionsData.dragSensitivity;
-		// These AddListener calls are not preceded by RemoveAllListeners, so every time the
-		// options open, another listener is added to the same controls.
 		preferencesUIhook.dragSensitivitySliderAndroid.onValueChanged.AddListener((float value) => {
 			
 			optionsData.MarkDirty();
@@ -1881,6 +1882,7 @@ public class MenuMgr : Menu_Base {
 		});
 
 
+		preferencesUIhook.joypadSizeSliderAndroid.onValueChanged.RemoveAllListeners();
 		preferencesUIhook.joypadSizeSliderAndroid.value = optionsData.joypadSize;
 		preferencesUIhook.joypadSizeSliderAndroid.onValueChanged.AddListener((float value) => {
 			
@@ -1889,6 +1891,7 @@ public class MenuMgr : Menu_Base {
 		});
 
 
+		preferencesUIhook.dragMovement.onValueChanged.RemoveAllListeners();
 		preferencesUIhook.dragMovement.isOn = optionsData.dragMovement;
 		preferencesUIhook.dragMovement.onValueChanged.AddListener((bool value) => {
 			
@@ -1896,6 +1899,7 @@ public class MenuMgr : Menu_Base {
 			optionsData.dragMovement = value;
 		});
 
+		preferencesUIhook.tapMovement.onValueChanged.RemoveAllListeners();
 		preferencesUIhook.tapMovement.isOn = optionsData.tapMovement;
 		preferencesUIhook.tapMovement.onValueChanged.AddListener((bool value) => {
 			
@@ -1904,6 +1908,7 @@ public class MenuMgr : Menu_Base {
 		});
 
 
+		preferencesUIhook.visualJoypad.onValueChanged.RemoveAllListeners();
 		preferencesUIhook.visualJoypad.isOn = optionsData.visualJoypad;
 		preferencesUIhook.visualJoypad.onValueChanged.AddListener((bool value) => {
 			
@@ -1912,6 +1917,7 @@ public class MenuMgr : Menu_Base {
 		});
 
 
+		preferencesUIhook.edgeMovement.onValueChanged.RemoveAllListeners();
 		preferencesUIhook.edgeMovement.isOn = optionsData.edgeMovement;
 		preferencesUIhook.edgeMovement.onValueChanged.AddListener((bool value) => {
 
@@ -1920,6 +1926,7 @@ public class MenuMgr : Menu_Base {
 		});
 
 
+		preferencesUIhook.BT_Joypad.onValueChanged.RemoveAllListeners();
 		preferencesUIhook.BT_Joypad.isOn = optionsData.btJoypad;
 		preferencesUIhook.BT_Joypad.onValueChanged.AddListener((bool value) => {
 			

@@ -365,6 +365,9 @@ public class MenuOptionsInputTests : WorldTest
 		menu.cb_Preferences();
 		EngineHost.Step(2);
 		menu.uiAndroidCRTGroup.GetChild(0).GetComponent<Toggle>().isOn = true;
+		h = menu.preferencesUIhook;
+		h.tapMovement.isOn = true;
+		h.brightnessSliderAndroid.value = 0f;
 		Assert.Equal(0, menu.RetroCRT);
 		Press(KeyCode.Escape);
 		Assert.True(menu.messageSystem.gameObject.activeSelf);
@@ -376,6 +379,12 @@ public class MenuOptionsInputTests : WorldTest
 		Assert.Equal(MenuMgr.SubmenuIndex.None, menu.isSubmenuOpen);
 		Assert.Equal(2, menu.RetroCRT);
 		Assert.Equal(2, PlayerPrefs.GetInt("set_retro_crt"));
+		// Reopened after the discarded edits, it leaves without asking.
+		menu.cb_Preferences();
+		EngineHost.Step(2);
+		Press(KeyCode.Escape);
+		Assert.False(menu.messageSystem.gameObject.activeSelf);
+		Assert.Equal(MenuMgr.SubmenuIndex.None, menu.isSubmenuOpen);
 		PlayerPrefs.SetInt("android_language", 0);
 		LocalizationSys.Reload();
 		NpcScene.NoErrors(errors);
