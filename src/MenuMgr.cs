@@ -1476,6 +1476,8 @@ public class MenuMgr : Menu_Base {
 		for (int i = ui_AndroidLoadList.childCount - 1; i >= 0; i--) {
 			
 			Destroy(ui_AndroidLoadList.GetChild(i).gameObject);
+			// Takes back the 42 units that the entry added.
+			ui_AndroidLoadList.sizeDelta = ui_AndroidLoadList.sizeDelta - new Vector2(0, 42);
 		}
 
 		yield return null; 
