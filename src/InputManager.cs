@@ -64,7 +64,8 @@ public class InputManager : MonoBehaviour {
 		for(int s = 0; s < defaultButtonList.Count ; s++)
 		{
 			CustomButton btn = new CustomButton();
-			btn.CopyFrom(androidButtonList[s]);
+			// A button that the Android list lacks keeps its default binding.
+			btn.CopyFrom(s < androidButtonList.Count ? androidButtonList[s] : defaultButtonList[s]);
 			
 			buttonList.Add(btn);
 		}
@@ -360,7 +361,7 @@ public class InputManager : MonoBehaviour {
 					"START",
 					"BACK"};
 				for (int i=0; i<keyChords.Length; i++) {
-					for (int j=0; j<19; j++) {
+					for (int j=0; j<20; j++) {
 						if ((int)keyChords [i] + j == (int)cb.bcode [index]) {
 							if (j < names.Length) {
 								return names [j];
