@@ -79,4 +79,12 @@ public class uiHoveringWorldText : MonoBehaviour {
             Destroy(ui_hook);
         }
     }
+
+    void OnDestroy()
+    {
+        if (MenuMgr.GetInstance())
+        {
+            MenuMgr.GetInstance().OnApplyInputSettings -= RefreshLine;
+        }
+    }
 }
