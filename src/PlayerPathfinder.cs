@@ -359,12 +359,12 @@ public class PlayerPathfinder : MonoBehaviour {
                 case FilteringMode.v1:
                     for (int i = 0; i < path.Count; i++)
                     {
-                        // Walks back from the second-to-last node, removing each node with a clear
-                        // cast back to i, and stops at the first blocked one.
+                        // Walks back from the second-to-last node, removing each node whose next node
+                        // has a clear cast back to i, and stops at the first blocked one.
                         for (int j = path.Count - 2; j > i; j--) //do not cast to the source point, start at one node above it
                         {
-                            var comparePos = nodeGraph[path[i]].realPosition - nodeGraph[path[j]].realPosition;
-                            if (Physics2D.CircleCast(nodeGraph[path[j]].realPosition, filteringRadius, comparePos.normalized, comparePos.magnitude, pathfindingObstacles).collider)
+                            var comparePos = nodeGraph[path[i]].realPosition - nodeGraph[path[j + 1]].realPosition;
+                            if (Physics2D.CircleCast(nodeGraph[path[j + 1]].realPosition, filteringRadius, comparePos.normalized, comparePos.magnitude, pathfindingObstacles).collider)
                             {
                                 break;
                             }
@@ -408,7 +408,7 @@ public class PlayerPathfinder : MonoBehaviour {
                                         path.RemoveAt(r);
                                         filteredCorners++;
                                     }
-                                    i = j; //begin with next cast from this position
+                                    i = j + 1; //begin with next cast from this position, as the loop steps i down to j
                                 }
                             }
                         }
@@ -550,7 +550,7 @@ public class PlayerPathfinder : MonoBehaviour {
                 else
                     roomCheck = (Physics2D.OverlapCircle((Vector2)nodePos, colliderAvoindanceRadius, pathfindingObstacles) == null);
             }
-            newNode.accessible = roomCheck || doorwayCheck;
+            newNode.accessible = roomCheck;
             nodeGraph.Add(newNode);
         }
 

@@ -36,6 +36,14 @@ public class NpcTests : WorldTest
 		PlayerPathfinder ppf = Make("Pathfinder", Vector3.zero, typeof(PlayerPathfinder)).GetComponent<PlayerPathfinder>();
 		EngineHost.Step(1);
 		ppf.GenerateNodes();
+		// Filtered, the route over the wall keeps its start, the one corner above the wall and its end;
+		// filtered the v1 way, none of its links crosses the wall.
+		Assert.Equal(3, ppf.EasyGenPath(Vector3.zero, new Vector3(4, 0, 0)).Count);
+		ppf.routeFiltering = PlayerPathfinder.FilteringMode.v1;
+		var route = ppf.EasyGenPath(Vector3.zero, new Vector3(3, 1, 0));
+		for (int k = 1; k < route.Count; k++)
+			Assert.False(Physics2D.Linecast(route[k - 1], route[k]), "crosses the wall after " + route[k - 1]);
+		ppf.routeFiltering = PlayerPathfinder.FilteringMode.v2;
 
 		// The tapped point snaps to its node, as TouchArea hands it on.
 		Vector3 tapped = ppf.TryGetClosestNode(new Vector2(4f, 0f)).realPosition;

@@ -400,6 +400,10 @@ public class NpcTriggersTests : WorldTest
 		ppf.GenerateNodes();
 		Assert.InRange((ppf.TryGetClosestNode(spot).realPosition - spot).magnitude, 0.1f, 0.5f);
 		Assert.Equal(4, ppf.TryGetClosestNode(spot).neighbors.Length);
+		// A crate standing in the doorway blocks the node under it.
+		Make("Crate", new Vector3(2, -0.9f, 0), typeof(BoxCollider2D)).GetComponent<BoxCollider2D>().size = new Vector2(0.3f, 0.3f);
+		ppf.GenerateNodes();
+		Assert.False(ppf.TryGetClosestNode(new Vector2(2, -0.9f)).accessible);
 		NpcScene.NoErrors(errors);
 	}
 }
