@@ -106,8 +106,8 @@ public class ActivationTrigger : MonoBehaviour {
     }
 
     /// <summary>
-    /// Throws if triggers is empty. The min and max values are compared in local space and then
-    /// transformed, and only x and y are kept.
+    /// Throws if triggers is empty. The min and max values are compared in local space, each box
+    /// top left first as CheckInside leaves it, and then transformed, and only x and y are kept.
     /// </summary>
     public Bounds GetBoundings() {
         Bounds res = new Bounds();
@@ -116,17 +116,17 @@ public class ActivationTrigger : MonoBehaviour {
         res.max = triggers[0].max;
 
         for (int k = 1; k < triggers.Length; k++) {
-            if (triggers[k].min.x > res.min.x) {
+            if (triggers[k].min.x < res.min.x) {
                 res.min = new Vector2(triggers[k].min.x, res.min.y);
             }
-            if (triggers[k].min.y < res.min.y) {
+            if (triggers[k].min.y > res.min.y) {
                 res.min = new Vector2(res.min.x, triggers[k].min.y);
             }
 
-            if (triggers[k].max.x < res.max.x) {
+            if (triggers[k].max.x > res.max.x) {
                 res.max = new Vector2(triggers[k].max.x, res.max.y);
             }
-            if (triggers[k].max.y > res.max.y) {
+            if (triggers[k].max.y < res.max.y) {
                 res.max = new Vector2(res.max.x, triggers[k].max.y);
             }
         }

@@ -81,22 +81,22 @@ public class DoorwayPath : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Needs at least one area. Areas are combined in local space and the result is transformed
-	/// afterwards.
+	/// Needs at least one area. Areas are combined in local space, each top left first as CheckInside
+	/// leaves it, and the result is transformed afterwards.
 	/// </summary>
 	public Bounds GetBoundings(){
 		Bounds ret = new Bounds();
 		ret.min = areas[0].min;
 		ret.max = areas[0].max;
 		for (int i=1; i<areas.Length; i++){
-			if (areas[i].min.x > ret.min.x)
+			if (areas[i].min.x < ret.min.x)
 				ret.min = new Vector2(areas[i].min.x, ret.min.y);
-			if (areas[i].min.y < ret.min.y)
+			if (areas[i].min.y > ret.min.y)
 				ret.min = new Vector2(ret.min.x, areas[i].min.y);
 			
-			if (areas[i].max.x < ret.max.x)
+			if (areas[i].max.x > ret.max.x)
 				ret.max = new Vector2(areas[i].max.x, ret.max.y);
-			if (areas[i].max.y > ret.max.y)
+			if (areas[i].max.y < ret.max.y)
 				ret.max = new Vector2(ret.max.x, areas[i].max.y);
 		}
 		

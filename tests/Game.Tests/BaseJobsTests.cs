@@ -203,6 +203,20 @@ public class BaseJobsTests : WorldTest
 			Assert.False(area.CheckInside(p));
 			Assert.True(outside.CheckInside(p));
 		}
+
+		// The bounds of a room or a doorway enclose all its boxes, each given top left first.
+		var corners = new[] { new Vector3(-1, 1), new Vector3(1, -1), new Vector3(-3, 2), new Vector3(0, 0), new Vector3(0, 0), new Vector3(3, -2) };
+		room.triggers = new ActivationTrigger.ActTrigger[3];
+		DoorwayPath door = areaObj.AddComponent<DoorwayPath>();
+		door.areas = new DoorwayPath.PathArea[3];
+		for (int i = 0; i < 3; i++)
+		{
+			room.triggers[i] = new ActivationTrigger.ActTrigger { min = corners[2 * i], max = corners[2 * i + 1] };
+			door.areas[i] = new DoorwayPath.PathArea { min = corners[2 * i], max = corners[2 * i + 1] };
+		}
+		Bounds rb = room.GetBoundings(), db = door.GetBoundings();
+		Assert.Equal("(7.0, 7.0, 0.0) (13.0, 3.0, 0.0)", rb.min + " " + rb.max);
+		Assert.Equal("(7.0, 3.0, 0.0) (13.0, 7.0, 0.0)", db.min + " " + db.max);
 	}
 
 	[Fact]
