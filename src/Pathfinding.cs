@@ -40,7 +40,8 @@ public class Pathfinding : MonoBehaviour
 		{
 			if(!navPointContainer)
 				Debug.LogWarning("No NavigationData attached. The navigation can't work.");
-			SavingManager.GetInstance().OnLoaded += ClearPathfinding;
+			if(SavingManager.GetInstance())
+				SavingManager.GetInstance().OnLoaded += ClearPathfinding;
 		}
 		
 		Vector3 lastNavTargetPos = Vector3.zero;

@@ -110,8 +110,8 @@ public class PriestAI : MonoBehaviour
 			{
 				GetComponent<Rigidbody2D>().velocity = Vector3.zero;
 			};
+			SavingManager.GetInstance().OnLoaded += ResetLucius;
 		}
-        SavingManager.GetInstance().OnLoaded += ResetLucius;
     }
 	
 	public void ResetLucius()

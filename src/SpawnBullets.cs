@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Terrence's gun: while allowShooting it fires a bullet at the player every interval seconds.
-/// RemoveHealth takes one hit off the enemy health bar.
+/// RemoveHealth takes the amount it is sent off the enemy health bar.
 /// </summary>
 public class SpawnBullets : MonoBehaviour
 {
@@ -12,7 +12,6 @@ public class SpawnBullets : MonoBehaviour
 	/// </summary>
 	public GameObject bullet;
 	public float interval = 1.5f;
-	public float damagePerHit = 25f;
 
 	float nextShot = 0;
 
@@ -27,8 +26,8 @@ public class SpawnBullets : MonoBehaviour
 		shot.GetComponent<NoteProjectileMovement>().target = Movement.GetInstance().transform;
 	}
 
-	public void RemoveHealth()
+	public void RemoveHealth(float amount)
 	{
-		HealthBarSys.GetInstance().Health -= damagePerHit;
+		HealthBarSys.GetInstance().Health -= amount;
 	}
 }

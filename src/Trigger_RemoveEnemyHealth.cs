@@ -18,7 +18,7 @@ public class Trigger_RemoveEnemyHealth : MonoBehaviour
     public void OnTrigger()
     {
         Debug.Log("Removing Health");
-        // Sends RemoveHealth by message, so the receiver only needs a method of that name.
-        bulletscript.SendMessage("RemoveHealth");
+        // Sends RemoveHealth by message with the amount, so the receiver needs a method of that name taking a float.
+        bulletscript.SendMessage("RemoveHealth", amount);
     }
 }

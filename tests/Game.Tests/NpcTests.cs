@@ -277,8 +277,15 @@ public class NpcTests : WorldTest
 		Assert.Equal(before + 2, Object.FindObjectsOfType<NoteProjectileMovement>().Length);
 		Trigger_RemoveEnemyHealth hit = Make("Hit", Vector3.zero, typeof(Trigger_RemoveEnemyHealth)).GetComponent<Trigger_RemoveEnemyHealth>();
 		hit.bulletscript = terrence;
+		hit.amount = 10f;
 		hit.OnTrigger();
-		Assert.Equal(67f - gun.damagePerHit, bar.Health);
+		Assert.Equal(57f, bar.Health);
+
+		// A priest in a scene with no saving manager starts all the same.
+		Object.Destroy(SavingManager.GetInstance().gameObject);
+		EngineHost.Step(1);
+		Make("Lagel", new Vector3(6, 0, 0), typeof(Rigidbody2D), typeof(Pathfinding), typeof(PriestAI));
+		EngineHost.Step(2);
 		NpcScene.NoErrors(errors);
 	}
 
