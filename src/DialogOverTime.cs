@@ -146,8 +146,10 @@ public class DialogOverTime : MonoBehaviour {
 		gameObject.SetActive(true);
 		lines = ln;
 		currentLine=0;
-		// -1 lets the first line show on the next Update.
+		// -1 lets the first line show on the next Update, and first-run setup is skipped so that
+		// it does not replace the armed lines or their start.
 		nextLineTime = -1;
+		hasInited = true;
         isInterrupting = interrupt;
 		// Arm clears any trigger from an earlier run, so set CustomTrigger after calling Arm.
 		CustomTrigger = null;

@@ -36,8 +36,10 @@ public	bool	endTriggerAfterLastDialog;
 	float	pendMinTime	= -1;
 	
 	public bool IsPlaying () {
-		// Still playing while lines remain or the last line's display time has not run out.
+		// Still playing while lines remain or the last line's display time has not run out. An
+		// interrupt line has no display time and plays until its box is closed.
 		if (currentLine >= 0 && currentLine < dialogs.Length) return true;
+		if (useInterrupt && float.IsPositiveInfinity(nextLineTime)) return DialogMgr.GetInstance().GetIsDialogOpen(null);
 		return Time.time <= nextLineTime;
 	}
 

@@ -208,6 +208,18 @@ public class NpcTests : WorldTest
 		EngineHost.Run(1.5f);
 		Assert.StartsWith("Susan: That worked.", dm.messageTextHook.text);
 		Assert.True(brushing.started);
+
+		// Armed before its first update, a speaker says the armed line straight away.
+		BumpSpeak gene = NpcScene.Npc("Gene", new Vector3(2, 0, 0));
+		gene.GetComponent<DialogOverTime>().Arm("ID0660");
+		EngineHost.Step(2);
+		Assert.True(dm.GetIsDialogOpen(gene.gameObject));
+		// Played by interrupting, the conversation ends once its last box is closed.
+		dm.messageProceedHook = new GameObject("Proceed").AddComponent<UnityEngine.UI.Text>();
+		talk.useInterrupt = true;
+		talk.OnTrigger();
+		for (int i = 0; i < 40 && talk.IsPlaying(); i++) { EngineHost.Run(0.5f); Press(KeyCode.Space); }
+		Assert.False(talk.IsPlaying());
 		NpcScene.NoErrors(errors);
 	}
 
