@@ -34,6 +34,11 @@ public class DetectHealthAndActivateObject : MonoBehaviour {
 			};
     }
   
+	void OnDestroy () {
+		if(SavingManager.GetInstance())
+			SavingManager.GetInstance().OnLoaded -= ApplyDeactivation;
+	}
+
 	void ApplyDeactivation() {
 		if(targetObject) {targetObject.SetActive(false);}
             if (targetComponent) { (targetComponent as Behaviour).enabled = false; }

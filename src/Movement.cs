@@ -446,6 +446,10 @@ public class Movement : MonoBehaviour {
                     // goal was reached.
                     if (_curPathfindCallback != null) {
                         _curPathfindCallback();
+                        if (_needRetargetingPass) {
+                            _needRetargetingPass = false;
+                            return;
+                        }
                     }
                     _curPathfindCallback = null;
                     pathfindMode = PathfindMode.None;

@@ -303,7 +303,7 @@ public class Pathfinding : MonoBehaviour
 		void OnDrawGizmosSelected()
 		{
 			////Points
-			if(gizmo_points)
+			if(gizmo_points && navPointContainer)
 				for(int i = 0; i < navPointContainer.points.Length; i++)
 				{
 					Gizmos.color = Color.cyan;

@@ -19,8 +19,10 @@ public class Trigger_Spot : MonoBehaviour
         allowDetect = 10f;
         // Turns the camera to the alert source for the default alert time before priming the
         // alert.
-        Camera.main.GetComponent<CameraFollowing>().SetTargetFor(alertCom.transform, CameraFollowing.DefaultAlertBustTime);
         if (alertCom)
+        {
+            Camera.main.GetComponent<CameraFollowing>().SetTargetFor(alertCom.transform, CameraFollowing.DefaultAlertBustTime);
             alertCom.PrimeAlert(alertCom.GetComponent<DialogOverTime>(), detectionLine);
+        }
     }
 }

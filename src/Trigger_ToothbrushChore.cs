@@ -38,7 +38,7 @@ public class Trigger_ToothbrushChore : MonoBehaviour
                 iua.Sound_Success();
         }
 
-        if (Inventory.GetInstance())
+        if (Inventory.GetInstance() && GetComponent<ItemUseArea>())
             Inventory.GetInstance().RemoveItem(GetComponent<ItemUseArea>().allowedItem);
 
         // An empty thanksLine means nothing is said.
