@@ -155,9 +155,11 @@ public class Movement : MonoBehaviour {
     public void RoomTransition() {
         // If a path was active, walking goes on in the last direction. keepOnWalking falls by the
         // direction's magnitude times deltaTime, so a unit direction at 0.02 s per step lasts two
-        // or three steps.
+        // or three steps. As when input cancels a path, its callback and mode go with it.
         if (pf_path.Count > 0) {
             pf_path.Clear();
+            _curPathfindCallback = null;
+            pathfindMode = PathfindMode.None;
             // Do not give control immediately
             keepOnWalking = 0.05f;
         }

@@ -59,6 +59,13 @@ public class NpcTests : WorldTest
 		Assert.Equal(Movement.PathfindMode.None, player.pathfindMode);
 		Assert.True(highest > 1.5f);
 		Assert.InRange(((Vector2)(player.transform.position - tapped)).magnitude, 0f, 0.15f);
+
+		// A room change ends the walk under way, so a lesser request is taken after it.
+		player.SetPathfindDestination(Vector3.zero, Movement.PathfindMode.ItemUse);
+		EngineHost.Step(2);
+		player.RoomTransition();
+		player.SetPathfindDestination(Vector3.zero, Movement.PathfindMode.Speech);
+		Assert.Equal(Movement.PathfindMode.Speech, player.pathfindMode);
 		NpcScene.NoErrors(errors);
 	}
 
