@@ -12,6 +12,8 @@ public class Movement : MonoBehaviour {
             SavingManager.GetInstance().OnLoaded += delegate
             {
                 pf_path.Clear();
+                _curPathfindCallback = null;
+                pathfindMode = PathfindMode.None;
             };
 	}
 

@@ -66,6 +66,16 @@ public class NpcTests : WorldTest
 		player.RoomTransition();
 		player.SetPathfindDestination(Vector3.zero, Movement.PathfindMode.Speech);
 		Assert.Equal(Movement.PathfindMode.Speech, player.pathfindMode);
+		// So does a load.
+		new GameObject("MenuMgr").AddComponent<MenuMgr>().enabled = false;
+		string save = System.IO.Path.Combine(dataDir, "walk.sav");
+		SavingManager.GetInstance().Save(save);
+		EngineHost.Step(5);
+		player.SetPathfindDestination(new Vector3(-0.5f, 0, 0), Movement.PathfindMode.ItemUse);
+		SavingManager.GetInstance().StartCoroutine(SavingManager.GetInstance().Load(save));
+		EngineHost.Step(10);
+		player.SetPathfindDestination(Vector3.zero, Movement.PathfindMode.Speech);
+		Assert.Equal(Movement.PathfindMode.Speech, player.pathfindMode);
 		NpcScene.NoErrors(errors);
 	}
 
