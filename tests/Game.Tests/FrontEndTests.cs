@@ -476,8 +476,7 @@ public class FrontEndTests : WorldTest
 		// gone with its scene, the dummy no longer hears the loads
 		Object.Destroy(dummy);
 		EngineHost.Frame();
-		var loaded = (System.Delegate)typeof(SavingManager).GetField("OnLoaded", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(SavingManager.GetInstance());
-		Assert.DoesNotContain(loaded?.GetInvocationList() ?? new System.Delegate[0], d => d.Target is Confu_Trg_Tutorial);
+		Assert.DoesNotContain(LoadHandlers(), d => d.Target is Confu_Trg_Tutorial);
 		NoErrors();
 	}
 

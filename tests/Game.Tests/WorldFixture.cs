@@ -32,6 +32,13 @@ public abstract class WorldTest : IDisposable
 		return go;
 	}
 
+	/// <summary>The handlers that SavingManager's OnLoaded event calls after a load.</summary>
+	protected static Delegate[] LoadHandlers()
+	{
+		var loaded = (Delegate)typeof(SavingManager).GetField("OnLoaded", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(SavingManager.GetInstance());
+		return loaded?.GetInvocationList() ?? new Delegate[0];
+	}
+
 	public void Dispose()
 	{
 		EngineHost.Reset();

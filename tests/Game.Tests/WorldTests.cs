@@ -481,8 +481,7 @@ public class WorldTests : WorldTest
 		// destroyed, it no longer hears the loads
 		UnityEngine.Object.Destroy(safe.gameObject);
 		EngineHost.Frame();
-		var loaded = (System.Delegate)typeof(SavingManager).GetField("OnLoaded", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(SavingManager.GetInstance());
-		Assert.DoesNotContain(loaded?.GetInvocationList() ?? new System.Delegate[0], d => d.Target is Trigger_OperateSafe);
+		Assert.DoesNotContain(LoadHandlers(), d => d.Target is Trigger_OperateSafe);
 		Assert.Empty(errors);
 	}
 
