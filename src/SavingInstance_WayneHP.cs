@@ -7,20 +7,18 @@ using UnityEngine.UI;
 /// </summary>
 public class SavingInstance_WayneHP : SavingInstance_Base {
     public override string Save() {
-        var d = new SaveData_WayneHP();
+        var save = new SaveData_WayneHP();
 
-        d.health = GetComponent<Combustion_Trg_Wayne>().health;
+        save.health = GetComponent<Combustion_Trg_Wayne>().health;
 
-        var json = Serialize(d);
-
-        return json;
+        return Serialize(save);
     }
 
     public override void Load(string data) {
         // Deserialize comes from SavingInstance_Base, so the string must be one that Save
         // produced.
-        var d = Deserialize<SaveData_WayneHP>(data);
+        var save = Deserialize<SaveData_WayneHP>(data);
 
-        GetComponent<Combustion_Trg_Wayne>().health = d.health;
+        GetComponent<Combustion_Trg_Wayne>().health = save.health;
     }
 }
