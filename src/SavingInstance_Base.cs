@@ -41,13 +41,13 @@ public abstract class SavingInstance_Base : MonoBehaviour
 	{
 		SerializationInfo info = new SerializationInfo(typeof(T), new FormatterConverter());
 		((ISerializable)data).GetObjectData(info, new StreamingContext(StreamingContextStates.Persistence));
-		string s = string.Empty;
+		string text = string.Empty;
 		foreach (SerializationEntry e in info)
 		{
-			string v = Convert.ToString(e.Value, CultureInfo.InvariantCulture);
-			s += (s.Length > 0 ? ";" : string.Empty) + Uri.EscapeDataString(e.Name) + ":" + Uri.EscapeDataString(e.ObjectType.FullName) + ":" + Uri.EscapeDataString(v);
+			string value = Convert.ToString(e.Value, CultureInfo.InvariantCulture);
+			text += (text.Length > 0 ? ";" : string.Empty) + Uri.EscapeDataString(e.Name) + ":" + Uri.EscapeDataString(e.ObjectType.FullName) + ":" + Uri.EscapeDataString(value);
 		}
-		return s;
+		return text;
 	}
 
 	protected T Deserialize<T>(string data)
@@ -55,9 +55,9 @@ public abstract class SavingInstance_Base : MonoBehaviour
 		SerializationInfo info = new SerializationInfo(typeof(T), new FormatterConverter());
 		foreach (string entry in data.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
 		{
-			string[] p = entry.Split(':');
-			Type t = Type.GetType(Uri.UnescapeDataString(p[1]));
-			info.AddValue(Uri.UnescapeDataString(p[0]), Convert.ChangeType(Uri.UnescapeDataString(p[2]), t, CultureInfo.InvariantCulture), t);
+			string[] parts = entry.Split(':');
+			Type type = Type.GetType(Uri.UnescapeDataString(parts[1]));
+			info.AddValue(Uri.UnescapeDataString(parts[0]), Convert.ChangeType(Uri.UnescapeDataString(parts[2]), type, CultureInfo.InvariantCulture), type);
 		}
 		return (T)Activator.CreateInstance(typeof(T), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null,
 			new object[] { info, new StreamingContext(StreamingContextStates.Persistence) }, null);
