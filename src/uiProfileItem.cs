@@ -28,7 +28,7 @@ public class uiProfileItem : MonoBehaviour {
 
         // A profile that doesn't exist yet asks for a name. Otherwise focus goes to Cancel if it
         // is shown, else the menu opens.
-        if (!ex)
+        if (!profileExists)
         {
             mgr.cb_ProfileNamePrompt();
         }
@@ -47,7 +47,7 @@ public class uiProfileItem : MonoBehaviour {
         }
     }
 
-    private bool ex = false;
+    private bool profileExists = false;
 
     /// <summary>
     /// Each call adds another onClick listener, so call this once per item.
@@ -55,7 +55,7 @@ public class uiProfileItem : MonoBehaviour {
     public void InitData(int prof, bool exists)
     {
         profileIndex = prof;
-        ex = exists;
+        profileExists = exists;
 
         label.text = FindObjectOfType<MenuMgr>().profData.GetProfileName(prof);
         toggle.isOn = prof == PlayerPrefs.GetInt("currentProfile", 0) && exists;

@@ -5,7 +5,7 @@ using System.Xml;
 
 public class uiSaveItem : MonoBehaviour {
 
-    string fn;
+    string saveFile;
     
     public void Activate()
     {
@@ -17,7 +17,7 @@ public class uiSaveItem : MonoBehaviour {
 
         if (mgr)
         {
-            mgr.StartLoadingGame(fn);
+            mgr.StartLoadingGame(saveFile);
         }
     }
     
@@ -25,7 +25,7 @@ public class uiSaveItem : MonoBehaviour {
 
     public void InitData(string file)
     {
-        fn = file;
+        saveFile = file;
         Text tx = GetComponentInChildren<Text>();
 
         if (tx)
