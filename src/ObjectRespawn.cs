@@ -57,8 +57,8 @@ public class ObjectRespawn : MonoBehaviour
         }
 
         IndependentActivator ind = GetComponent<IndependentActivator>();
-        Tricycle_Item trinket = GetComponent<Tricycle_Item>();
-        World_Item worldInd = GetComponent<World_Item>();
+        Tricycle_Item tricycle = GetComponent<Tricycle_Item>();
+        World_Item worldItem = GetComponent<World_Item>();
 
         if(independentItem)
         {
@@ -70,7 +70,7 @@ public class ObjectRespawn : MonoBehaviour
                 independentItem.currentFloor = floorTr.gameObject;
         }
 
-        if(worldInd)
+        if(worldItem)
         {
             //It is assumed to be at WorldMap at all times, no check.
             //This piece cannot be owned
@@ -78,16 +78,16 @@ public class ObjectRespawn : MonoBehaviour
             {
                 // The flag is cleared only if the inventory really holds the item. Otherwise
                 // isCollected stays set.
-                if(ind.isCollected && Inventory.GetInstance() && Inventory.GetInstance().HasItem(worldInd.itemToAdd))
+                if(ind.isCollected && Inventory.GetInstance() && Inventory.GetInstance().HasItem(worldItem.itemToAdd))
                 {
-                    Inventory.GetInstance().RemoveItemNow(worldInd.itemToAdd);
+                    Inventory.GetInstance().RemoveItemNow(worldItem.itemToAdd);
                     ind.isCollected = false;
                 }
 
                 transform.position = origPos;
             }
         }
-        else if(trinket)
+        else if(tricycle)
         {
             if(ind)
             {
