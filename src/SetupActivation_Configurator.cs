@@ -47,15 +47,15 @@ public class SetupActivation_Configurator : MonoBehaviour
         Gizmos.DrawRay(targ - Vector3.up, Vector3.up * 2);
     }
 
-    public void SetSetupSeason(EnvironmentSeasonSys.Season s)
+    public void SetSetupSeason(EnvironmentSeasonSys.Season season)
     {
         // FindObjectsOfTypeAll also returns inactive objects, so hidden floors and rooms get the
         // season too.
-        EnvironmentSeasonSys[] ess = Resources.FindObjectsOfTypeAll<EnvironmentSeasonSys>();
+        EnvironmentSeasonSys[] seasonSystems = Resources.FindObjectsOfTypeAll<EnvironmentSeasonSys>();
 
-        for(int i = 0; i < ess.Length; i++)
+        for(int i = 0; i < seasonSystems.Length; i++)
         {
-            ess[i].SetSeason(s);
+            seasonSystems[i].SetSeason(season);
         }
     }
 

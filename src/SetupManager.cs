@@ -23,26 +23,26 @@ public class SetupManager : MonoBehaviour
 
     //PUBLIC METHODS
 
-    public void ActivateSetup(string n)
+    public void ActivateSetup(string setupName)
     {
-        ActivateSetup(n, true);
+        ActivateSetup(setupName, true);
     }
 
-    public void ActivateSetup(string n, bool sendBroadcast)
+    public void ActivateSetup(string setupName, bool sendBroadcast)
     {
         // An unmatched name deactivates every setup but is still stored as current.
-        currentSetup = n;
+        currentSetup = setupName;
 
         // Every other setup is off before the new one is told, so its autosave holds it alone.
         for(int i = 0; i < transform.childCount; i++)
-            if(transform.GetChild(i).name != n)
+            if(transform.GetChild(i).name != setupName)
                 transform.GetChild(i).gameObject.SetActive(false);
 
         for(int i = 0; i < transform.childCount; i++)
         {
             GameObject curSetup = transform.GetChild(i).gameObject;
 
-            curSetup.SetActive(curSetup.name == n ? true : false);
+            curSetup.SetActive(curSetup.name == setupName ? true : false);
 
             // Only an active setup gets the broadcast, and only when sendBroadcast is true. Music
             // is set either way.
@@ -72,7 +72,7 @@ public class SetupManager : MonoBehaviour
             OnSetupActivated();
 
         if(GoogleAnalyticsMgr.GetInstance().AllowSendingAnalytics())
-            UniversalAnalytics.LogEvent("level_swap", n, 0);
+            UniversalAnalytics.LogEvent("level_swap", setupName, 0);
 
         // Assets left unused by the previous setup are released here.
         Resources.UnloadUnusedAssets();
