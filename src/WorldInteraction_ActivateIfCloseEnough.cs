@@ -12,7 +12,7 @@ public class WorldInteraction_ActivateIfCloseEnough : WorldInteraction_Base
 	/// </summary>
 	public override void Interact(GameObject user)
 	{
-		if ((bool)requiredFloor)
+		if (requiredFloor)
 		{
 			if (requiredFloor.activeSelf)
 			{

@@ -22,7 +22,7 @@ public class WorldInteraction_ActivateTriggers : WorldInteraction_Base
 		{
 			TriggerHandler.FireTrigger(user, "OnTrigger");
 		}
-		if ((bool)onOther)
+		if (onOther)
 		{
 			TriggerHandler.FireTrigger(onOther, "OnTrigger");
 		}

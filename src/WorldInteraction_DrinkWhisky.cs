@@ -20,23 +20,23 @@ public class WorldInteraction_DrinkWhisky : WorldInteraction_Base
 		{
 			return;
 		}
-		if ((bool)victim)
+		if (victim)
 		{
 			victim.SetActive(false);
 		}
-		if ((bool)corpse)
+		if (corpse)
 		{
 			corpse.SetActive(true);
 		}
-		if ((bool)lvlEndTrg)
+		if (lvlEndTrg)
 		{
 			lvlEndTrg.SetActive(true);
 		}
-		if ((bool)aniSeqSys)
+		if (aniSeqSys)
 		{
 			aniSeqSys.Launch();
 		}
-		if ((bool)AchievementsMgr.GetInstance())
+		if (AchievementsMgr.GetInstance())
 		{
 			AchievementsMgr.GetInstance().AdvanceAchievement("Killed eight people and loving it", 1);
 		}

@@ -5,7 +5,7 @@ public class WorldInteraction_GameOver : WorldInteraction_Base
 	public override void Interact(GameObject user)
 	{
 		// Only sets the flag. The game over manager handles what follows.
-		if ((bool)GameOverMgr.GetInstance())
+		if (GameOverMgr.GetInstance())
 		{
 			GameOverMgr.GetInstance().gameOverTriggered = true;
 		}

@@ -24,17 +24,17 @@ public class WorldInteraction_GeneStove : WorldInteraction_Base
 		// be assigned.
 		if (stoveRigged)
 		{
-			if ((bool)corpseObject)
+			if (corpseObject)
 			{
 				corpseObject.SetActive(true);
-				if ((bool)corpseAnimationSequence)
+				if (corpseAnimationSequence)
 				{
 					corpseAnimationSequence.Launch();
 				}
 			}
 			user.SetActive(false);
 			lvlEndTrigger.SetActive(true);
-			if ((bool)AchievementsMgr.GetInstance())
+			if (AchievementsMgr.GetInstance())
 			{
 				AchievementsMgr.GetInstance().AdvanceAchievement("Double murder", 1);
 			}
@@ -43,7 +43,7 @@ public class WorldInteraction_GeneStove : WorldInteraction_Base
 		{
 			// Not rigged: the user must carry a DialogOverTime to voice the failure line.
 			user.GetComponent<DialogOverTime>().Arm(failToKillDialog);
-			if ((bool)smokingObject)
+			if (smokingObject)
 			{
 				smokingObject.SetActive(true);
 			}

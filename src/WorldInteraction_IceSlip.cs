@@ -17,7 +17,7 @@ public class WorldInteraction_IceSlip : WorldInteraction_Base
 
 	private void PlaySfx()
 	{
-		if ((bool)AudioMgr.GetInstance())
+		if (AudioMgr.GetInstance())
 		{
 			AudioMgr.GetInstance().PlaySound("thud");
 		}
@@ -41,7 +41,7 @@ public class WorldInteraction_IceSlip : WorldInteraction_Base
 		{
 			return;
 		}
-		if ((bool)disableObject)
+		if (disableObject)
 		{
 			disableObject.SetActive(false);
 		}
@@ -51,7 +51,7 @@ public class WorldInteraction_IceSlip : WorldInteraction_Base
 		{
 			user.GetComponent<NpcAnimationMgr>().overrideAnimation = overrideAnimation;
 		}
-		if ((bool)setVictimPosition)
+		if (setVictimPosition)
 		{
 			user.transform.position = setVictimPosition.position;
 		}
@@ -61,7 +61,7 @@ public class WorldInteraction_IceSlip : WorldInteraction_Base
 		user.GetComponent<DialogOverTime>().Clear();
 		Invoke("deferred_ArmPostFallDialog", 0.5f);
 		Invoke("PlaySfx", 0.5f);
-		if ((bool)activateIceShard)
+		if (activateIceShard)
 		{
 			activateIceShard.SetActive(true);
 		}

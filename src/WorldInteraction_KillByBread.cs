@@ -28,19 +28,19 @@ public class WorldInteraction_KillByBread : WorldInteraction_Base
 		// Does nothing until WorldInteraction_RigBread sets isRigged.
 		if (isRigged)
 		{
-			if ((bool)victim)
+			if (victim)
 			{
 				victim.SetActive(false);
 			}
-			if ((bool)corpseObject)
+			if (corpseObject)
 			{
 				corpseObject.SetActive(true);
 			}
-			if ((bool)aniSeqSys)
+			if (aniSeqSys)
 			{
 				aniSeqSys.Launch();
 			}
-			if ((bool)AchievementsMgr.GetInstance())
+			if (AchievementsMgr.GetInstance())
 			{
 				AchievementsMgr.GetInstance().AdvanceAchievement("High five", 1);
 			}

@@ -23,7 +23,7 @@ public class WorldInteraction_LawnmowerBreak : WorldInteraction_Base
 	/// </summary>
 	private void MoveAntonio()
 	{
-		if ((bool)animan)
+		if (animan)
 			animan.gameObject.transform.position += new Vector3(0.05f, -0.125f, 0f);
 	}
 
@@ -35,34 +35,34 @@ public class WorldInteraction_LawnmowerBreak : WorldInteraction_Base
 			return;
 		}
 		user.GetComponent<Route>().SetRoute(null);
-		if ((bool)dot)
+		if (dot)
 		{
 			dot.Arm(lines);
 		}
-		if ((bool)teleTrg)
+		if (teleTrg)
 		{
 			teleTrg.SetActive(true);
 		}
-		if ((bool)enableOnInter)
+		if (enableOnInter)
 		{
 			enableOnInter.SetActive(true);
 		}
-		if ((bool)disableOnInter)
+		if (disableOnInter)
 		{
 			disableOnInter.SetActive(false);
 		}
-		if ((bool)animan)
+		if (animan)
 		{
 			animan.Prefix = string.Empty;
 			animan.overrideAnimation = newOverride;
 		}
 		Invoke("MoveAntonio", 0.1f);
-		if ((bool)JournalMgr.GetInstance())
+		if (JournalMgr.GetInstance())
 		{
 			// Advances the current chapter by one entry.
 			JournalMgr.GetInstance().AdvanceJournal(JournalMgr.GetInstance().currentChapter, 1);
 		}
-		if ((bool)AudioMgr.GetInstance())
+		if (AudioMgr.GetInstance())
 		{
 			AudioMgr.GetInstance().PlaySound("break");
 		}

@@ -14,19 +14,19 @@ public class WorldInteraction_MichaelFaint : WorldInteraction_Base
 	{
 		// Disabling itself first makes the swap to the fainted body a one-shot.
 		base.gameObject.SetActive(false);
-		if ((bool)faintedBody)
+		if (faintedBody)
 		{
 			faintedBody.SetActive(true);
 		}
-		if ((bool)droppedItem)
+		if (droppedItem)
 		{
 			droppedItem.SetActive(true);
 		}
-		if ((bool)aniSeqSys)
+		if (aniSeqSys)
 		{
 			aniSeqSys.Launch();
 		}
-		if ((bool)disableObj)
+		if (disableObj)
 		{
 			disableObj.SetActive(false);
 		}

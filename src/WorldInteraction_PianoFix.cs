@@ -27,7 +27,7 @@ public class WorldInteraction_PianoFix : WorldInteraction_Base
 	{
 		isFixing = false;
 		base.gameObject.SetActive(false);
-		if ((bool)activateWhenFixed)
+		if (activateWhenFixed)
 		{
 			activateWhenFixed.SetActive(true);
 		}

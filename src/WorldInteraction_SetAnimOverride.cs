@@ -15,7 +15,7 @@ public class WorldInteraction_SetAnimOverride : WorldInteraction_Base
 		{
 			npcAnimationMgr = base.gameObject.GetComponent<NpcAnimationMgr>();
 		}
-		if ((bool)npcAnimationMgr)
+		if (npcAnimationMgr)
 		{
 			npcAnimationMgr.overrideAnimation = overrideAnim;
 		}

@@ -39,7 +39,7 @@ public class WorldInteraction_ToggleSpeakLines : WorldInteraction_Base
 		if (!firstActive)
 		{
 			component.ReplaceTopicsWith(new BumpSpeak.Topic("normal", lines1));
-			if ((bool)interactObject1)
+			if (interactObject1)
 			{
 				interactObject1.Interact(base.gameObject);
 			}
@@ -47,7 +47,7 @@ public class WorldInteraction_ToggleSpeakLines : WorldInteraction_Base
 		else
 		{
 			component.ReplaceTopicsWith(new BumpSpeak.Topic("normal", lines2));
-			if ((bool)interactObject2)
+			if (interactObject2)
 			{
 				interactObject2.Interact(base.gameObject);
 			}

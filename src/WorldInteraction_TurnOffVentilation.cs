@@ -29,19 +29,19 @@ public class WorldInteraction_TurnOffVentilation : WorldInteraction_Base
 	{
 		// Starts the polling in Update. The state swap, message and sound repeat on every call.
 		isChecking = true;
-		if ((bool)premoddedState)
+		if (premoddedState)
 		{
 			premoddedState.SetActive(false);
 		}
-		if ((bool)postmoddedState)
+		if (postmoddedState)
 		{
 			postmoddedState.SetActive(true);
 		}
-		if ((bool)MessageMgr.GetInstance())
+		if (MessageMgr.GetInstance())
 		{
 			MessageMgr.GetInstance().AddMessage(new MessageMgr.Message(LocalizationSys.GetWithKey(breakMessage), MessageMgr.MessageType.System));
 		}
-		if ((bool)AudioMgr.GetInstance())
+		if (AudioMgr.GetInstance())
 		{
 			AudioMgr.GetInstance().PlaySound("break_generic");
 		}
@@ -62,13 +62,13 @@ public class WorldInteraction_TurnOffVentilation : WorldInteraction_Base
 		// Fainted Michael with the vehicle running plays the kill once and stops checking.
 		if (faintedMichael.activeSelf)
 		{
-			if ((bool)runningVehicle && runningVehicle.activeSelf)
+			if (runningVehicle && runningVehicle.activeSelf)
 			{
-				if ((bool)AchievementsMgr.GetInstance())
+				if (AchievementsMgr.GetInstance())
 				{
 					AchievementsMgr.GetInstance().AdvanceAchievement("Finally no more driving", 1);
 				}
-				if ((bool)aniSequence)
+				if (aniSequence)
 				{
 					aniSequence.gameObject.SetActive(true);
 					aniSequence.Launch();
@@ -76,7 +76,7 @@ public class WorldInteraction_TurnOffVentilation : WorldInteraction_Base
 				isChecking = false;
 			}
 		}
-		else if ((bool)runningVehicle && runningVehicle.activeSelf && (bool)GameOverMgr.GetInstance())
+		else if (runningVehicle && runningVehicle.activeSelf && GameOverMgr.GetInstance())
 		{
 			// Vehicle running without the fainted body sets game over again each frame while
 			// checking stays on.
