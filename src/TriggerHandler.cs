@@ -19,11 +19,11 @@ public static class TriggerHandler
 		}
 	}
 
-	static void ReportNoTriggerMethods(GameObject go, string met)
+	static void ReportNoTriggerMethods(GameObject go, string methodName)
 	{
 		if (!report_noMethods)
 			return;
-		Debug.LogWarning("No applicable methods to call of name: " + met + " on game object " + go.name);
+		Debug.LogWarning("No applicable methods to call of name: " + methodName + " on game object " + go.name);
 
 	}
 
@@ -96,19 +96,19 @@ public static class TriggerHandler
             }
         }
         MonoBehaviour[] mos = go.GetComponents<MonoBehaviour>();
-        TriggerData newd = new TriggerData();
+        TriggerData found = new TriggerData();
         for (int i = 0; i < mos.Length; i++)
         {
-            Type ts = mos[i].GetType();
+            Type type = mos[i].GetType();
             // Default GetMethod finds public methods only. An overloaded name makes it throw.
-            MethodInfo m = ts.GetMethod(trigNam);
+            MethodInfo m = type.GetMethod(trigNam);
             if (m != null)
             {
-                newd.methods.Add(m);
-                newd.hosts.Add(mos[i]);
+                found.methods.Add(m);
+                found.hosts.Add(mos[i]);
             }
         }
-        if (reportNoMethods && newd.methods.Count == 0)
+        if (reportNoMethods && found.methods.Count == 0)
         {
             TriggerHandler.ReportNoTriggerMethods(go, trigNam);
         }
@@ -121,9 +121,9 @@ public static class TriggerHandler
             {
                 cacheData.Add(id, new Dictionary<string, TriggerData>());
             }
-            cacheData[id].Add(trigNam, newd);
+            cacheData[id].Add(trigNam, found);
         }
-        newd.Call();
+        found.Call();
         TriggerHandler.ReportCacheSize();
     }
 }
