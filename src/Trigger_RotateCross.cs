@@ -41,9 +41,9 @@ public class Trigger_RotateCross : MonoBehaviour
 
         for (int i = 0; i < tra.childCount; i++)
         {
-            var SPR_OUT = GetSpriteRenderer(tra.GetChild(i));
-            if (SPR_OUT)
-                return SPR_OUT;
+            var childSpr = GetSpriteRenderer(tra.GetChild(i));
+            if (childSpr)
+                return childSpr;
         }
 
         return null;
@@ -117,24 +117,24 @@ public class Trigger_RotateCross : MonoBehaviour
             return;
 
         float z = 0;
-        // With rotationSpeed 0.25, lerpFactor is 4, so tremm falls from 1 to 0 over a quarter
+        // With rotationSpeed 0.25, lerpFactor is 4, so remaining falls from 1 to 0 over a quarter
         // second. Mathf.Lerp clamps, so a past endTime holds the target angle.
         float lerpFactor = 1f / rotationSpeed;
         Color c;
 
         if (isUpright)
         {
-            var tremm = (endTime - Time.time) * lerpFactor;
-            // While tremm is above 0 the angle is still on its way from the other side; at 0 it
+            var remaining = (endTime - Time.time) * lerpFactor;
+            // While remaining is above 0 the angle is still on its way from the other side; at 0 it
             // rests on the target.
-            z = Mathf.Lerp(rotationUpwards, rotationDownwards, tremm);
-            c = Color.Lerp(normalColor, invertedColor, tremm);
+            z = Mathf.Lerp(rotationUpwards, rotationDownwards, remaining);
+            c = Color.Lerp(normalColor, invertedColor, remaining);
         }
         else
         {
-            var tremm = (endTime - Time.time) * lerpFactor;
-            z = Mathf.Lerp(rotationDownwards, rotationUpwards, tremm);
-            c = Color.Lerp(invertedColor, normalColor, tremm);
+            var remaining = (endTime - Time.time) * lerpFactor;
+            z = Mathf.Lerp(rotationDownwards, rotationUpwards, remaining);
+            c = Color.Lerp(invertedColor, normalColor, remaining);
 
 
         }

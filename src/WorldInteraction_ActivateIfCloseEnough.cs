@@ -16,10 +16,9 @@ public class WorldInteraction_ActivateIfCloseEnough : WorldInteraction_Base
 		{
 			if (requiredFloor.activeSelf)
 			{
-				Vector3 vector = Movement.GetInstance().transform.position - base.transform.position;
-				float magnitude = vector.magnitude;
+				float distance = (Movement.GetInstance().transform.position - base.transform.position).magnitude;
 				// The check is inclusive, so a distance exactly equal to maxDistance still fires.
-				if (!(magnitude > maxDistance))
+				if (!(distance > maxDistance))
 				{
 					TriggerHandler.FireTrigger(base.gameObject, "OnTrigger");
 				}

@@ -33,12 +33,12 @@ public class WorldInteraction_ToggleSpeakLines : WorldInteraction_Base
 		{
 			return;
 		}
-		BumpSpeak component = user.GetComponent<BumpSpeak>();
+		BumpSpeak bumpSpeak = user.GetComponent<BumpSpeak>();
 		// Alternates between the two sets. firstActive true installs lines2 and calls
 		// interactObject2, false installs lines1 and interactObject1. The user needs a BumpSpeak.
 		if (!firstActive)
 		{
-			component.ReplaceTopicsWith(new BumpSpeak.Topic("normal", lines1));
+			bumpSpeak.ReplaceTopicsWith(new BumpSpeak.Topic("normal", lines1));
 			if (interactObject1)
 			{
 				interactObject1.Interact(base.gameObject);
@@ -46,7 +46,7 @@ public class WorldInteraction_ToggleSpeakLines : WorldInteraction_Base
 		}
 		else
 		{
-			component.ReplaceTopicsWith(new BumpSpeak.Topic("normal", lines2));
+			bumpSpeak.ReplaceTopicsWith(new BumpSpeak.Topic("normal", lines2));
 			if (interactObject2)
 			{
 				interactObject2.Interact(base.gameObject);
