@@ -41,14 +41,14 @@ public class CameraOverrider : MonoBehaviour {
 		// cameraFollower must be assigned, since it is dereferenced whenever overrideTarget is
 		// set.
 		if (overrideTarget && cameraFollower.target==overrideTarget){
-			var almostInside=false;
+			var inside=false;
 			foreach (var area in areas){
 				// Rect.Contains uses only x and y, so depth is ignored. Overlapping areas act as
 				// one.
 				if (area.Contains(overrideTarget.position))
-					almostInside = true;
+					inside = true;
 			}
-			if (almostInside){
+			if (inside){
 				cameraFollower.overrideCamera(yOffset, yCoord, xCoord, minViewSize);
 			}
 		}

@@ -47,8 +47,8 @@ public class JamAnimationOverrideSys : MonoBehaviour
 			// Dances only while on the jamming route, standing still, and with the jam clip
 			// playing; otherwise the override is cleared with an empty name.
 			var moving = InMotion();
-			var hook = Jamming() && !moving && IsMusicPlaying();
-			this.CurrentAnimationMgr.overrideAnimation = hook ? jamName : string.Empty;
+			var playJam = Jamming() && !moving && IsMusicPlaying();
+			this.CurrentAnimationMgr.overrideAnimation = playJam ? jamName : string.Empty;
 		}
 	}
 }

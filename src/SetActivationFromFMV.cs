@@ -10,13 +10,13 @@ public class SetActivationFromFMV : MonoBehaviour
         if (target)
         {
             // True while the FMV menu is open; a missing MenuStacking counts as closed.
-            bool iact = MenuStacking.GetInstance() && MenuStacking.GetInstance().IsMenuOpen(MenuStacking.MenuMask.FMV);
+            bool active = MenuStacking.GetInstance() && MenuStacking.GetInstance().IsMenuOpen(MenuStacking.MenuMask.FMV);
 
             // By default the target is active only while no FMV menu is open.
             if (activeWhenDisabled)
-                iact = !iact;
+                active = !active;
 
-            target.SetActive(iact);
+            target.SetActive(active);
         }
     }
 }

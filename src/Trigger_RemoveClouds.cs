@@ -8,10 +8,10 @@ public class Trigger_RemoveClouds : MonoBehaviour
 {
     public void OnTrigger()
     {
-        CloudArea[] fumes = GameObject.FindObjectsOfType<CloudArea>();
-        for (int i = 0; i < fumes.Length; i++)
+        CloudArea[] clouds = GameObject.FindObjectsOfType<CloudArea>();
+        for (int i = 0; i < clouds.Length; i++)
         {
-            fumes[i].deathtimer = Mathf.Min(fumes[i].deathtimer, 2f);
+            clouds[i].deathtimer = Mathf.Min(clouds[i].deathtimer, 2f);
         }
     }
 }

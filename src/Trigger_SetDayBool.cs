@@ -8,10 +8,10 @@ public class Trigger_SetDayBool : MonoBehaviour
     {
         // FindObjectsOfTypeAll also reaches inactive objects, so swaps in disabled areas are
         // updated too.
-        var env_systems = Resources.FindObjectsOfTypeAll<ch5_ObjectSwap>();
-        for (int i = 0; i < env_systems.Length; i++)
+        var objectSwaps = Resources.FindObjectsOfTypeAll<ch5_ObjectSwap>();
+        for (int i = 0; i < objectSwaps.Length; i++)
         {
-            env_systems[i].isFirstDay = isFirstDay;
+            objectSwaps[i].isFirstDay = isFirstDay;
         }
     }
 }

@@ -9,11 +9,11 @@ public class Trigger_SetLayer : MonoBehaviour
 
     public void OnTrigger()
     {
-        var com = target;
-        if (!com)
-            com = gameObject;
+        var obj = target;
+        if (!obj)
+            obj = gameObject;
         // NameToLayer returns -1 for an unknown name.
-        com.layer = LayerMask.NameToLayer(layerName);
+        obj.layer = LayerMask.NameToLayer(layerName);
 
     }
 
