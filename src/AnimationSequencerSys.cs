@@ -106,8 +106,8 @@ public class AnimationSequencerSys : MonoBehaviour {
     if (!Movement.GetInstance()) {
       return;
     }
-    SetupActivation_Configurator c = FindObjectOfType<SetupActivation_Configurator>();
-    if (c && !c.allowMovement) {
+    SetupActivation_Configurator configurator = FindObjectOfType<SetupActivation_Configurator>();
+    if (configurator && !configurator.allowMovement) {
       return;
     }
     if (mode) {
@@ -138,9 +138,9 @@ public class AnimationSequencerSys : MonoBehaviour {
       case SeqItem.ItmType.AnimationName:
         if (gameObject.activeInHierarchy) {
           if (curIteration == 0 && aniSys) {
-            AnimationDBclip b = aniSys.GetByKey(sequence[curIndex].meta);
-            if (b) {
-              aniSys.Play(b);
+            AnimationDBclip clip = aniSys.GetByKey(sequence[curIndex].meta);
+            if (clip) {
+              aniSys.Play(clip);
               curIteration = 1;
             } else {
               Debug.LogWarning("Couldn't get clip " + sequence[curIndex].meta);
@@ -200,11 +200,11 @@ public class AnimationSequencerSys : MonoBehaviour {
                 }
               }
 
-              RawImage d = FullMotionVideo.GetInstance().stillFrameDisplay;
-              if (d) {
-                d.gameObject.SetActive(true);
-                d.texture = (Texture)Resources.Load("KillStills/" + sequence[curIndex].meta);
-                d.color = new Color(1, 1, 1, 0);
+              RawImage display = FullMotionVideo.GetInstance().stillFrameDisplay;
+              if (display) {
+                display.gameObject.SetActive(true);
+                display.texture = (Texture)Resources.Load("KillStills/" + sequence[curIndex].meta);
+                display.color = new Color(1, 1, 1, 0);
               }
             }
             stillStartTime = Time.time;
@@ -212,53 +212,53 @@ public class AnimationSequencerSys : MonoBehaviour {
           }
           if (curIteration == 1 || curIteration == 2) {
             float delayer = 0.0f;
-            float si = stillStartTime + ((!previousIsStill) ? delayer : fadeDuration);
-            float ei = si + sequence[curIndex].duration;
-            float so = ei + ((!nextIsStill) ? delayer : 0.0f);
+            float fadeInEnd = stillStartTime + ((!previousIsStill) ? delayer : fadeDuration);
+            float fadeOutStart = fadeInEnd + sequence[curIndex].duration;
+            float fadeOutEnd = fadeOutStart + ((!nextIsStill) ? delayer : 0.0f);
             if (sequence[curIndex].meta == string.Empty) {
-              si = stillStartTime;
-              ei = stillStartTime + sequence[curIndex].duration;
-              so = ei;
+              fadeInEnd = stillStartTime;
+              fadeOutStart = stillStartTime + sequence[curIndex].duration;
+              fadeOutEnd = fadeOutStart;
             }
             FullMotionVideo.GetInstance().underlyingStillFrameDisplay.color = new Color(1, 1, 1, 0);
-            if (Time.time < si) {
+            if (Time.time < fadeInEnd) {
               if (sequence[curIndex].meta != string.Empty) {
-                RawImage d = FullMotionVideo.GetInstance().stillFrameDisplay;
+                RawImage display = FullMotionVideo.GetInstance().stillFrameDisplay;
                 if (!previousIsStill) {
                   if (curIteration == 1) {
                     BlindfoldFadeSys.GetInstance().StartFade(false);
                     curIteration = 2;
                   }
-                  d.color = new Color(1, 1, 1, Time.time > stillStartTime + BlindfoldFadeSys.GetInstance().TotalDuration / 2 ? 1 : 0);
+                  display.color = new Color(1, 1, 1, Time.time > stillStartTime + BlindfoldFadeSys.GetInstance().TotalDuration / 2 ? 1 : 0);
                 } else {
                   FullMotionVideo.GetInstance().underlyingStillFrameDisplay.color = new Color(1, 1, 1, 1);
-                  float f = Time.time - stillStartTime;
-                  f = Mathf.Min(fadeDuration, f) / fadeDuration;
-                  f = Mathf.Round(f * blinkRate) / blinkRate;
-                  d.color = new Color(1, 1, 1, f);
+                  float alpha = Time.time - stillStartTime;
+                  alpha = Mathf.Min(fadeDuration, alpha) / fadeDuration;
+                  alpha = Mathf.Round(alpha * blinkRate) / blinkRate;
+                  display.color = new Color(1, 1, 1, alpha);
                 }
               }
-            } else if (Time.time < ei) {
+            } else if (Time.time < fadeOutStart) {
               if (sequence[curIndex].meta != string.Empty) {
-                RawImage d = FullMotionVideo.GetInstance().stillFrameDisplay;
-                d.color = new Color(1, 1, 1, 1);
+                RawImage display = FullMotionVideo.GetInstance().stillFrameDisplay;
+                display.color = new Color(1, 1, 1, 1);
                 curIteration = 1;
               }
-            } else if (Time.time < so) {
+            } else if (Time.time < fadeOutEnd) {
               if (sequence[curIndex].meta != string.Empty && !nextIsStill) {
-                RawImage d = FullMotionVideo.GetInstance().stillFrameDisplay;
+                RawImage display = FullMotionVideo.GetInstance().stillFrameDisplay;
                 if (curIteration == 1) {
                   BlindfoldFadeSys.GetInstance().StartFade(false);
                   curIteration = 2;
                 }
-                d.color = new Color(1, 1, 1, Time.time < so - (delayer / 2) ? 1 : 0);
+                display.color = new Color(1, 1, 1, Time.time < fadeOutEnd - (delayer / 2) ? 1 : 0);
               }
             } else {
               if (sequence[curIndex].meta != string.Empty) {
-                RawImage d = FullMotionVideo.GetInstance().stillFrameDisplay;
-                if (d) {
-                  if (nextIsStill) d.texture = null;
-                  d.gameObject.SetActive(false);
+                RawImage display = FullMotionVideo.GetInstance().stillFrameDisplay;
+                if (display) {
+                  if (nextIsStill) display.texture = null;
+                  display.gameObject.SetActive(false);
                 }
                 if (previousIsStill) {
                   Resources.UnloadAsset(FullMotionVideo.GetInstance().underlyingStillFrameDisplay.texture);
@@ -309,16 +309,16 @@ public class AnimationSequencerSys : MonoBehaviour {
         break;
 
       case SeqItem.ItmType.CameraTarget:
-        GameObject x = sequence[curIndex].triggerTarget;
-        Transform y = Movement.GetInstance().transform;
-        bool urself = false;
-        if (x) {
-          y = x.transform;
-          urself = true;
+        GameObject targetObject = sequence[curIndex].triggerTarget;
+        Transform cameraTarget = Movement.GetInstance().transform;
+        bool hasOwnTarget = false;
+        if (targetObject) {
+          cameraTarget = targetObject.transform;
+          hasOwnTarget = true;
         }
         
         string floor = string.Empty;
-        if (y) {
+        if (cameraTarget) {
           bool lerp = false;
           bool sameFloor = false;
           bool noFade = false;
@@ -335,10 +335,10 @@ public class AnimationSequencerSys : MonoBehaviour {
             }
           }
 
-          StaticRoomBinding.GetInstance().activateByObject = y;
-          CameraFollowing.GetInstance().TargetAccessor = y;
+          StaticRoomBinding.GetInstance().activateByObject = cameraTarget;
+          CameraFollowing.GetInstance().TargetAccessor = cameraTarget;
 
-          if (y == null) {
+          if (cameraTarget == null) {
             CameraFollowing.GetInstance().ResetTemporaryTarget();
           }
 
@@ -348,7 +348,7 @@ public class AnimationSequencerSys : MonoBehaviour {
           }
 
           if (!sameFloor) {
-            if (!urself) {
+            if (!hasOwnTarget) {
               floor = oldFloor;
               oldFloor = string.Empty;
             } else {
@@ -356,11 +356,11 @@ public class AnimationSequencerSys : MonoBehaviour {
                 oldFloor = StaticRoomBinding.GetInstance().CurrentFloor;
               }
               
-              Route routecheck = y.GetComponent<Route>();
+              Route routecheck = cameraTarget.GetComponent<Route>();
               if (routecheck) {
                 floor = routecheck.currentFloor.name;
               } else {
-                Transform floorEval = y;
+                Transform floorEval = cameraTarget;
                 while (floorEval.parent) {
                   if (floorEval.parent.GetComponent<SetupActivation_Configurator>()) {
                     floor = floorEval.name;
@@ -368,7 +368,7 @@ public class AnimationSequencerSys : MonoBehaviour {
                   }
                   floorEval = floorEval.parent;
                 }
-                if (floorEval == y) {
+                if (floorEval == cameraTarget) {
                   floor = string.Empty;
                 }
               }
@@ -385,7 +385,7 @@ public class AnimationSequencerSys : MonoBehaviour {
           renderer = animationSystem.GetComponent<SpriteRenderer>();
         }
         if (renderer) {
-          bool enableVisible = !urself;
+          bool enableVisible = !hasOwnTarget;
           if (!enableVisible) {
             if (oldFloor != floor) {
               enableVisible = false;
