@@ -123,11 +123,11 @@ public class AnimationSystem : MonoBehaviour
 	public AnimationDBclip GetByDirectionVector(Vector2 vector, string center, string left, string up, string right, string down)
 	{
 		AnimationDBclip retVal = null;
-		Vector2 temp = vector.normalized;
-		if (temp.x < -.5f) retVal = GetByKey(left);
-		else if (temp.x > .5f) retVal = GetByKey(right);
-		else if (temp.y < -.5f) retVal = GetByKey(down);
-		else if (temp.y > .5f) retVal = GetByKey(up);
+		Vector2 direction = vector.normalized;
+		if (direction.x < -.5f) retVal = GetByKey(left);
+		else if (direction.x > .5f) retVal = GetByKey(right);
+		else if (direction.y < -.5f) retVal = GetByKey(down);
+		else if (direction.y > .5f) retVal = GetByKey(up);
 		
 		// With DirectionLock on, the last directional clip is returned for a zero vector until the
 		// current clip finishes a cycle.
@@ -166,18 +166,18 @@ public class AnimationSystem : MonoBehaviour
 	/// A null clip stops playback. Passing the clip already playing does nothing, so its frame is
 	/// not reset.
 	/// </summary>
-	public void Play(AnimationDBclip c, int startframe = 0)
+	public void Play(AnimationDBclip clip, int startframe = 0)
 	{
-		if (!c)
+		if (!clip)
 		{
 			Stop();
 			return;
 		}
 		
-		if (c != _current)
+		if (clip != _current)
 		{
 			_index = startframe;
-			_current = c;
+			_current = clip;
 			// frameTime acts as frames per second: 12 gives a frame every 1/12 ≈ 0.083 s.
 			frameLeft = Time.time + 1f/_current.frameTime;
 			_isPlaying = true;
