@@ -147,7 +147,7 @@ public class AudioMgr : MonoBehaviour
         }
     }
 
-    public AudioSource PlaySound(string ac, bool atomic = false, float pitch = 1f)
+    public AudioSource PlaySound(string setName, bool atomic = false, float pitch = 1f)
     {
         // Returns null when sound is off, when the main menu is open, when the set is unknown or
         // when no source is free. Callers must null-check.
@@ -156,7 +156,7 @@ public class AudioMgr : MonoBehaviour
         {
             if (MenuStacking.GetInstance().IsMenuOpen(MenuStacking.MenuMask.MainMenu)) { return null; }
         }
-        AudioClip aud = GetAudioClip(ac);
+        AudioClip aud = GetAudioClip(setName);
         if (aud)
         {
             if (atomic)
@@ -185,16 +185,16 @@ public class AudioMgr : MonoBehaviour
         }
         else
         {
-            Debug.LogWarning("Couldn't play audio clip fetched with query: " + ac);
+            Debug.LogWarning("Couldn't play audio clip fetched with query: " + setName);
         }
         return null;
     }
 
-    public AudioSet GetAudioSet(string ac)
+    public AudioSet GetAudioSet(string setName)
     {
         for (int c = 0; c < audioSets.Length; c++)
         {
-            if (audioSets[c].setName == ac)
+            if (audioSets[c].setName == setName)
             {
                 return audioSets[c];
             }
@@ -202,9 +202,9 @@ public class AudioMgr : MonoBehaviour
         return null;
     }
 
-    public AudioClip GetAudioClip(string ac)
+    public AudioClip GetAudioClip(string setName)
     {
-        AudioSet set = GetAudioSet(ac);
+        AudioSet set = GetAudioSet(setName);
         if (set != null)
         {
             return GetPlayBetter() ? set.modern : set.old;
@@ -212,11 +212,11 @@ public class AudioMgr : MonoBehaviour
         return null;
     }
 
-    public AudioClip GetAudioClip(AudioSet ac)
+    public AudioClip GetAudioClip(AudioSet audioSet)
     {
-        if (ac != null)
+        if (audioSet != null)
         {
-            return GetPlayBetter() ? ac.modern : ac.old;
+            return GetPlayBetter() ? audioSet.modern : audioSet.old;
         }
         return null;
     }
