@@ -7,7 +7,7 @@ public class BlindfoldFadeSys : MonoBehaviour
 	private float middleDuration = 0.5f;
 	private bool _inProg;
 	
-	private float _oDur, _oMdur;
+	private float _savedDuration, _savedMiddleDuration;
 	private bool _hasOverride;
 	
 	void Awake()
@@ -57,8 +57,8 @@ public class BlindfoldFadeSys : MonoBehaviour
 		// Restoring first makes the saved values the base settings, not an earlier override.
 		ResetSettingsOverride();
 		_hasOverride = true;
-		_oDur = duration;
-		_oMdur = middleDuration;
+		_savedDuration = duration;
+		_savedMiddleDuration = middleDuration;
 		duration = dur;
 		middleDuration = wait;
 	}
@@ -67,8 +67,8 @@ public class BlindfoldFadeSys : MonoBehaviour
 	{
 		if(_hasOverride)
 		{
-			duration = _oDur;
-			middleDuration = _oMdur;
+			duration = _savedDuration;
+			middleDuration = _savedMiddleDuration;
 		}
 	}
 	
@@ -125,7 +125,7 @@ public class BlindfoldFadeSys : MonoBehaviour
 			float fadeInEndTime = fadeStarted + duration;
 			float fadeOutStartTime = fadeInEndTime + middleDuration;
 			
-			float fadeTotalDuration = fadeOutStartTime + duration;
+			float fadeOutEndTime = fadeOutStartTime + duration;
 			
 			progress = 0.0f;
 			if (Time.time < fadeInEndTime)
@@ -138,9 +138,9 @@ public class BlindfoldFadeSys : MonoBehaviour
 				progress = 1.0f;
 				CurrentPhase = 1;
 			}
-			else if (Time.time < fadeTotalDuration)
+			else if (Time.time < fadeOutEndTime)
 			{
-				progress = (fadeTotalDuration - Time.time) / duration;
+				progress = (fadeOutEndTime - Time.time) / duration;
 				CurrentPhase = 2;
 			}
 			else
