@@ -129,7 +129,7 @@ public class RTT_NightMgr : MonoBehaviour {
 			return;
 		}
 		
-		if (!(bool)ppMat){
+		if (!ppMat){
 			ppMat = new Material( Shader.Find(("Custom/PostProcess/Nightmask")) );
 			if (!ppMat){
 				enabled = false;

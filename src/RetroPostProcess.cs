@@ -52,7 +52,7 @@ public class RetroPostProcess : MonoBehaviour {
 			return;
 		}
 		
-		if (!(bool)ppMat){
+		if (!ppMat){
 			ppMat = new Material( Shader.Find(("Custom/PostProcess/Retro")) );
 			if (!ppMat){
 				enabled = false;
