@@ -86,8 +86,6 @@ public class AnimationDBclip : ScriptableObject, IEquatable< AnimationDBclip >
 		/// </summary>
 		public override int GetHashCode ()
 		{
-		    int hashCode = 0;
-
-		    return hashCode;
+		    return 0;
 		}
 }
