@@ -72,11 +72,11 @@ public class Inventory : Menu_Base
         }
     }
 
-    public void ShowMessage(string m)
+    public void ShowMessage(string message)
     {
         if (MessageMgr.GetInstance())
         {
-            MessageMgr.GetInstance().AddMessage(new MessageMgr.Message(m, MessageMgr.MessageType.System));
+            MessageMgr.GetInstance().AddMessage(new MessageMgr.Message(message, MessageMgr.MessageType.System));
         }
     }
 
@@ -256,16 +256,16 @@ public class Inventory : Menu_Base
 
                 Debug.Log("Columns: " + columns + " (" + width + " / " + itemPitch + ")");
 
-                // After this loop count is the index of the last row and countdown the number of
-                // cells in it, from 1 to columns. Example: 10 cells in 4 columns go 10→6→2, giving
-                // count 2 and countdown 2. 8 cells give count 1 and countdown 4. With no cells
-                // both stay 0.
-                int countdown = inventoryContainer.transform.childCount;
-                int count = 0;
-                while (countdown > columns)
+                // After this loop lastRow is the index of the last row and lastRowCells the number
+                // of cells in it, from 1 to columns. Example: 10 cells in 4 columns go 10→6→2,
+                // giving lastRow 2 and lastRowCells 2. 8 cells give lastRow 1 and lastRowCells 4.
+                // With no cells both stay 0.
+                int lastRowCells = inventoryContainer.transform.childCount;
+                int lastRow = 0;
+                while (lastRowCells > columns)
                 {
-                    countdown -= columns;
-                    count++;
+                    lastRowCells -= columns;
+                    lastRow++;
                 }
 
                 int x = 0;
@@ -304,8 +304,8 @@ public class Inventory : Menu_Base
                             if (x == 0)
                             {
                                 // On the last row, left from the first cell wraps to the last
-                                // filled cell (countdown - 1) instead of the last column.
-                                n.selectOnLeft = GetItemWithCoords(columns, countdown - 1, y);
+                                // filled cell (lastRowCells - 1) instead of the last column.
+                                n.selectOnLeft = GetItemWithCoords(columns, lastRowCells - 1, y);
                             }
 
 
@@ -321,13 +321,13 @@ public class Inventory : Menu_Base
                         // that row has a cell in this column, otherwise to the row above it.
                         if (y == 0)
                         {
-                            if (x < countdown)
+                            if (x < lastRowCells)
                             {
-                                n.selectOnUp = GetItemWithCoords(columns, x, count);
+                                n.selectOnUp = GetItemWithCoords(columns, x, lastRow);
                             }
                             else
                             {
-                                n.selectOnUp = GetItemWithCoords(columns, x, count - 1);
+                                n.selectOnUp = GetItemWithCoords(columns, x, lastRow - 1);
                             }
                         }
 
@@ -383,11 +383,11 @@ public class Inventory : Menu_Base
     /// <summary>
     /// Does nothing when no entry matches. Only the first entry of that type name is queued.
     /// </summary>
-    public void RemoveItem(string n)
+    public void RemoveItem(string typeName)
     {
         for(int i = 0; i < inventory.Count; i++)
         {
-            if(inventory[i].GetType().ToString() == n)
+            if(inventory[i].GetType().ToString() == typeName)
             {
                 deferredRemove = i;
                 return;
@@ -395,11 +395,11 @@ public class Inventory : Menu_Base
         }
     }
 
-    public void RemoveItem(System.Type n)
+    public void RemoveItem(System.Type type)
     {
         for (int i = 0; i < inventory.Count; i++)
         {
-            if (inventory[i].GetType() == n)
+            if (inventory[i].GetType() == type)
             {
                 deferredRemove = i;
                 return;
@@ -407,11 +407,11 @@ public class Inventory : Menu_Base
         }
     }
 
-    public void RemoveItem(Inventory_Item n)
+    public void RemoveItem(Inventory_Item item)
     {
         for (int i = 0; i < inventory.Count; i++)
         {
-            if (inventory[i] == n)
+            if (inventory[i] == item)
             {
                 deferredRemove = i;
                 return;
@@ -443,9 +443,9 @@ public class Inventory : Menu_Base
         }
     }
 
-    public void RemoveItemNow(string n)
+    public void RemoveItemNow(string typeName)
     {
-        RemoveItem(n);
+        RemoveItem(typeName);
         if (deferredRemove >= 0)
         {
             int removedIndex = deferredRemove;
@@ -466,30 +466,30 @@ public class Inventory : Menu_Base
         RefreshUI(true);
     }
 
-    public void AddItem(string n, bool autoholster = false)
+    public void AddItem(string typeName, bool autoholster = false)
     {
         // Type.GetType with no assembly name searches only the calling assembly and mscorlib. An
         // unknown name gives null and CreateInstance then throws. The type needs a public
         // parameterless constructor.
-        AddItem((Inventory_Item)System.Activator.CreateInstance(System.Type.GetType(n)), autoholster);
+        AddItem((Inventory_Item)System.Activator.CreateInstance(System.Type.GetType(typeName)), autoholster);
     }
 
-    public void AddItem(System.Type n, bool autoholster = false)
+    public void AddItem(System.Type type, bool autoholster = false)
     {
-        AddItem((Inventory_Item)System.Activator.CreateInstance(n), autoholster);
+        AddItem((Inventory_Item)System.Activator.CreateInstance(type), autoholster);
     }
 
-    public void AddItem(Inventory_Item extItm, bool autoholster = false)
+    public void AddItem(Inventory_Item item, bool autoholster = false)
     {
-        ShowMessage(LocalizationSys.GetWithKey("ID1116") + extItm.GetName());
-        inventory.Add(extItm);
+        ShowMessage(LocalizationSys.GetWithKey("ID1116") + item.GetName());
+        inventory.Add(item);
 
         // holster new item if option is enabled
         if (autoholster)
         {
             // Holster runs after Add so the new item can be found. It matches by type, so an
             // earlier item of the same type gets holstered instead.
-            Holster(extItm);
+            Holster(item);
         }
 
         // update journal stats
@@ -569,11 +569,11 @@ public class Inventory : Menu_Base
     /// Matches by runtime type, not by instance. The first entry of that type wins, and nothing
     /// changes when none is present.
     /// </summary>
-    public void Holster(Inventory_Item itm)
+    public void Holster(Inventory_Item item)
     {
         for(int i = 0; i < inventory.Count; i++)
         {
-            if (inventory[i].GetType() == itm.GetType())
+            if (inventory[i].GetType() == item.GetType())
             {
                 HolsteredItem = i;
                 return;
