@@ -169,7 +169,7 @@ public class GridItemData : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
 			Destroy(dragIcon);
 		}
 		// The icon is placed under the grid's parent, not the grid, keeping its world position.
-		dragIcon = (GameObject)Instantiate(dragIcon_Prototype,this.gameObject.transform.parent.parent,true);
+		dragIcon = Instantiate(dragIcon_Prototype,this.gameObject.transform.parent.parent,true);
 		dragIcon.transform.position = this.transform.position;
 		dragIcon.transform.localScale = this.transform.localScale;
 		dragIcon.transform.position = Camera.main.ScreenToWorldPoint(eventData.pointerCurrentRaycast.screenPosition);
@@ -199,20 +199,20 @@ public class GridItemData : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
 
 		List<RaycastResult> results = new List<RaycastResult>();
 		EventSystem.current.RaycastAll(eventData,results);
-		string a = string.Empty;
-		foreach (var i in results)
+		string hitNames = string.Empty;
+		foreach (var hit in results)
 		{
-			a += i.gameObject.name+" "; 
+			hitNames += hit.gameObject.name+" "; 
 		}
 		// A drop on nothing does no combine.
 		if(results.Count == 0){
 			return;
 		}
 		// Only the topmost hit is checked.
-		GridItemData g = results [0].gameObject.GetComponent<GridItemData>();
+		GridItemData dropSlot = results [0].gameObject.GetComponent<GridItemData>();
 
-		if(g!=null){
-			int index = g.itemIndex;
+		if(dropSlot!=null){
+			int index = dropSlot.itemIndex;
 			System.Type childType = Inventory.GetInstance ().inventory [index].GetType ();
 			bool isCombinable = childType.GetMethod ("CombineWith").DeclaringType == childType;
 			if (isCombinable) {

@@ -37,12 +37,12 @@ public abstract class Inventory_Item
     public bool AbortIfChoreNotStarted(string choreName)
     {
         bool abort = false;
-        JournalMgr.Chore ms = JournalMgr.GetInstance().GetChoreByName(choreName);
-        if (ms == null)
+        JournalMgr.Chore chore = JournalMgr.GetInstance().GetChoreByName(choreName);
+        if (chore == null)
         {
             abort = true;
         }
-        else if (ms.started == false)
+        else if (chore.started == false)
         {
             abort = true;
         }
@@ -112,26 +112,26 @@ public abstract class Inventory_Item
             if (itemMatch)
             {
                 // check the pathfindme thing
-                bool dist = false;
-                GameObject ti = null;
+                bool tooFar = false;
+                GameObject targetingObj = null;
 
                 // TARGETING ITEM IMPLEMENTATION
                 TargetingItem targetingItem = uAreas[i].GetComponentInChildren<TargetingItem>();
                 if (targetingItem)
                 {
-                    ti = targetingItem.gameObject;
+                    targetingObj = targetingItem.gameObject;
                 }
 
                 // DEPRECATED
                 if (uAreas[i].externalTargetingObject)
                 {
-                    ti = uAreas[i].externalTargetingObject;
+                    targetingObj = uAreas[i].externalTargetingObject;
                 }
 
-                if (ti)
+                if (targetingObj)
                 {
                     // make sure nothing overrode us as a target through the TargetingItem class, or ESC
-                    if (TargetingMgr.GetInstance().GetCurrentTarget() != ti.gameObject)
+                    if (TargetingMgr.GetInstance().GetCurrentTarget() != targetingObj.gameObject)
                     {
                         continue;
                     }
@@ -139,7 +139,7 @@ public abstract class Inventory_Item
                     if (uAreas[i].useRequiresTargetingDistance)
                     {
                         // test; if the item is too far from the source, ignore it
-                        float magn = (uAreas[i].transform.position - Movement.GetInstance().transform.position).magnitude;
+                        float distance = (uAreas[i].transform.position - Movement.GetInstance().transform.position).magnitude;
                         float max = TargetingMgr.GetInstance().maxAutoTargetRange;
                         // Distance is measured from the area to the player. A positive override on
                         // the TargetingItem replaces maxAutoTargetRange.
@@ -147,14 +147,14 @@ public abstract class Inventory_Item
                         {
                             max = targetingItem.overrideMaxTargetDistance;
                         }
-                        if (magn > max)
+                        if (distance > max)
                         {
-                            dist = true;
+                            tooFar = true;
                         }
                     }
                 }
 
-                if (uAreas[i].CheckInside(ownerObj.transform.position) && !dist)
+                if (uAreas[i].CheckInside(ownerObj.transform.position) && !tooFar)
                 {
                     Route rt = uAreas[i].GetComponentInParent<Route>();
                     // Under a Route, the area fires only while that route's currentFloor is
@@ -182,7 +182,7 @@ public abstract class Inventory_Item
                 }
                 else if (MenuStacking.GetInstance().GetWasMenuOpenJustNow() == false)
                 {
-                    if (ti)
+                    if (targetingObj)
                     {
                         Debug.Log("Initiating assisted item use event...");
 
@@ -191,13 +191,13 @@ public abstract class Inventory_Item
                             Vector3 pos = uAreas[i].transform.position;
 
                             // if we should go to an alternate position...
-                            TargetingItem ti_comp = ti.GetComponent<TargetingItem>();
-                            if(ti_comp)
+                            TargetingItem objTargetingItem = targetingObj.GetComponent<TargetingItem>();
+                            if(objTargetingItem)
                             {
-                                if(ti_comp.useDifferentPositionForPathfinding == true)
+                                if(objTargetingItem.useDifferentPositionForPathfinding == true)
                                 {
                                     // then store it in position
-                                    pos = ti_comp.pathfindingTargetPosition;
+                                    pos = objTargetingItem.pathfindingTargetPosition;
                                 }
                             }
 
@@ -206,7 +206,7 @@ public abstract class Inventory_Item
                             Movement.GetInstance().SetPathfindDestination(pos, Movement.PathfindMode.ItemUse, new Movement.PathFindCompleteCallback(() =>
                             {
                                 Debug.Log("Reached the item use area, attempting to use item...");
-                                TargetingMgr.GetInstance().SetTarget(ti);
+                                TargetingMgr.GetInstance().SetTarget(targetingObj);
                                 this.Use(ownerObj);
                             }), -1f
                             );
@@ -223,8 +223,7 @@ public abstract class Inventory_Item
 
     public bool GenericUse(GameObject ownerObj, string normalMsg, string useMsg)
     {
-        uiwReturn uiwr = UseInWorld(ownerObj);
-        switch(uiwr)
+        switch(UseInWorld(ownerObj))
         {
             case uiwReturn.Used:
                 if (useMsg.Length > 0)
@@ -244,9 +243,9 @@ public abstract class Inventory_Item
                     bool suppressed = false;
                     if(TargetingMgr.GetInstance())
                     {
-                        GameObject ct = TargetingMgr.GetInstance().GetCurrentTarget();
+                        GameObject currentTarget = TargetingMgr.GetInstance().GetCurrentTarget();
                         // No invalid-action sound while the current target carries a Route.
-                        if(ct && ct.GetComponent<Route>())
+                        if(currentTarget && currentTarget.GetComponent<Route>())
                         {
                             suppressed = true;
                         }
@@ -266,7 +265,6 @@ public abstract class Inventory_Item
     public bool GenericUse(GameObject ownerObj)
     {
         // normalMsg is empty here, so a Cancelled result shows nothing and plays no sound.
-        bool retval = GenericUse(ownerObj, string.Empty, LocalizationSys.GetWithKey("ID1187")  + this.GetName());
-        return retval;
+        return GenericUse(ownerObj, string.Empty, LocalizationSys.GetWithKey("ID1187")  + this.GetName());
     }
 }

@@ -20,10 +20,10 @@ public class ItemUseArea : Area_Base {
     public void TriggerItemUse()
     {
         // Calls Eat on every Trigger_Inspect in the scene before this object's trigger fires.
-        Trigger_Inspect[] ti = GameObject.FindObjectsOfType<Trigger_Inspect>();
-        for (int i = 0; i < ti.Length; i++)
+        Trigger_Inspect[] inspectTriggers = GameObject.FindObjectsOfType<Trigger_Inspect>();
+        for (int i = 0; i < inspectTriggers.Length; i++)
         {
-            ti[i].Eat();
+            inspectTriggers[i].Eat();
         }
         gameObject.FireTrigger();
         if (emitSounds)
