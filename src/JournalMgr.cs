@@ -63,11 +63,11 @@ public class JournalMgr : Menu_Base
 		public string id;
 		public string suffix;
 
-		public JournalHistoryElement(string pr, string id, string su)
+		public JournalHistoryElement(string prefix, string id, string suffix)
 		{
-			this.prefix = pr;
+			this.prefix = prefix;
 			this.id = id;
-			this.suffix = su;
+			this.suffix = suffix;
 		}
 
 		public override string ToString()
@@ -203,9 +203,9 @@ public class JournalMgr : Menu_Base
 		}
 	}
 
-	public void SetCurrentPage(int cp)
+	public void SetCurrentPage(int page)
 	{
-		this.currentPage = cp;
+		this.currentPage = page;
 		hook.mainPage.SetActive(this.currentPage < 0);
 		hook.killPage.SetActive(this.currentPage >= 0);
 
@@ -247,11 +247,11 @@ public class JournalMgr : Menu_Base
 		}
 	}
 
-	public Chore GetChoreByName(string n)
+	public Chore GetChoreByName(string choreName)
 	{
 		for(int i = 0; i < chores.Length; i++)
 		{
-			if(chores[i].choreName == n)
+			if(chores[i].choreName == choreName)
 			{
 				return chores[i];
 			}
@@ -300,17 +300,17 @@ public class JournalMgr : Menu_Base
 				// FindObjectsOfTypeAll also returns inactive and asset objects, so items[0] may be
 				// one that is not in the scene. If none are found, t stays null and no camera
 				// showcase happens.
-				Tricycle_Item[] items = Resources.FindObjectsOfTypeAll<Tricycle_Item>() as Tricycle_Item[];
+				Tricycle_Item[] items = Resources.FindObjectsOfTypeAll<Tricycle_Item>();
 				if(items.Length > 0) t = items[0].transform;
 			}
 			else if(this.choreProgress >= 200)
 			{
-				Musicbox_Item[] items = Resources.FindObjectsOfTypeAll<Musicbox_Item>() as Musicbox_Item[];
+				Musicbox_Item[] items = Resources.FindObjectsOfTypeAll<Musicbox_Item>();
 				if(items.Length > 0) t = items[0].transform;
 			}
 			else if(this.choreProgress >= 100)
 			{
-				Ouija_Item[] items = Resources.FindObjectsOfTypeAll<Ouija_Item>() as Ouija_Item[];
+				Ouija_Item[] items = Resources.FindObjectsOfTypeAll<Ouija_Item>();
 				if(items.Length > 0) t = items[0].transform;
 			}
 
@@ -570,11 +570,11 @@ public class JournalMgr : Menu_Base
 			{
 				targetingImage.gameObject.SetActive(true);
 
-				RectTransform tg = targetingImage.rectTransform;
-				RectTransform rb = (RectTransform)bt.transform;
+				RectTransform indicatorRect = targetingImage.rectTransform;
+				RectTransform tabRect = (RectTransform)bt.transform;
 				// The indicator sits in the space of the tab's parent. The tab's position is
 				// combined with its parent's offset, which relies on a single layout level.
-				tg.localPosition = rb.parent.localPosition + rb.localPosition;
+				indicatorRect.localPosition = tabRect.parent.localPosition + tabRect.localPosition;
 			}
 		}
 	}
@@ -659,7 +659,7 @@ public class JournalMgr : Menu_Base
 			if(chores[i].finished && chores[i].isFinishedRead == Chore.ReadState.Unread)
 			{
 				chores[i].isFinishedRead = Chore.ReadState.Read;
-				ChoreTickmarkHighlighter chl = hook.choreCompleteIcons[i].gameObject.AddComponent<ChoreTickmarkHighlighter>();
+				hook.choreCompleteIcons[i].gameObject.AddComponent<ChoreTickmarkHighlighter>();
 			}
 		}
 
@@ -838,7 +838,7 @@ public class JournalMgr : Menu_Base
 					if(chores[i].finished && chores[i].isFinishedRead == Chore.ReadState.Unread)
 					{
 						chores[i].isFinishedRead = Chore.ReadState.Read;
-						ChoreTickmarkHighlighter chl = hook.choreCompleteIcons[i].gameObject.AddComponent<ChoreTickmarkHighlighter>();
+						hook.choreCompleteIcons[i].gameObject.AddComponent<ChoreTickmarkHighlighter>();
 					}
 				}
 
@@ -987,7 +987,7 @@ public class JournalMgr : Menu_Base
 		private AchievementsMgr.Achievement achTour;
 		private AchievementsMgr.Achievement achHoarder;
 
-		private AchievementsMgr.Achievement actCombine;
+		private AchievementsMgr.Achievement achCombine;
 
 
 
@@ -1171,9 +1171,9 @@ public class JournalMgr : Menu_Base
 			if(chapter >= this.journalEntriesRead.Length) return;
 			this.journalEntriesRead[chapter] = Mathf.Max(this.journalEntriesRead[chapter], visCount);
 
-			int cum = 0;
-			for(int i = 0; i < this.journalEntriesRead.Length; i++) cum += this.journalEntriesRead[i];
-			if(cum >= 20)
+			int totalRead = 0;
+			for(int i = 0; i < this.journalEntriesRead.Length; i++) totalRead += this.journalEntriesRead[i];
+			if(totalRead >= 20)
 			{
 				// The cached achievement field doubles as an "already granted this session" flag.
 				// If GetByName returns null, the lookup is tried again on every later call.
@@ -1320,11 +1320,11 @@ public class JournalMgr : Menu_Base
 			}
 		}
 
-		public void SetPageAsRead(int pg)
+		public void SetPageAsRead(int page)
 		{
-			if(pg < 0) return;
-			if(pg >= this.finishedJournalPage.Length) return;
-			this.finishedJournalPage[pg] = true;
+			if(page < 0) return;
+			if(page >= this.finishedJournalPage.Length) return;
+			this.finishedJournalPage[page] = true;
 		}
 
 		public void AddFailure()
@@ -1468,10 +1468,10 @@ public class JournalMgr : Menu_Base
 			itemsCombined++;
 			if(itemsCombined >= 6)
 			{
-				if(AchievementsMgr.GetInstance() && this.actCombine == null)
+				if(AchievementsMgr.GetInstance() && this.achCombine == null)
 				{
-					this.actCombine = AchievementsMgr.GetInstance().GetByName("These things belong together");
-					if(this.actCombine != null) AchievementsMgr.GetInstance().AdvanceAchievement(this.actCombine);
+					this.achCombine = AchievementsMgr.GetInstance().GetByName("These things belong together");
+					if(this.achCombine != null) AchievementsMgr.GetInstance().AdvanceAchievement(this.achCombine);
 				}
 			}
 		}
@@ -1480,9 +1480,9 @@ public class JournalMgr : Menu_Base
 		/// The distance is in metres, converted to miles. 26 miles is about 41843 m, the marathon
 		/// distance.
 		/// </summary>
-		public void IncreaseTravelOnFoot(float t)
+		public void IncreaseTravelOnFoot(float distance)
 		{
-			this.distanceTravelledOnFoot += t;
+			this.distanceTravelledOnFoot += distance;
 			if(distanceTravelledOnFoot / 1000f * kmToMiles >= 26f)
 			{
 				if(AchievementsMgr.GetInstance() && this.achMarathon == null)
@@ -1496,9 +1496,9 @@ public class JournalMgr : Menu_Base
 		/// <summary>
 		/// 10 miles is about 16093 m.
 		/// </summary>
-		public void IncreaseTravelOnTricycle(float t)
+		public void IncreaseTravelOnTricycle(float distance)
 		{
-			this.distanceTravelledOnTricycle += t;
+			this.distanceTravelledOnTricycle += distance;
 			if(distanceTravelledOnTricycle / 1000f * kmToMiles >= 10f)
 			{
 				if(AchievementsMgr.GetInstance() && this.achTour == null)
