@@ -76,8 +76,8 @@ static Trigger_OperateSafe	_safe;
 /// </summary>
 public static bool IsSafeScreenOpen () {
 	if (!_safe) {
-		Trigger_OperateSafe[]	cached	= Resources.FindObjectsOfTypeAll<Trigger_OperateSafe>();
-		if (cached.Length > 0) _safe	= cached[0];
+		Trigger_OperateSafe[]	safes	= Resources.FindObjectsOfTypeAll<Trigger_OperateSafe>();
+		if (safes.Length > 0) _safe	= safes[0];
 	}
 	if (_safe) return _safe.isOperating;
 	return false;

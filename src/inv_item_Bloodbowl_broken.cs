@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The broken bowl. It mirrors the glue's combine, so either order gives the mended bowl.
+/// The broken bowl. It mirrors the glue's combine, so either order gives the glued bowl.
 /// </summary>
 public class inv_item_Bloodbowl_broken : Inventory_Item
 {

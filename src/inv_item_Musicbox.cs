@@ -33,22 +33,22 @@ public class inv_item_Musicbox : Inventory_Item
 		}
 		// The same localized message is shown when there is no target and when its floor is
 		// inactive.
-		string emptyString = LocalizationSys.GetWithKey("ID2408");
-		MusicBoxTarget mbt = Object.FindObjectOfType<MusicBoxTarget>();
-		if(!mbt)
+		string noTargetMessage = LocalizationSys.GetWithKey("ID2408");
+		MusicBoxTarget musicBoxTarget = Object.FindObjectOfType<MusicBoxTarget>();
+		if(!musicBoxTarget)
 		{
-			ownerObj.GetComponent<Inventory>().ShowMessage(emptyString);
+			ownerObj.GetComponent<Inventory>().ShowMessage(noTargetMessage);
 			return;
 		}
-		if(!mbt.currentFloor.activeInHierarchy)
+		if(!musicBoxTarget.currentFloor.activeInHierarchy)
 		{
-			ownerObj.GetComponent<Inventory>().ShowMessage(emptyString);
+			ownerObj.GetComponent<Inventory>().ShowMessage(noTargetMessage);
 			return;
 		}
 		// The distance is in world units and is rounded for display, so 4.6 shows as 5.
-		float distance = (ownerObj.transform.position - mbt.transform.position).magnitude;
+		float distance = (ownerObj.transform.position - musicBoxTarget.transform.position).magnitude;
 		// Arms the target's TimedDisable with 5 seconds.
-		mbt.GetComponent<TimedDisable>().Arm(5.0f);
+		musicBoxTarget.GetComponent<TimedDisable>().Arm(5.0f);
 		ownerObj.GetComponent<Inventory>().ShowMessage(
 			LocalizationSys.GetWithKey("ID2409")+Mathf.Round(distance)+LocalizationSys.GetWithKey("ID1205"));
 	}

@@ -29,20 +29,20 @@ public class uiMapHighlightObject : MonoBehaviour {
     /// </summary>
     void SetSubzoneVisibility(Vector3 pos)
     {
-        MapSectionContainer[] arr = GetComponentsInChildren<MapSectionContainer>(true);
-        for (int i = 0; i < arr.Length; i++)
+        MapSectionContainer[] sections = GetComponentsInChildren<MapSectionContainer>(true);
+        for (int i = 0; i < sections.Length; i++)
         {
-            if (!arr[i].area)
+            if (!sections[i].area)
             {
                 continue;
             }
-            if (arr[i].area.CheckInside(pos))
+            if (sections[i].area.CheckInside(pos))
             {
-                arr[i].gameObject.SetActive(true);
+                sections[i].gameObject.SetActive(true);
             }
             else
             {
-                arr[i].gameObject.SetActive(false);
+                sections[i].gameObject.SetActive(false);
             }
         }
     }
@@ -144,7 +144,7 @@ public class uiMapHighlightObject : MonoBehaviour {
     }
 
     float timer = 0;
-    bool mod;
+    bool playerPhase;
 	void Update ()
     {
         timer -= Time.deltaTime;
@@ -154,9 +154,9 @@ public class uiMapHighlightObject : MonoBehaviour {
         if (timer < 0)
         {
             timer = 0.25f;
-            mod = !mod;
+            playerPhase = !playerPhase;
 
-            if (mod)
+            if (playerPhase)
             {
                 if (playerInRoom)
                 {
