@@ -14,18 +14,18 @@ public class SetSelection : MonoBehaviour {
     /// a GridLayoutGroup.
     /// </summary>
     private GameObject GetTargetObject(GameObject target) {
-        var t = target.GetComponentInChildren<Selectable>();
-        var h = target.GetComponent<GridLayoutGroup>();
-        var q = target.GetComponent<ToggleGroup>();
+        var selectable = target.GetComponentInChildren<Selectable>();
+        var grid = target.GetComponent<GridLayoutGroup>();
+        var toggleGroup = target.GetComponent<ToggleGroup>();
 
         Component comp = null;
 
-        if (h != null) {
-            comp = h;
+        if (grid != null) {
+            comp = grid;
         }
 
-        if (q != null) {
-            comp = q;
+        if (toggleGroup != null) {
+            comp = toggleGroup;
         }
 
         if (comp != null) {
@@ -33,12 +33,12 @@ public class SetSelection : MonoBehaviour {
 
             foreach (var tog in comp.GetComponentsInChildren<Toggle>()) {
                 if (tog.isOn) {
-                    t = tog;
+                    selectable = tog;
                     break;
                 }
             }
         }
-        return t ? t.gameObject : target;
+        return selectable ? selectable.gameObject : target;
     }
 
     /// <summary>
