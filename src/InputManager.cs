@@ -489,16 +489,16 @@ public class InputManager : MonoBehaviour {
 
 	public bool GetEscKeyDown (bool isMenuOpen = false) {
 		
-		bool gp9 = false;
+		bool backPressed = false;
 		if (isMenuOpen) {
-			gp9 = Input.GetKeyDown (KeyCode.JoystickButton1);
+			backPressed = Input.GetKeyDown (KeyCode.JoystickButton1);
 		}
 		
 		if (Input.GetKeyDown (KeyCode.Escape)) {
 			ActiveInputColumn = 0;
 			return true;
 		}
-		if (Input.GetKeyDown (KeyCode.JoystickButton7) || gp9) {
+		if (Input.GetKeyDown (KeyCode.JoystickButton7) || backPressed) {
 			ActiveInputColumn = 1;
 			return true;
 		}

@@ -197,8 +197,8 @@ public class IntroMgr : MonoBehaviour {
 			if (Time.timeSinceLevelLoad > cancelledSkipTime) {
 				if (loadingScreen) {
 					loadingScreen.SetActive(true);
-					var l = loadingScreen.GetComponentInChildren<uiLocLine>();
-					if (l) l.SetLocLine();
+					var locLine = loadingScreen.GetComponentInChildren<uiLocLine>();
+					if (locLine) locLine.SetLocLine();
 				}
 				// Scene loading is deferred by Invoke so the loading screen just activated can be
 				// shown first.

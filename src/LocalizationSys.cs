@@ -307,13 +307,13 @@ public static class LocalizationSys
 		XmlDocument doc = new XmlDocument();
 		doc.XmlResolver = null;
 		doc.Load(fullpath);
-		XmlNodeList npl = doc.GetElementsByTagName("Row");
-		for (int i = 0; i < npl.Count; i++)
+		XmlNodeList rows = doc.GetElementsByTagName("Row");
+		for (int i = 0; i < rows.Count; i++)
 		{
 			LocElement locL = new LocElement();
-			for (int c = 0; c < npl[i].ChildNodes.Count; c++)
+			for (int c = 0; c < rows[i].ChildNodes.Count; c++)
 			{
-				string value = npl[i].ChildNodes[c].InnerText.ToString();
+				string value = rows[i].ChildNodes[c].InnerText.ToString();
 
 				// Columns are read by position: 0 speaker, 1 line number, 3 text, 4 id. Column 2
 				// is ignored, and a non-numeric line number stays 0.
@@ -340,7 +340,7 @@ public static class LocalizationSys
 				output.Add(locL.id, locL);
 		}
 
-		Debug.Log("Loaded localization: " + fullpath + " with " + npl.Count + " elements to a container: " + output.ToString() + ".");
+		Debug.Log("Loaded localization: " + fullpath + " with " + rows.Count + " elements to a container: " + output.ToString() + ".");
 	}
 
 	public static string ProcessInputTags(string line)

@@ -1488,9 +1488,9 @@ public class MenuMgr : Menu_Base {
 		
 		for (int i = 0; i < fileList.Length; i++) {
 			
-			RectTransform it = Instantiate(pref_SavegameItem) as RectTransform;
-			it.GetComponent<uiSaveItem>().InitData(fileList[i]);
-			it.SetParent(ui_AndroidLoadList, false);
+			RectTransform item = Instantiate(pref_SavegameItem) as RectTransform;
+			item.GetComponent<uiSaveItem>().InitData(fileList[i]);
+			item.SetParent(ui_AndroidLoadList, false);
 			// Each entry grows the list by 42 units. This assumes each item is 42 units tall.
 			ui_AndroidLoadList.sizeDelta = ui_AndroidLoadList.sizeDelta + new Vector2(0, 42);
 			if(i%5 == 0){
@@ -1526,9 +1526,9 @@ public class MenuMgr : Menu_Base {
 
 		for (int i = 0; i < fileList.Length; i++) {
 
-			RectTransform it = Instantiate(pref_SavegameItem) as RectTransform;
-			it.GetComponent<uiSaveItem>().InitData(fileList[i]);
-			ui_loadListView.Add(it);
+			RectTransform item = Instantiate(pref_SavegameItem) as RectTransform;
+			item.GetComponent<uiSaveItem>().InitData(fileList[i]);
+			ui_loadListView.Add(item);
 		}
 
 

@@ -37,17 +37,17 @@ public class uiNumberField : MonoBehaviour {
             inp.text = offset.ToString();
             return;
         }
-        float a = 0.0f;
+        float value = 0.0f;
         // Unparseable text counts as 0, so a step from "abc" yields changeAmount.
-        float.TryParse(inp.text, out a);
-        inp.text = (a + offset).ToString();
+        float.TryParse(inp.text, out value);
+        inp.text = (value + offset).ToString();
     }
 
     public float GetValue()
     {
-        float a = 0.0f;
-        float.TryParse(inp.text, out a);
-        return a;
+        float value = 0.0f;
+        float.TryParse(inp.text, out value);
+        return value;
     }
 
     void Update()

@@ -122,20 +122,20 @@ public class uiNumberSliderField : Selectable
 
         // The raw axis and the Move Left/Right buttons add up. Past ±0.5, one step is applied per
         // allowed interval.
-        float gg = Input.GetAxisRaw(inpMod.horizontalAxis);
+        float axis = Input.GetAxisRaw(inpMod.horizontalAxis);
 
         if (InputManager.GetInstance().GetButton("Move Left") && !InputManager.GetInstance().IsReservedButton("Move Left"))
         {
-            gg -= 1;
+            axis -= 1;
         }
         if (InputManager.GetInstance().GetButton("Move Right") && !InputManager.GetInstance().IsReservedButton("Move Right"))
         {
-            gg += 1;
+            axis += 1;
         }
 
-        if (gg < -0.5f)
+        if (axis < -0.5f)
         { Alter(-step); }
-        if (gg > 0.5f)
+        if (axis > 0.5f)
         { Alter(step); }
     }
 }

@@ -18,16 +18,16 @@ public class uiShowKeybind : MonoBehaviour {
 
         CustomButton cb = InputManager.GetInstance().GetButtonObject(keybind);
 
-        string nOb = InputManager.GetButtonNameFromObject(cb, InputManager.GetInstance().ActiveInputColumn); 
+        string buttonName = InputManager.GetButtonNameFromObject(cb, InputManager.GetInstance().ActiveInputColumn); 
 
         // Writes the text only when the button's name changes. An unknown keybind leaves the text
         // as it was.
-        if (oldCode == nOb)
+        if (oldCode == buttonName)
         {
             return;
         }
 
-        oldCode = nOb;
+        oldCode = buttonName;
 
         if (cb != null)
         {
@@ -35,7 +35,7 @@ public class uiShowKeybind : MonoBehaviour {
             {
                 txtCom = GetComponent<Text>();
             }
-            txtCom.text = nOb;
+            txtCom.text = buttonName;
         }
     }
     

@@ -89,19 +89,19 @@ public class uiSoundSys : MonoBehaviour {
         if (asource.isPlaying)
         { return; }
 
-        AudioClip cl = selectionChangeSound;
+        AudioClip clip = selectionChangeSound;
         if (selObj)
         {
             uiOverrideSelectionSnd ov = selObj.GetComponent<uiOverrideSelectionSnd>();
             if (ov)
             {
-                cl = ov.overrideClip;
+                clip = ov.overrideClip;
             }
         }
 
         // Passed as stored, on the options' 0..1 scale; the default is the options' 0.5.
         asource.volume = SoundVolume;
-        asource.clip = cl;
+        asource.clip = clip;
         asource.Play();
     }
 
