@@ -123,7 +123,7 @@ public class IntroMgr : MonoBehaviour {
 		
 		if (!File.Exists(Application.dataPath) && !Directory.Exists(Application.dataPath) && loadingScreen) {
 			loadingScreen.SetActive(true);
-			var loc = loadingScreen.GetComponentInChildren<uiLocLine>(); Destroy(loc);
+			Destroy(loadingScreen.GetComponentInChildren<uiLocLine>());
 			var txt = loadingScreen.GetComponentInChildren<Text>(); txt.text = "OBB Not Found";
 			errorMsg.gameObject.SetActive(true);
 			errorMsg.text = "This may cause the game to not load.\nIf the game does not load after several seconds, please report this problem.";

@@ -243,8 +243,7 @@ public static class LocalizationSys
 	public static string GetCurrentLocFile()
 	{
 		string[] files = GetLocalizationFileList();
-		var lang = PlayerPrefs.GetString("set_lang", "en");
-		return lang;
+		return PlayerPrefs.GetString("set_lang", "en");
 	}
  
 	public static void LoadStatic(int id, SortedList<string, LocElement> output = null)

@@ -1111,8 +1111,7 @@ public class MenuMgr : Menu_Base {
 
 			Debug.Log(str);
 
-			float dpi = Screen.dpi;
-			Debug.Log("DPI & Res: " + dpi.ToString() + "dpi, " + Screen.width.ToString()+","+Screen.height.ToString());
+			Debug.Log("DPI & Res: " + Screen.dpi.ToString() + "dpi, " + Screen.width.ToString()+","+Screen.height.ToString());
 			float size = Mathf.Sqrt(Screen.width*Screen.width + Screen.height* Screen.height ) / Screen.dpi;
 			Debug.Log("Screen size: " +  size);
 

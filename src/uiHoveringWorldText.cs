@@ -59,7 +59,7 @@ public class uiHoveringWorldText : MonoBehaviour {
         {
             Destroy(ui_hook);
         }
-        ui_hook = (GameObject)Instantiate(uiHoverTextPref, Vector3.zero, Quaternion.identity);
+        ui_hook = Instantiate(uiHoverTextPref, Vector3.zero, Quaternion.identity);
         HUDtrackingSys hs = ui_hook.GetComponent<HUDtrackingSys>();
         if (hs)
         {

@@ -83,7 +83,7 @@ public class uiListView : MonoBehaviour {
 
     public GameObject Add()
     {
-        Transform new_elem = (Transform)Instantiate(elementPref, Vector3.zero, Quaternion.identity);
+        Transform new_elem = Instantiate(elementPref, Vector3.zero, Quaternion.identity);
         new_elem.SetParent(transform, false);
 
         // The prefab must contain at least one Selectable, since sels[0] is read without a check.
