@@ -592,14 +592,14 @@ public class MenuMgr : Menu_Base {
 	/// <summary>
 	/// Reference to push buttons when dialing input
 	/// </summary>
-	private GameObject inputChangeIndex;
+	private GameObject inputChangeRow;
 	private int inputChangeColumn = 0;
 	
 	float allowChangeInp;
 
 	public void cb_ChangeInput(GameObject row, int column)
 	{
-		inputChangeIndex = row; inputChangeColumn = column; allowChangeInp = Time.time + 0.2f;
+		inputChangeRow = row; inputChangeColumn = column; allowChangeInp = Time.time + 0.2f;
 	}
 
 	private KeyCode tabshiftingModifier = KeyCode.LeftControl;
@@ -693,7 +693,7 @@ public class MenuMgr : Menu_Base {
 
 
 		//Open / Close with ESC
-		if (InputManager.GetInstance().GetEscKeyDown(isMenuOpen) && inputChangeIndex == null && letUpdate) {
+		if (InputManager.GetInstance().GetEscKeyDown(isMenuOpen) && inputChangeRow == null && letUpdate) {
 			if (isMenuOpen) {
 				//Submenu is HERE
 				if(isSubmenuOpen == SubmenuIndex.AndroidOptions)
@@ -863,7 +863,7 @@ public class MenuMgr : Menu_Base {
 			// it is released.
 			if(Input.GetKey(tabshiftingModifier))
 			{
-				if(inputChangeIndex != null)
+				if(inputChangeRow != null)
 				{
 					inputKeyPendingAbort = true;
 				}
@@ -919,7 +919,7 @@ public class MenuMgr : Menu_Base {
 
 		/////Controls input dialing
 
-		if(isMenuOpen && inputChangeIndex != null)
+		if(isMenuOpen && inputChangeRow != null)
 		{
 			// allowChangeInp delays capture so the press that started binding is not itself
 			// recorded.
@@ -934,7 +934,7 @@ public class MenuMgr : Menu_Base {
 					{
 					if( Input.GetKeyDown(anyKeys[i]) )
 					{
-						InputElementContainer iec = inputChangeIndex.GetComponent<InputElementContainer>();
+						InputElementContainer iec = inputChangeRow.GetComponent<InputElementContainer>();
 						if(iec != null)
 						{
 							// Escape clears the binding by storing KeyCode.None.
@@ -970,10 +970,10 @@ public class MenuMgr : Menu_Base {
 							// because the binding cannot be held by reference.
 							iec.SetData(null); // Hard copy - can't bind by ref because it has to create new instance
 							
-							FindObjectOfType<EventSystem>().SetSelectedGameObject(inputChangeIndex.GetComponentInChildren<Button>().gameObject, null);
-							inputChangeIndex.GetComponentsInChildren<Button>(true)[inputChangeColumn].interactable = true;
+							FindObjectOfType<EventSystem>().SetSelectedGameObject(inputChangeRow.GetComponentInChildren<Button>().gameObject, null);
+							inputChangeRow.GetComponentsInChildren<Button>(true)[inputChangeColumn].interactable = true;
 							
-							inputChangeIndex = null;
+							inputChangeRow = null;
 							inputChangeColumn = 0; //ready for next input
 							
 							didInputKeyboard = true;
@@ -1012,7 +1012,7 @@ public class MenuMgr : Menu_Base {
 								messageSystem.Arm(LocalizationSys.GetWithKey("ID2398", null));
 							}
 							
-							InputElementContainer iec = inputChangeIndex.GetComponent<InputElementContainer>();
+							InputElementContainer iec = inputChangeRow.GetComponent<InputElementContainer>();
 							if(iec != null)
 							{
 								CustomButton cb = iec.GetData();
@@ -1021,9 +1021,9 @@ public class MenuMgr : Menu_Base {
 								cb.axisSidePositive[inputChangeColumn] = (axisSide == 1);
 								iec.SetData(null);
 								
-								FindObjectOfType<EventSystem>().SetSelectedGameObject(inputChangeIndex.GetComponentInChildren<Button>().gameObject, null);
-								inputChangeIndex.GetComponentsInChildren<Button>(true)[inputChangeColumn].interactable = true;									
-								inputChangeIndex = null;
+								FindObjectOfType<EventSystem>().SetSelectedGameObject(inputChangeRow.GetComponentInChildren<Button>().gameObject, null);
+								inputChangeRow.GetComponentsInChildren<Button>(true)[inputChangeColumn].interactable = true;									
+								inputChangeRow = null;
 								inputChangeColumn = 0; //ready for next input
 								break; //axes for loop
 							}
