@@ -123,7 +123,7 @@ public class IntroMgr : MonoBehaviour {
 		
 		if (!File.Exists(Application.dataPath) && !Directory.Exists(Application.dataPath) && loadingScreen) {
 			loadingScreen.SetActive(true);
-			var loc = loadingScreen.GetComponentInChildren<uiLocLine>(); Destroy(loc);
+			Destroy(loadingScreen.GetComponentInChildren<uiLocLine>());
 			var txt = loadingScreen.GetComponentInChildren<Text>(); txt.text = "OBB Not Found";
 			errorMsg.gameObject.SetActive(true);
 			errorMsg.text = "This may cause the game to not load.\nIf the game does not load after several seconds, please report this problem.";
@@ -197,8 +197,8 @@ public class IntroMgr : MonoBehaviour {
 			if (Time.timeSinceLevelLoad > cancelledSkipTime) {
 				if (loadingScreen) {
 					loadingScreen.SetActive(true);
-					var l = loadingScreen.GetComponentInChildren<uiLocLine>();
-					if (l) l.SetLocLine();
+					var locLine = loadingScreen.GetComponentInChildren<uiLocLine>();
+					if (locLine) locLine.SetLocLine();
 				}
 				// Scene loading is deferred by Invoke so the loading screen just activated can be
 				// shown first.
