@@ -34,10 +34,9 @@ public class NoteProjectileMovement : MonoBehaviour
 		if(direction == Vector3.zero)
 			direction = target.transform.position - transform.position;
 		
-		Vector3 normalizedDirection = direction;
 		// Only the direction is used, so it moves at speed units per second whatever the vector's
 		// length.
-		transform.Translate(normalizedDirection.normalized * speed * Time.deltaTime);
+		transform.Translate(direction.normalized * speed * Time.deltaTime);
 		
 		//If note reaches the end without being deflected/hitting the player, destroy
 		timer -= Time.deltaTime;

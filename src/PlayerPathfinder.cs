@@ -537,18 +537,18 @@ public class PlayerPathfinder : MonoBehaviour {
             {
                 //check for obstacles in the central range now
                 if(colliderAvoindanceRadius <= 0)
-                    roomCheck = (Physics2D.OverlapPoint((Vector2)nodePos, pathfindingObstacles) == null);
+                    roomCheck = (Physics2D.OverlapPoint(nodePos, pathfindingObstacles) == null);
                 else
-                    roomCheck = (Physics2D.OverlapCircle((Vector2)nodePos, colliderAvoindanceRadius, pathfindingObstacles) == null);
+                    roomCheck = (Physics2D.OverlapCircle(nodePos, colliderAvoindanceRadius, pathfindingObstacles) == null);
             }
             bool doorwayCheck = CheckIsInDoorwayPaths(nodePos, ref paths);
             if (doorwayCheck)
             {
                 //check for obstacles in the central range now
                 if (colliderAvoindanceRadius <= 0)
-                    roomCheck = (Physics2D.OverlapPoint((Vector2)nodePos, pathfindingObstacles) == null);
+                    roomCheck = (Physics2D.OverlapPoint(nodePos, pathfindingObstacles) == null);
                 else
-                    roomCheck = (Physics2D.OverlapCircle((Vector2)nodePos, colliderAvoindanceRadius, pathfindingObstacles) == null);
+                    roomCheck = (Physics2D.OverlapCircle(nodePos, colliderAvoindanceRadius, pathfindingObstacles) == null);
             }
             newNode.accessible = roomCheck;
             nodeGraph.Add(newNode);

@@ -229,7 +229,7 @@ public class PriestAI : MonoBehaviour
     		}
     	}
     		
-        GameObject createdNote = Instantiate(Note, transform.position + new Vector3(0, 0.4f, 0), Quaternion.identity) as GameObject;
+        GameObject createdNote = Instantiate(Note, transform.position + new Vector3(0, 0.4f, 0), Quaternion.identity);
         // Set up the destination for the note
         createdNote.GetComponent<NoteProjectileMovement>().target = Movement.GetInstance().transform;
         createdNote.GetComponent<NoteProjectileMovement>().ripple = 0.25f;

@@ -22,7 +22,7 @@ public class SpawnBullets : MonoBehaviour
 		if(MessageMgr.GetInstance().msgHostFullscreen.gameObject.activeSelf) return;
 
 		nextShot = Time.time + interval;
-		GameObject shot = Instantiate(bullet, transform.position, Quaternion.identity) as GameObject;
+		GameObject shot = Instantiate(bullet, transform.position, Quaternion.identity);
 		shot.GetComponent<NoteProjectileMovement>().target = Movement.GetInstance().transform;
 	}
 
