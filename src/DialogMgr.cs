@@ -129,8 +129,8 @@ public class DialogMgr : MonoBehaviour
             {
                 // During an FMV the duration is measured on the English text, otherwise on the
                 // current language.
-                var eng = MenuStacking.GetInstance().IsMenuOpen(MenuStacking.MenuMask.FMV) ? LocalizationSys.GetEnglishLocalizationData() : LocalizationSys.GetCurrentLocalizationData();
-                string msg = msg_prefix + (msg_id != string.Empty ? LocalizationSys.GetWithKey(msg_id, eng) : string.Empty) + msg_suffix;
+                var locData = MenuStacking.GetInstance().IsMenuOpen(MenuStacking.MenuMask.FMV) ? LocalizationSys.GetEnglishLocalizationData() : LocalizationSys.GetCurrentLocalizationData();
+                string msg = msg_prefix + (msg_id != string.Empty ? LocalizationSys.GetWithKey(msg_id, locData) : string.Empty) + msg_suffix;
                 durCache = GetDialogDuration(msg);
             }
             return durCache;
@@ -398,14 +398,14 @@ public class DialogMgr : MonoBehaviour
             if (InputManager.GetInstance() && !curData.disableSkipping && !inFMV && Time.time >= (currentStarted + 0.25f) && !curData.isIndefinite)
             {
                 skip = InputManager.GetInstance().GetSkipKeyDown();
-                float dstSQ = Mathf.Infinity;
+                float speakerDistance = Mathf.Infinity;
                 if (Movement.GetInstance() && curData.speakerObj)
                 {
-                    dstSQ = (Movement.GetInstance().transform.position - curData.speakerObj.transform.position).magnitude;
+                    speakerDistance = (Movement.GetInstance().transform.position - curData.speakerObj.transform.position).magnitude;
                 }
                 // Far enough from the speaker, movement skips too. With a temporary camera target
                 // it needs a fresh press, otherwise holding is enough.
-                if (dstSQ >= dialogFreezeCancelDistanceThreshold && curData.speakerObj)
+                if (speakerDistance >= dialogFreezeCancelDistanceThreshold && curData.speakerObj)
                 {
                     if (CameraFollowing.GetInstance().HasTemporaryTarget)
                     {

@@ -93,14 +93,14 @@ public class DialogOverTime : MonoBehaviour {
 				string questID = string.Empty;
 				JournalMgr.GetInstance().RegisterLine(speakerText, lineLocText, questID);
 				
-				GameObject bubbleHex = this.gameObject;
+				GameObject bubbleTarget = this.gameObject;
 				BumpSpeak bumpSpeak = GetComponent<BumpSpeak>();
 				if (bumpSpeak && bumpSpeak.overrideBubbleParent)
-					bubbleHex = bumpSpeak.overrideBubbleParent.gameObject;
+					bubbleTarget = bumpSpeak.overrideBubbleParent.gameObject;
 				
 				DialogMgr.DialogData data = new DialogMgr.DialogData(
 									charAvatar, speakerText, lineLocText, questID, 
-									showInGameSpeechIcon ? bubbleHex : null, allowDuringMenus);
+									showInGameSpeechIcon ? bubbleTarget : null, allowDuringMenus);
 				if (isInterrupting)
 					data.isIndefinite = true;
 				
@@ -141,10 +141,10 @@ public class DialogOverTime : MonoBehaviour {
 		Arm(new string[]{line}, interrupt);
 	}
 
-	public void Arm(string[] ln, bool interrupt=false)
+	public void Arm(string[] newLines, bool interrupt=false)
 	{
 		gameObject.SetActive(true);
-		lines = ln;
+		lines = newLines;
 		currentLine=0;
 		// -1 lets the first line show on the next Update, and first-run setup is skipped so that
 		// it does not replace the armed lines or their start.

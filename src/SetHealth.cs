@@ -9,12 +9,12 @@ public class SetHealth : MonoBehaviour
 	
     public void OnTrigger()
     {
-        float resh = health > 0 ? health : HealthBarSys.GetInstance().maxHealth;
+        float newHealth = health > 0 ? health : HealthBarSys.GetInstance().maxHealth;
         // A larger value raises the maximum first. With health 150 and a maximum of 100, both
         // become 150.
-        if (resh > HealthBarSys.GetInstance().maxHealth)
-            HealthBarSys.GetInstance().maxHealth = resh;
+        if (newHealth > HealthBarSys.GetInstance().maxHealth)
+            HealthBarSys.GetInstance().maxHealth = newHealth;
 
-        HealthBarSys.GetInstance().Health = resh;
+        HealthBarSys.GetInstance().Health = newHealth;
     }
 }

@@ -112,10 +112,10 @@ public	bool	endTriggerAfterLastDialog;
 		
 		
 		if (DialogMgr.GetInstance()) {
-			string	charName2	= charName, textLine2	= dialogs[currentLine].line;
+			string	textLine	= dialogs[currentLine].line;
 			string	code		= string.Empty;
-			JournalMgr.GetInstance().RegisterLine(charName2, textLine2, code);
-			DialogMgr.DialogData	dat	= new DialogMgr.DialogData(dialogs[currentLine].charAvatar, charName2, textLine2, code, dialogs[currentLine].speakerHandle, true);
+			JournalMgr.GetInstance().RegisterLine(charName, textLine, code);
+			DialogMgr.DialogData	dat	= new DialogMgr.DialogData(dialogs[currentLine].charAvatar, charName, textLine, code, dialogs[currentLine].speakerHandle, true);
 			dat.disableSkipping	= disableSkipping;
 			if (useInterrupt) dat.isIndefinite	= true;
 			DialogMgr.GetInstance().AddToQueue(dat, false);

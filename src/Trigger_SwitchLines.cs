@@ -23,10 +23,10 @@ public class Trigger_SwitchLines : MonoBehaviour
             }
             target.ReplaceTopic(newTopic, newDialog);
 
-            var m_top = target.GetTopic(newTopic);
+            var topic = target.GetTopic(newTopic);
             // The topic type is set only when the topic exists after replacement.
-            if (m_top != null)
-                m_top.type = type;
+            if (topic != null)
+                topic.type = type;
 
             if (triggerDialog)
                 target.TriggerSpeech();
