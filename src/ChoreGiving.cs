@@ -61,15 +61,15 @@ public class ChoreGiving : MonoBehaviour
 		int choreIndex = -1;
 		// The outer loop runs from the end and does not stop on a match, so the lowest journal
 		// index that is unfinished and listed wins; the break only leaves the inner loop.
-		for(int icd = JournalMgr.GetInstance().chores.Length-1; icd >= 0; icd--)
+		for(int journalIndex = JournalMgr.GetInstance().chores.Length-1; journalIndex >= 0; journalIndex--)
 		{
-			for(int jcd = 0; jcd < chores.Length; jcd++)
+			for(int listIndex = 0; listIndex < chores.Length; listIndex++)
 			{
-				if(JournalMgr.GetInstance().chores[icd].choreName == chores[jcd]
-				&& !JournalMgr.GetInstance().chores[icd].finished)
+				if(JournalMgr.GetInstance().chores[journalIndex].choreName == chores[listIndex]
+				&& !JournalMgr.GetInstance().chores[journalIndex].finished)
 				{
-					curChore = icd;
-					choreIndex = jcd;
+					curChore = journalIndex;
+					choreIndex = listIndex;
 					break;
 				}
 			}

@@ -61,10 +61,10 @@ public class DetectHealthAndActivateObject : MonoBehaviour {
         {
             if (targetObject) { targetObject.SetActive(true); }
             if (targetComponent) { (targetComponent as Behaviour).enabled = true; }
-            Animator a = GetComponent<Animator>();
-            if (a)
+            Animator animator = GetComponent<Animator>();
+            if (animator)
             {
-                a.SetTrigger("StartAni");
+                animator.SetTrigger("StartAni");
             }
             if (aniSeqSys)
                 aniSeqSys.Launch();

@@ -259,32 +259,32 @@ public class Movement : MonoBehaviour {
     /// </summary>
     private bool CheckAborts()
     {
-        bool r = false;
+        bool blocked = false;
 	    if (MenuStacking.GetInstance() && MenuStacking.GetInstance().IsMenuOpen(null))
-            r = true;
+            blocked = true;
 
         if (CameraFollowing.GetInstance() && CameraFollowing.GetInstance().HasTemporaryTarget)
-            r = true; // Halt movement during Cutscenes
+            blocked = true; // Halt movement during Cutscenes
 
         if (StaticRoomBinding.GetInstance() && StaticRoomBinding.GetInstance().IsChangeEffectPlaying())
-            r = true; // Halt movement during transitions
+            blocked = true; // Halt movement during transitions
 
         if (MessageMgr.GetInstance() && MessageMgr.GetInstance().IsFullscreenActive())
-            r = true; // Block movement during messages
+            blocked = true; // Block movement during messages
 
         if (CameraFollowing.GetInstance() && CameraFollowing.GetInstance().TargetAccessor != transform)
-            r = true; // Block movement during transitions
+            blocked = true; // Block movement during transitions
 
         if (!allowed)
-            r = true;
+            blocked = true;
 
         if (tk.powerActive) // No movement during skill cast
-            r = true;
+            blocked = true;
 
         if (InputManager.GetInstance() && InputManager.GetInstance().GetButton("Telekinesis")) // No movement during telekinesis
-            r = true;
+            blocked = true;
 
-        return r;
+        return blocked;
     }
 
     void Update()

@@ -88,21 +88,21 @@ public class StaticRoomBinding : MonoBehaviour
             Transform child = dynamicEnvironment.transform.GetChild(i);
             // Environment children are matched to floors by name, and their children to rooms by
             // name. Unmatched children keep their state.
-            Transform myChild = transform.Find((child).name);
+            Transform matchingFloor = transform.Find((child).name);
 
-            if(myChild)
+            if(matchingFloor)
             {
-                child.gameObject.SetActive(myChild.gameObject.activeSelf);
+                child.gameObject.SetActive(matchingFloor.gameObject.activeSelf);
 
                 if(child.gameObject.activeSelf)
                 {
                     for(int j = 0; j < child.childCount; j++)
                     {
-                        Transform secondTest = myChild.Find((child).GetChild(j).name);
+                        Transform matchingRoom = matchingFloor.Find((child).GetChild(j).name);
 
-                        if(secondTest)
+                        if(matchingRoom)
                         {
-                            child.GetChild(j).gameObject.SetActive(secondTest.gameObject.activeSelf);
+                            child.GetChild(j).gameObject.SetActive(matchingRoom.gameObject.activeSelf);
                         }
                     }
                 }
@@ -148,10 +148,10 @@ public class StaticRoomBinding : MonoBehaviour
 
         activeFootstepMats.Clear();
 
-        FootstepMaterialSys[] asp = FindObjectsOfType<FootstepMaterialSys>();
+        FootstepMaterialSys[] footstepMats = FindObjectsOfType<FootstepMaterialSys>();
 
-        for(int i = 0; i < asp.Length; i++)
-            activeFootstepMats.Add(asp[i]);
+        for(int i = 0; i < footstepMats.Length; i++)
+            activeFootstepMats.Add(footstepMats[i]);
 
         // Pathfinding nodes are rebuilt after room visibility changes.
         if(PlayerPathfinder.GetInstance())
@@ -171,9 +171,9 @@ public class StaticRoomBinding : MonoBehaviour
     }
 
 
-    public void SetCurrentFloor(string cf)
+    public void SetCurrentFloor(string floorName)
     {
-        CurrentFloor = cf;
+        CurrentFloor = floorName;
     }
 
     public void ChangeFloor(string name)
