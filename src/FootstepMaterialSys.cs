@@ -12,7 +12,7 @@ public class FootstepMaterialSys : Area_Base {
     public MaterialSet[] materialSets;
 
     ActivationTrigger actTrig;
-    SetupActivation_Configurator confi;
+    SetupActivation_Configurator configurator;
 
     /// <summary>
     /// Areas that have their own shapes win as soon as one matches. Otherwise the first matching
@@ -68,25 +68,25 @@ public class FootstepMaterialSys : Area_Base {
             return defaultMaterial;
 
         // Uses the Normal season when no configurator is found.
-        EnvironmentSeasonSys.Season curSea = EnvironmentSeasonSys.Season.Normal;
+        EnvironmentSeasonSys.Season season = EnvironmentSeasonSys.Season.Normal;
 
         // The setup found last time is given up once another setup took over.
-        if (!confi || !confi.isActiveAndEnabled) {
-            confi = FindObjectOfType<SetupActivation_Configurator>();
+        if (!configurator || !configurator.isActiveAndEnabled) {
+            configurator = FindObjectOfType<SetupActivation_Configurator>();
         }
 
-        if (confi)
-            curSea = confi.setupSeason;
+        if (configurator)
+            season = configurator.setupSeason;
 
-        return GetMaterial(curSea);
+        return GetMaterial(season);
     }
 
     /// <summary>
     /// The first set matching the season wins. Returns defaultMaterial if no set matches.
     /// </summary>
-    public string GetMaterial(EnvironmentSeasonSys.Season curSea) {
+    public string GetMaterial(EnvironmentSeasonSys.Season season) {
         for (int i = 0; i < materialSets.Length; i++) {
-            if (materialSets[i].season == curSea) {
+            if (materialSets[i].season == season) {
                 return materialSets[i].materialName;
             }
         }
