@@ -5,7 +5,7 @@ public class Combustion : Power_Base
 {
 	public Transform fireballPrefab;
 
-	private int oldtcrosses;
+	private int oldTurnedCrosses;
 
 	public bool CombustionAvailable { get; private set; }
 
@@ -40,43 +40,43 @@ public class Combustion : Power_Base
 		Invoke("PowerOff", 0.25f);
 		hudIconSpawner.GetInstance().Spawn(base.transform, hudIconSpawner.SpawnType.PowerCombustion);
 		// Spawned 0.2 above the caster.
-		Transform transform = UnityEngine.Object.Instantiate(fireballPrefab, base.transform.position + new Vector3(0f, 0.2f, 0f), base.transform.rotation);
-		if ((bool)transform)
+		Transform fireball = UnityEngine.Object.Instantiate(fireballPrefab, base.transform.position + new Vector3(0f, 0.2f, 0f), base.transform.rotation);
+		if ((bool)fireball)
 		{
 			if (target.HasValue)
 			{
 				// Explicit target: flatten to the XY plane, normalise, set z to 0.5 and normalise
 				// again. Example: a planar offset of (3,4) gives (0.6,0.8,0.5)/1.118, about
 				// (0.537,0.716,0.447).
-				Vector3 vector = target.Value - base.transform.position;
-				vector.z = 0f;
-				vector = vector.normalized;
-				vector.z = 0.5f;
-				transform.GetComponent<FireballSys>().movementVector = vector.normalized;
+				Vector3 aim = target.Value - base.transform.position;
+				aim.z = 0f;
+				aim = aim.normalized;
+				aim.z = 0.5f;
+				fireball.GetComponent<FireballSys>().movementVector = aim.normalized;
 			}
 			else
 			{
-				bool flag = true;
+				bool aimAlongMovement = true;
 				if (TargetingMgr.GetInstance().targetingIsManual)
 				{
 					GameObject currentTarget = TargetingMgr.GetInstance().GetCurrentTarget();
 					if ((bool)currentTarget)
 					{
-						Vector3 vector2 = currentTarget.transform.position - base.transform.position;
-						transform.GetComponent<FireballSys>().movementVector = vector2.normalized;
-						flag = false;
+						Vector3 toTarget = currentTarget.transform.position - base.transform.position;
+						fireball.GetComponent<FireballSys>().movementVector = toTarget.normalized;
+						aimAlongMovement = false;
 					}
 				}
 				// Falls back to the last movement direction, or straight down (0,-1,0) when the
 				// caster has not moved.
-				if (flag)
+				if (aimAlongMovement)
 				{
-					Vector3 vector3 = base.GetComponent<Movement>().lastMovementDirection;
-					if (vector3 == Vector3.zero)
+					Vector3 direction = base.GetComponent<Movement>().lastMovementDirection;
+					if (direction == Vector3.zero)
 					{
-						vector3 = new Vector3(0f, -1f, 0f);
+						direction = new Vector3(0f, -1f, 0f);
 					}
-					transform.GetComponent<FireballSys>().movementVector = vector3.normalized;
+					fireball.GetComponent<FireballSys>().movementVector = direction.normalized;
 				}
 			}
 		}
@@ -97,19 +97,19 @@ public class Combustion : Power_Base
 		CombustionAvailable = false;
 		if ((bool)PowerMgr.GetInstance())
 		{
-			int num = PowerMgr.GetInstance().TurnedCrossesAmount();
-			if (oldtcrosses != num)
+			int turnedCrosses = PowerMgr.GetInstance().TurnedCrossesAmount();
+			if (oldTurnedCrosses != turnedCrosses)
 			{
 				// The blink is queued once, when the count rises across 2, e.g. from 1 to 3.
-				if (oldtcrosses < 2 && num >= 2)
+				if (oldTurnedCrosses < 2 && turnedCrosses >= 2)
 				{
 					AddPendingBlink();
 				}
-				oldtcrosses = num;
+				oldTurnedCrosses = turnedCrosses;
 			}
 			// Combustion needs at least two turned crosses. Without a PowerMgr, this requirement
 			// is skipped.
-			if (num < 2)
+			if (turnedCrosses < 2)
 			{
 				return;
 			}

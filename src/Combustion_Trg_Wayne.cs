@@ -72,10 +72,10 @@ public class Combustion_Trg_Wayne : Combustion_Trg_Base
 			{
 				AchievementsMgr.GetInstance().AdvanceAchievement("Seven to eleven", 1);
 			}
-			JournalMgr instance = JournalMgr.GetInstance();
-			if ((bool)instance)
+			JournalMgr journal = JournalMgr.GetInstance();
+			if ((bool)journal)
 			{
-				JournalMgr.GetInstance().AdvanceJournal(instance.currentChapter, 1);
+				JournalMgr.GetInstance().AdvanceJournal(journal.currentChapter, 1);
 			}
 		}
 	}

@@ -105,11 +105,11 @@ public class FireballSys : MonoBehaviour
 		// movement (positive dot product).
 		if (hit.collider.name.Contains("PriestNote2"))
 		{
-			ObjectWaypointMovementSys component = hit.collider.GetComponent<ObjectWaypointMovementSys>();
-			if ((bool)component)
+			ObjectWaypointMovementSys mover = hit.collider.GetComponent<ObjectWaypointMovementSys>();
+			if ((bool)mover)
 			{
-				float num = Vector3.Dot(movementVector.normalized, component.LastVector.normalized);
-				if (num > 0f)
+				float alignment = Vector3.Dot(movementVector.normalized, mover.LastVector.normalized);
+				if (alignment > 0f)
 				{
 					return true;
 				}
@@ -124,17 +124,17 @@ public class FireballSys : MonoBehaviour
 		{
 			return;
 		}
-		bool flag = false;
+		bool inActiveRoom = false;
 		// The fireball is visible only inside an active room trigger.
 		for (int i = 0; i < actTrigs.Length; i++)
 		{
 			if (actTrigs[i].gameObject.activeInHierarchy && actTrigs[i].CheckInside(base.transform.position))
 			{
-				flag = true;
+				inActiveRoom = true;
 				break;
 			}
 		}
-		base.GetComponent<Renderer>().enabled = flag;
+		base.GetComponent<Renderer>().enabled = inActiveRoom;
 		// Expires life seconds after spawn, even without a hit.
 		if (Time.time >= spawnTime + life)
 		{
@@ -143,16 +143,16 @@ public class FireballSys : MonoBehaviour
 		}
 		base.transform.Translate(movementVector.normalized * speed * Time.deltaTime);
 		// Cast from 0.2 below, matching the spawn offset, over this frame's travel distance.
-		RaycastHit2D raycastHit2D = Physics2D.CircleCast(base.transform.position - new Vector3(0f, 0.2f, 0f), radius, movementVector, speed * Time.deltaTime);
+		RaycastHit2D hit = Physics2D.CircleCast(base.transform.position - new Vector3(0f, 0.2f, 0f), radius, movementVector, speed * Time.deltaTime);
 		// Hits on the caster are ignored. Setting done stops movement and triggers the hit once,
 		// and the fireball is destroyed 1 s later.
-		if ((bool)raycastHit2D && !raycastHit2D.collider.GetComponent<Combustion>() && !CheckIfAbortiveObject(raycastHit2D))
+		if ((bool)hit && !hit.collider.GetComponent<Combustion>() && !CheckIfAbortiveObject(hit))
 		{
 			done = true;
-			Combustion_Trg_Base component = raycastHit2D.collider.GetComponent<Combustion_Trg_Base>();
-			if ((bool)component)
+			Combustion_Trg_Base target = hit.collider.GetComponent<Combustion_Trg_Base>();
+			if ((bool)target)
 			{
-				component.Interact(UnityEngine.Object.FindObjectOfType<Combustion>());
+				target.Interact(UnityEngine.Object.FindObjectOfType<Combustion>());
 			}
 			if ((bool)AudioMgr.GetInstance())
 			{
