@@ -104,13 +104,13 @@ public class Tel_Target_Levitate : Tel_Target_Base
 		
 		if(timeToStop > Time.time)
 		{
-			Vector3 temp = new Vector3(0,0,0);
-			if(InputManager.GetInstance().GetButton("Move Right")){ temp.x++;}
-			if(InputManager.GetInstance().GetButton("Move Left")){ temp.x--;}
-			if(InputManager.GetInstance().GetButton("Move Up")){ temp.y++;}
-			if(InputManager.GetInstance().GetButton("Move Down")){ temp.y--;}
+			Vector3 keyInput = new Vector3(0,0,0);
+			if(InputManager.GetInstance().GetButton("Move Right")){ keyInput.x++;}
+			if(InputManager.GetInstance().GetButton("Move Left")){ keyInput.x--;}
+			if(InputManager.GetInstance().GetButton("Move Up")){ keyInput.y++;}
+			if(InputManager.GetInstance().GetButton("Move Down")){ keyInput.y--;}
 			// Each axis from the keys is -1, 0 or 1, so a diagonal has length about 1.41.
-			movVec = temp;
+			movVec = keyInput;
 			if(!MenuMgr.AndroidTV)
 			{
 				Vector3 diff = targetPos - transform.position;
