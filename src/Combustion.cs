@@ -41,7 +41,7 @@ public class Combustion : Power_Base
 		hudIconSpawner.GetInstance().Spawn(base.transform, hudIconSpawner.SpawnType.PowerCombustion);
 		// Spawned 0.2 above the caster.
 		Transform fireball = UnityEngine.Object.Instantiate(fireballPrefab, base.transform.position + new Vector3(0f, 0.2f, 0f), base.transform.rotation);
-		if ((bool)fireball)
+		if (fireball)
 		{
 			if (target.HasValue)
 			{
@@ -60,7 +60,7 @@ public class Combustion : Power_Base
 				if (TargetingMgr.GetInstance().targetingIsManual)
 				{
 					GameObject currentTarget = TargetingMgr.GetInstance().GetCurrentTarget();
-					if ((bool)currentTarget)
+					if (currentTarget)
 					{
 						Vector3 toTarget = currentTarget.transform.position - base.transform.position;
 						fireball.GetComponent<FireballSys>().movementVector = toTarget.normalized;
@@ -82,11 +82,11 @@ public class Combustion : Power_Base
 		}
 		powerActive = true;
 		DispatchPowerUseEvent();
-		if ((bool)AudioMgr.GetInstance())
+		if (AudioMgr.GetInstance())
 		{
 			AudioMgr.GetInstance().PlaySound("combustion");
 		}
-		if ((bool)JournalMgr.GetInstance())
+		if (JournalMgr.GetInstance())
 		{
 			JournalMgr.GetInstance().stats.AddCombustion();
 		}
@@ -95,7 +95,7 @@ public class Combustion : Power_Base
 	private void Update()
 	{
 		CombustionAvailable = false;
-		if ((bool)PowerMgr.GetInstance())
+		if (PowerMgr.GetInstance())
 		{
 			int turnedCrosses = PowerMgr.GetInstance().TurnedCrossesAmount();
 			if (oldTurnedCrosses != turnedCrosses)

@@ -10,7 +10,7 @@ public class Combustion_Trg_Charles : Combustion_Trg_Base
 
 	public void CutsceneEnd()
 	{
-		if ((bool)MenuMgr.GetInstance())
+		if (MenuMgr.GetInstance())
 		{
 			MenuMgr.GetInstance().cb_Credits();
 		}
@@ -29,7 +29,7 @@ public class Combustion_Trg_Charles : Combustion_Trg_Base
 		corpseObject.SetActive(true);
 		aniSys.Launch();
 		base.gameObject.SetActive(false);
-		if ((bool)CameraFadeSys.GetInstance())
+		if (CameraFadeSys.GetInstance())
 		{
 			CameraFadeSys.ParamData paramData = new CameraFadeSys.ParamData();
 			paramData.duration = 1f;
@@ -37,7 +37,7 @@ public class Combustion_Trg_Charles : Combustion_Trg_Base
 			CameraFadeSys.GetInstance().Fade(paramData);
 		}
 		// The achievement is granted only when the journal records zero spottings.
-		if ((bool)JournalMgr.GetInstance() && (bool)AchievementsMgr.GetInstance() && JournalMgr.GetInstance().stats.spottings == 0)
+		if (JournalMgr.GetInstance() && AchievementsMgr.GetInstance() && JournalMgr.GetInstance().stats.spottings == 0)
 		{
 			AchievementsMgr.GetInstance().AdvanceAchievement("Devil's assasin.", 1);
 		}

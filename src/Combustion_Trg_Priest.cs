@@ -25,7 +25,7 @@ public class Combustion_Trg_Priest : Combustion_Trg_Base
 		{
 			return;
 		}
-		if ((bool)ai)
+		if (ai)
 		{
 			// While stagger sustains remain, hits are ignored entirely and no stun is added.
 			if (ai.staggerSustainsLeft > 0)
@@ -40,18 +40,18 @@ public class Combustion_Trg_Priest : Combustion_Trg_Base
 		{
 			TriggerHandler.FireTrigger(base.gameObject, "OnTrigger");
 			base.gameObject.SetActive(false);
-			if (achievement != string.Empty && (bool)AchievementsMgr.GetInstance())
+			if (achievement != string.Empty && AchievementsMgr.GetInstance())
 			{
 				AchievementsMgr.GetInstance().AdvanceAchievement(achievement, 1);
 			}
 			// Requires a JournalMgr.
 			JournalMgr.GetInstance().stats.AddCombustionKill();
-			if ((bool)corpseObject)
+			if (corpseObject)
 			{
 				corpseObject.SetActive(true);
 				corpseObject.transform.position = base.transform.position;
 			}
-			if ((bool)aniSeq)
+			if (aniSeq)
 			{
 				aniSeq.Launch();
 			}

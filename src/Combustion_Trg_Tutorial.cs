@@ -14,11 +14,11 @@ public class Combustion_Trg_Tutorial : Combustion_Trg_Base
 		base.gameObject.SetActive(false);
 		corpseObj.SetActive(true);
 		JournalMgr.GetInstance().stats.AddCombustionKill();
-		if ((bool)aniSys)
+		if (aniSys)
 		{
 			aniSys.Launch();
 		}
-		if ((bool)triggerTrg)
+		if (triggerTrg)
 		{
 			TriggerHandler.FireTrigger(triggerTrg, "OnTrigger");
 		}

@@ -31,7 +31,7 @@ public class Combustion_Trg_Wayne : Combustion_Trg_Base
 
 	private void OnEnable()
 	{
-		if ((bool)hpBar)
+		if (hpBar)
 		{
 			hpBar.SetVisible(true);
 		}
@@ -39,7 +39,7 @@ public class Combustion_Trg_Wayne : Combustion_Trg_Base
 
 	private void OnDisable()
 	{
-		if ((bool)hpBar)
+		if (hpBar)
 		{
 			hpBar.SetVisible(false);
 		}
@@ -57,23 +57,23 @@ public class Combustion_Trg_Wayne : Combustion_Trg_Base
 		if (health <= 0f)
 		{
 			hpBar.SetVisible(false);
-			if ((bool)corpseObject)
+			if (corpseObject)
 			{
 				corpseObject.SetActive(true);
 				corpseObject.transform.position = base.transform.position;
 			}
 			JournalMgr.GetInstance().stats.AddCombustionKill();
-			if ((bool)anisys)
+			if (anisys)
 			{
 				anisys.Launch();
 			}
 			base.gameObject.SetActive(false);
-			if ((bool)AchievementsMgr.GetInstance())
+			if (AchievementsMgr.GetInstance())
 			{
 				AchievementsMgr.GetInstance().AdvanceAchievement("Seven to eleven", 1);
 			}
 			JournalMgr journal = JournalMgr.GetInstance();
-			if ((bool)journal)
+			if (journal)
 			{
 				JournalMgr.GetInstance().AdvanceJournal(journal.currentChapter, 1);
 			}

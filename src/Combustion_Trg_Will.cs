@@ -17,7 +17,7 @@ public class Combustion_Trg_Will : Combustion_Trg_Base
 	/// </summary>
 	private void EndLevel()
 	{
-		if ((bool)JournalMgr.GetInstance())
+		if (JournalMgr.GetInstance())
 		{
 			JournalMgr.GetInstance().AdvanceJournal(JournalMgr.GetInstance().currentChapter, 1);
 		}
@@ -33,12 +33,12 @@ public class Combustion_Trg_Will : Combustion_Trg_Base
 		}
 		base.gameObject.SetActive(false);
 		corpseObj.SetActive(true);
-		if ((bool)aniSeq)
+		if (aniSeq)
 		{
 			aniSeq.Launch();
 		}
 		JournalMgr.GetInstance().stats.AddCombustionKill();
-		if ((bool)AchievementsMgr.GetInstance())
+		if (AchievementsMgr.GetInstance())
 		{
 			AchievementsMgr.GetInstance().AdvanceAchievement("Almost there", 1);
 		}

@@ -167,7 +167,7 @@ public class Confu_Trg_DelayedAlert : Confusion_Trg_Base {
 	// Update is called once per frame
 	void Update () {
 		if (alert && MessageMgr.GetInstance() && MessageMgr.GetInstance().msgHostFullscreenIcon) {
-			((Component)MessageMgr.GetInstance().msgHostFullscreenIcon).gameObject.SetActive(false);
+			MessageMgr.GetInstance().msgHostFullscreenIcon.gameObject.SetActive(false);
 		}
 		if (_afterStunTimer > 0) {
 			_afterStunTimer -= Time.deltaTime;

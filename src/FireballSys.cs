@@ -56,7 +56,7 @@ public class FireballSys : MonoBehaviour
 		actTrigs = StaticRoomBinding.GetInstance().rooms;
 		spawnTime = Time.time;
 		RegisterNewFireball(this);
-		if ((bool)SavingManager.GetInstance())
+		if (SavingManager.GetInstance())
 		{
 			// Loading a save destroys every live fireball.
 			SavingManager.GetInstance().OnLoaded += Kill;
@@ -66,13 +66,13 @@ public class FireballSys : MonoBehaviour
 	public void Kill()
 	{
 		// Guards against Kill running after the object was already destroyed.
-		if ((bool)this)
+		if (this)
 		{
-			if ((bool)base.gameObject)
+			if (base.gameObject)
 			{
 				UnityEngine.Object.Destroy(base.gameObject);
 			}
-			if ((bool)SavingManager.GetInstance())
+			if (SavingManager.GetInstance())
 			{
 				SavingManager.GetInstance().OnLoaded -= Kill;
 			}
@@ -81,13 +81,13 @@ public class FireballSys : MonoBehaviour
 
 	public void KillReally()
 	{
-		if ((bool)this)
+		if (this)
 		{
-			if ((bool)base.gameObject)
+			if (base.gameObject)
 			{
 				UnityEngine.Object.Destroy(base.gameObject);
 			}
-			if ((bool)SavingManager.GetInstance())
+			if (SavingManager.GetInstance())
 			{
 				SavingManager.GetInstance().OnLoaded -= Kill;
 			}
@@ -106,7 +106,7 @@ public class FireballSys : MonoBehaviour
 		if (hit.collider.name.Contains("PriestNote2"))
 		{
 			ObjectWaypointMovementSys mover = hit.collider.GetComponent<ObjectWaypointMovementSys>();
-			if ((bool)mover)
+			if (mover)
 			{
 				float alignment = Vector3.Dot(movementVector.normalized, mover.LastVector.normalized);
 				if (alignment > 0f)
@@ -146,15 +146,15 @@ public class FireballSys : MonoBehaviour
 		RaycastHit2D hit = Physics2D.CircleCast(base.transform.position - new Vector3(0f, 0.2f, 0f), radius, movementVector, speed * Time.deltaTime);
 		// Hits on the caster are ignored. Setting done stops movement and triggers the hit once,
 		// and the fireball is destroyed 1 s later.
-		if ((bool)hit && !hit.collider.GetComponent<Combustion>() && !CheckIfAbortiveObject(hit))
+		if (hit && !hit.collider.GetComponent<Combustion>() && !CheckIfAbortiveObject(hit))
 		{
 			done = true;
 			Combustion_Trg_Base target = hit.collider.GetComponent<Combustion_Trg_Base>();
-			if ((bool)target)
+			if (target)
 			{
 				target.Interact(UnityEngine.Object.FindObjectOfType<Combustion>());
 			}
-			if ((bool)AudioMgr.GetInstance())
+			if (AudioMgr.GetInstance())
 			{
 				AudioMgr.GetInstance().PlaySound("fireballhit");
 			}

@@ -161,8 +161,8 @@ public class MindControl : Power_Base {
 			destination = target;
 			// The destination must be the source's required object; otherwise the destination is
 			// cleared and another touch is allowed.
-			if (Confirm(((MindCon_Trg_Base)source).requiredDestinationObject)){
-				((MindCon_Trg_Base)source).Interact(this);
+			if (Confirm(source.requiredDestinationObject)){
+				source.Interact(this);
 				hudIconSpawner.GetInstance().Spawn(target.transform, hudIconSpawner.SpawnType.PowerMindControlTouchTargetFx);
 				NPCindicator = null;
 				powerActive = false;
@@ -170,7 +170,7 @@ public class MindControl : Power_Base {
 				if (AudioMgr.GetInstance()) AudioMgr.GetInstance().PlaySound("mindcontrol2", false, 1f);
 			} else {
 				// Touching the controlled character again only plays feedback.
-				if (target == ((MindCon_Trg_Base)source).gameObject) {
+				if (target == source.gameObject) {
 					hudIconSpawner.GetInstance().Spawn(target.transform, hudIconSpawner.SpawnType.PowerMindControlTouchVictimFx);
 					if (AudioMgr.GetInstance()) AudioMgr.GetInstance().PlaySound("mindcontrol1", false, 1f);
 				} else {
@@ -302,8 +302,8 @@ public class MindControl : Power_Base {
                 GameObject obj = GetFromTargeting();
                 if (obj) destination = obj;
                 if (source) {
-                    if (Confirm(((MindCon_Trg_Base)source).requiredDestinationObject)){
-                        ((MindCon_Trg_Base)source).Interact(this);
+                    if (Confirm(source.requiredDestinationObject)){
+                        source.Interact(this);
                         Route route = source.GetComponent<Route>();
                         if (route) route.AddStun(1f);
 

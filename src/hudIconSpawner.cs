@@ -59,7 +59,7 @@ public class hudIconSpawner : MonoBehaviour
 			Debug.LogWarning("No HUD icon for " + type);
 			return null;
 		}
-		GameObject go = (GameObject)Instantiate(pref, target.position, Quaternion.identity);
+		GameObject go = Instantiate(pref, target.position, Quaternion.identity);
 		go.transform.SetParent(hudRoot ? hudRoot : transform, true);
 		go.SetActive(true);
 		HUDtrackingSys hs = go.GetComponent<HUDtrackingSys>();
