@@ -79,16 +79,16 @@ public class Power_Base : MonoBehaviour
 	}
 
 	// To be called with additional blinks
-	protected void AddPendingBlink( int c = 1 )
+	protected void AddPendingBlink( int count = 1 )
 	{
 		// A negative count clears the queue instead of subtracting.
-		if( c < 0 )
+		if( count < 0 )
 		{
 			_pendingBlinks = 0;
 		}
 		else
 		{
-			_pendingBlinks += c;
+			_pendingBlinks += count;
 		}
 
 	}
