@@ -30,18 +30,16 @@ public class SaveData_WeakMindState : ISerializable {
 /// </summary>
 public class SavingInstance_WeakMindState : SavingInstance_Base {
     public override string Save() {
-        var d = new SaveData_WeakMindState();
+        var save = new SaveData_WeakMindState();
 
-        d.wmind = GetComponent<MindCon_Trg_JovitaSuicide>().weakMind;
+        save.wmind = GetComponent<MindCon_Trg_JovitaSuicide>().weakMind;
 
-        var json = Serialize(d);
-
-        return json;
+        return Serialize(save);
     }
 
     public override void Load(string data) {
-        var d = Deserialize<SaveData_WeakMindState>(data);
+        var save = Deserialize<SaveData_WeakMindState>(data);
 
-        GetComponent<MindCon_Trg_JovitaSuicide>().weakMind = d.wmind;
+        GetComponent<MindCon_Trg_JovitaSuicide>().weakMind = save.wmind;
     }
 }

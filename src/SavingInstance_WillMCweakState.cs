@@ -27,18 +27,16 @@ public class SaveData_WillMCweakState : ISerializable {
 /// </summary>
 public class SavingInstance_WillMCweakState : SavingInstance_Base {
     public override string Save() {
-        var d = new SaveData_WillMCweakState();
+        var save = new SaveData_WillMCweakState();
 
-        d.isWeak = GetComponent<MindCon_Trg_Will>().weakminded;
+        save.isWeak = GetComponent<MindCon_Trg_Will>().weakminded;
 
-        var json = Serialize(d);
-
-        return json;
+        return Serialize(save);
     }
 
     public override void Load(string data) {
-        var d = Deserialize<SaveData_WillMCweakState>(data);
+        var save = Deserialize<SaveData_WillMCweakState>(data);
 
-        GetComponent<MindCon_Trg_Will>().weakminded = d.isWeak;
+        GetComponent<MindCon_Trg_Will>().weakminded = save.isWeak;
     }
 }
