@@ -15,13 +15,13 @@ public class AchievementLocalStorageSys : MonoBehaviour
 		public List<string> requiredItems = new List<string>();
 		public SortedList<string, int> requiredItemCounts = new SortedList<string, int>();
 
-		public void AddRequiredItem(string itm)
+		public void AddRequiredItem(string item)
 		{
-			requiredItems.Add(itm);
+			requiredItems.Add(item);
 		}
-		public void AddRequiredCount(string itm, int ammo)
+		public void AddRequiredCount(string item, int count)
 		{
-			requiredItemCounts.Add(itm, ammo);
+			requiredItemCounts.Add(item, count);
 		}
 	}
 
@@ -87,10 +87,10 @@ public class AchievementLocalStorageSys : MonoBehaviour
 		hs_countUses.Clear();
 		hs_uniqueItemUses.Clear();
 	}
-	public void BatchCountUse(string item, int ammo)
+	public void BatchCountUse(string item, int count)
 	{
 		// An item batched twice keeps the last count.
-		hs_countUses[item] = ammo;
+		hs_countUses[item] = count;
 	}
 	public void BatchUniqueItemUse(string item)
 	{
@@ -110,8 +110,7 @@ public class AchievementLocalStorageSys : MonoBehaviour
 		List<string> lines = new List<string>();
 		if (Exists(AchievementLocalFilename))
 		{
-			string[] l = ReadAllLines(AchievementLocalFilename);
-			lines = new List<string>(l);
+			lines = new List<string>(ReadAllLines(AchievementLocalFilename));
 		}
 
 		// Unique item uses
@@ -282,10 +281,10 @@ public class AchievementLocalStorageSys : MonoBehaviour
 			string[] spl = lines[l].Trim().Split('=');
 			if (spl.Length > 1 && spl[0] == item)
 			{
-				int ammoVal = 0;
+				int count = 0;
 				// A value that does not parse counts as 0, so it becomes 1.
-				int.TryParse(spl[1], out ammoVal);
-				lines[l] = item + "=" + (ammoVal + 1);
+				int.TryParse(spl[1], out count);
+				lines[l] = item + "=" + (count + 1);
 				added = true;
 			}
 		}
@@ -311,9 +310,9 @@ public class AchievementLocalStorageSys : MonoBehaviour
 			string[] spl = lines[l].Trim().Split('=');
 			if (spl.Length > 1 && spl[0] == item)
 			{
-				int ammoVal = 0;
-				int.TryParse(spl[1], out ammoVal);
-				return ammoVal;
+				int count = 0;
+				int.TryParse(spl[1], out count);
+				return count;
 			}
 		}
 
