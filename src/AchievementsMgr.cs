@@ -52,12 +52,12 @@ public class AchievementsMgr : MonoBehaviour
             }
         }
 
-        public Achievement(int reqv, string apin, string n, string androidID = "")
+        public Achievement(int doneValue, string apiName, string name, string androidID = "")
         {
-            achName = n;
-            apiName = apin;
+            achName = name;
+            this.apiName = apiName;
             this.androidID = androidID;
-            doneValue = reqv;
+            this.doneValue = doneValue;
 
             if (MenuMgr.KindleFire) { this.androidID = string.Empty; } //There appears to be some issue with the way the kindle subdues Google Play Services
         }
@@ -71,18 +71,18 @@ public class AchievementsMgr : MonoBehaviour
     static AchievementsMgr instance;
     public List<Achievement> achList = new List<Achievement>();
 
-    public void AddAchievement(int req, string apin, string n, string androidID = "")
+    public void AddAchievement(int doneValue, string apiName, string name, string androidID = "")
     {
-        achList.Add(new Achievement(req, apin, n, androidID));
+        achList.Add(new Achievement(doneValue, apiName, name, androidID));
     }
 
-    public Achievement GetByName(string n)
+    public Achievement GetByName(string name)
     {
         for(int c=0; c< achList.Count; c++)
         {
-            if (achList[c].achName== n) { return achList[c]; }
+            if (achList[c].achName== name) { return achList[c]; }
         }
-        Debug.LogWarning("Couldn't find achievement with name: "+ n);
+        Debug.LogWarning("Couldn't find achievement with name: "+ name);
         return null;
     }
 
@@ -99,9 +99,9 @@ public class AchievementsMgr : MonoBehaviour
         }
     }
 
-    public void AdvanceAchievement(string n, int amount = 1)
+    public void AdvanceAchievement(string name, int amount = 1)
     {
-        AdvanceAchievement(GetByName(n), amount);
+        AdvanceAchievement(GetByName(name), amount);
     }
 
     public void AdvanceAchievement(Achievement ach, int amount=1)
@@ -120,16 +120,16 @@ public class AchievementsMgr : MonoBehaviour
                 {
                     if (ach.doneValue > 1)
                     {
-                        PlayGamesPlatform.Instance.IncrementAchievement(ach.androidID, amount, delegate (bool s)
+                        PlayGamesPlatform.Instance.IncrementAchievement(ach.androidID, amount, delegate (bool success)
                         {
-                            Debug.Log("Ach Result: "+s);
+                            Debug.Log("Ach Result: "+success);
                             
                         });
                     } else
                     {
-                        Social.ReportProgress(ach.androidID, 100, delegate (bool s)
+                        Social.ReportProgress(ach.androidID, 100, delegate (bool success)
                         {
-                            Debug.Log("Ach Result: " + s);
+                            Debug.Log("Ach Result: " + success);
 
                         });
                     }
