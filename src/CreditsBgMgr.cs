@@ -31,10 +31,10 @@ public class CreditsBgMgr : MonoBehaviour
 
     void SetAlpha(bool first, float val)
     {
-        CanvasGroup srcImg = first ? img1g : img2g;
-        srcImg.alpha = val;
+        CanvasGroup group = first ? img1g : img2g;
+        group.alpha = val;
         // Also activates the group, so a hidden image shows once alpha rises.
-        srcImg.gameObject.SetActive(true);
+        group.gameObject.SetActive(true);
     }
 
     void SetImage(bool first, Sprite val)
@@ -79,12 +79,12 @@ public class CreditsBgMgr : MonoBehaviour
         SetAlpha(false, 0f);
         SetAlpha(true, 0f);
 
-        GameObject ggObj = GameObject.Find("GameEndDetectObject");
-        if (ggObj)
+        GameObject gameEndMarker = GameObject.Find("GameEndDetectObject");
+        if (gameEndMarker)
         {
             // The art only runs when this marker from the game's end exists. Destroying it keeps a
             // later visit from counting.
-            Destroy(ggObj);
+            Destroy(gameEndMarker);
             allow = true;
         }
     }

@@ -67,18 +67,18 @@ public class CreditsMgr : MonoBehaviour
             "D Pad Y"
             };
 
-            bool flag = false;
+            bool axisHeld = false;
             for (int c = 0; c < heldButtons.Length; c++)
             {
                 if (Mathf.Abs(Input.GetAxis(heldButtons[c])) > 0.5f)
                 {
-                    flag = true;
+                    axisHeld = true;
                     break;
                 }
 
             }
 
-            if (Input.anyKey || flag == true)
+            if (Input.anyKey || axisHeld == true)
             {
                 // Held input sets the next wait to tickSpeed / fastMod. A value above 1 speeds the
                 // scroll up, and one below 1 slows it.
