@@ -244,11 +244,11 @@ public class DebugMgr : MonoBehaviour {
 		GUILayout.Label("FPS: " + Mathf.Floor(1.0f/deltaTime));
 		
 		bool vsync = (QualitySettings.vSyncCount > 0);
-		bool tmp = GUILayout.Toggle(vsync, "V-Sync");
+		bool vsyncToggle = GUILayout.Toggle(vsync, "V-Sync");
 		// Writes only on an actual change. A value of 1 syncs to every vertical blank.
-		if(tmp != vsync) 
+		if(vsyncToggle != vsync) 
 		{
-			QualitySettings.vSyncCount = (tmp) ? 1 : 0;
+			QualitySettings.vSyncCount = (vsyncToggle) ? 1 : 0;
 		}
 		
         DrawFrametimes = GUILayout.Toggle(DrawFrametimes, "Draw frametimes");
@@ -370,12 +370,12 @@ public class DebugMgr : MonoBehaviour {
 				// Without an assembly name, Type.GetType only searches the executing assembly and
 				// mscorlib, so engine types need an assembly-qualified name. Otherwise the label
 				// shows NULL. FindObjectsOfTypeAll also counts inactive objects and assets.
-				System.Type t = System.Type.GetType(objCounterStr);
-				string str = "NULL";
-				if(t != null)
-					str = Resources.FindObjectsOfTypeAll(t).Length.ToString();
+				System.Type type = System.Type.GetType(objCounterStr);
+				string count = "NULL";
+				if(type != null)
+					count = Resources.FindObjectsOfTypeAll(type).Length.ToString();
 				
-				GUILayout.Label(str, GUILayout.Width(60));
+				GUILayout.Label(count, GUILayout.Width(60));
 			GUILayout.EndHorizontal();
 		}
 		

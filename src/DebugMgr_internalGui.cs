@@ -91,14 +91,14 @@ public class DebugMgr_internalGui : MonoBehaviour
     {
         get
         { 
-            int mul = 0;
+            int count = 0;
             float sum = 0;
             for (LinkedListNode<float> it = frametimes.First; it != null; it = it.Next)
             {
                 sum += it.Value;
-                mul++;
+                count++;
             }
-            return sum / mul;
+            return sum / count;
         }
     }
 
@@ -219,9 +219,9 @@ public class DebugMgr_internalGui : MonoBehaviour
                     // Each end is colored by its own sample, so a segment crossing the threshold
                     // blends from red to green.
                     GL.Color(it.Previous.Value > warningThreshold ? Color.red : Color.green);
-                    GL.Vertex3(gPos.x / Screen.width + (((float)i - 1) / deb.FrametimeSamplesCount) * (gSize.x / Screen.width), gPos.y / Screen.height + lastPerc * (gSize.y / Screen.height), 0);
+                    GL.Vertex3(gPos.x / Screen.width + ((i - 1) / deb.FrametimeSamplesCount) * (gSize.x / Screen.width), gPos.y / Screen.height + lastPerc * (gSize.y / Screen.height), 0);
                     GL.Color(it.Value > warningThreshold ? Color.red : Color.green);
-                    GL.Vertex3(gPos.x / Screen.width + (((float)i) / deb.FrametimeSamplesCount) * (gSize.x / Screen.width), gPos.y / Screen.height + perc * (gSize.y / Screen.height), 0);
+                    GL.Vertex3(gPos.x / Screen.width + (i / deb.FrametimeSamplesCount) * (gSize.x / Screen.width), gPos.y / Screen.height + perc * (gSize.y / Screen.height), 0);
                     i++;
                 }
             }
