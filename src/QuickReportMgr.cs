@@ -105,7 +105,7 @@ public class QuickReportMgr : MonoBehaviour
         }
     }
 
-    bool scrFs;
+    bool screenshotFullscreen;
     string ellipsis = String.Empty;
     int waitFrames;
 
@@ -405,13 +405,13 @@ public class QuickReportMgr : MonoBehaviour
         GUILayout.EndHorizontal();
 
         // Full-size preview mode: any key event or a click on the picture returns to the form.
-        if (scrFs)
+        if (screenshotFullscreen)
         {
             if (Event.current.isKey)
-                scrFs = false;
+                screenshotFullscreen = false;
 
             if (GUILayout.Button(previewScreenshot))
-                scrFs = false;
+                screenshotFullscreen = false;
 
             GUILayout.Label("This screenshot will be sent along with the report.\nPress the picture again to minimze.");
         }
@@ -426,7 +426,7 @@ public class QuickReportMgr : MonoBehaviour
             if (previewScreenshot != null)
             {
                 if (GUILayout.Button(previewScreenshot, GUILayout.MaxHeight(200)))
-                    scrFs = true;
+                    screenshotFullscreen = true;
             }
             GUILayout.FlexibleSpace();
             GUILayout.EndHorizontal();
@@ -548,9 +548,9 @@ public class QuickReportMgr : MonoBehaviour
         {
             // The window covers 75% of the screen, centred. At 1920x1080 that is 1440x810 placed
             // at (240,135).
-            float hrs = Screen.width * 0.75f;
-            float vrs = Screen.height * 0.75f;
-            wrect = new Rect(Screen.width / 2 - hrs / 2, Screen.height / 2 - vrs / 2, hrs, vrs);
+            float width = Screen.width * 0.75f;
+            float height = Screen.height * 0.75f;
+            wrect = new Rect(Screen.width / 2 - width / 2, Screen.height / 2 - height / 2, width, height);
             GUI.Window(winID, wrect, win, "Quick Reporting");
             // A full-screen box sits behind the window; IMGUI windows draw above ordinary controls
             // whatever the call order.
