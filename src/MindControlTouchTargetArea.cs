@@ -17,9 +17,8 @@ public class MindControlTouchTargetArea : MonoBehaviour {
 
         foreach(Rect area in areas)
         {
-            Rect r = area;
-            Vector3 vec_lt = r.position;
-            Vector3 vec_rb = r.position + r.size;
+            Vector3 vec_lt = area.position;
+            Vector3 vec_rb = area.position + area.size;
 
             Gizmos.DrawLine(new Vector3(vec_lt.x, vec_lt.y), new Vector3(vec_rb.x, vec_lt.y));
             Gizmos.DrawLine(new Vector3(vec_lt.x, vec_rb.y), new Vector3(vec_rb.x, vec_rb.y));

@@ -46,14 +46,14 @@ public class TelekinesisTouchTargetArea : MonoBehaviour
     /// </summary>
     public bool isInside (Vector2 point)
     {
-        bool in_ = false;
+        bool inside = false;
 
         foreach(Rect r in areas)
         {
             if(r.Contains(point))
-                in_ = true;
+                inside = true;
         }
 
-        return in_;
+        return inside;
     }
 }

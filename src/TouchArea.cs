@@ -653,11 +653,11 @@ public class TouchArea : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, 
             else
             {
                 TelekinesisTouchTargetArea[] allTouchTargetAreas = FindObjectsOfType<TelekinesisTouchTargetArea>();
-                foreach (TelekinesisTouchTargetArea t in allTouchTargetAreas)
+                foreach (TelekinesisTouchTargetArea area in allTouchTargetAreas)
                 {
-                    if (t.isInside(Camera.main.ScreenToWorldPoint(eventData.pointerPressRaycast.screenPosition)))
+                    if (area.isInside(Camera.main.ScreenToWorldPoint(eventData.pointerPressRaycast.screenPosition)))
                     {
-                        playerTk.Begin(t.target.gameObject);
+                        playerTk.Begin(area.target.gameObject);
                     }
                 }
             }
@@ -675,11 +675,11 @@ public class TouchArea : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, 
             else
             {
                 MindControlTouchTargetArea[] allTouchTargetAreas = FindObjectsOfType<MindControlTouchTargetArea>();
-                foreach (MindControlTouchTargetArea t in allTouchTargetAreas)
+                foreach (MindControlTouchTargetArea area in allTouchTargetAreas)
                 {
-                    if (t.isInside(Camera.main.ScreenToWorldPoint(eventData.pointerPressRaycast.screenPosition)))
+                    if (area.isInside(Camera.main.ScreenToWorldPoint(eventData.pointerPressRaycast.screenPosition)))
                     {
-                        playerMC.Begin(t.target);
+                        playerMC.Begin(area.target);
                     }
                 }
             }
@@ -721,7 +721,7 @@ public class TouchArea : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, 
     PlayerPathfinder.Node getClosestAccessibleNode(Vector3 targetAt, int maxRad = 5)
     {
 
-        PlayerPathfinder p = player.GetComponent<PlayerPathfinder>();
+        PlayerPathfinder pathfinder = player.GetComponent<PlayerPathfinder>();
 
         PlayerPathfinder.Node best = null;
         for (int rad = 0; rad < maxRad; rad++)
@@ -732,7 +732,7 @@ public class TouchArea : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, 
             {
                 for (int x = -rad; x <= rad; x++)
                 {
-                    PlayerPathfinder.Node n = p.TryGetClosestNode(((Vector2)targetAt + new Vector2(x * p.nodeSize, y * p.nodeSize)));
+                    PlayerPathfinder.Node n = pathfinder.TryGetClosestNode(((Vector2)targetAt + new Vector2(x * pathfinder.nodeSize, y * pathfinder.nodeSize)));
                     if (n != null)
                     {
                         float d = (n.realPosition - (Vector2)targetAt).magnitude;
@@ -766,33 +766,33 @@ public class TouchArea : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, 
 
         Vector3 target = targetAt;
 
-        PlayerPathfinder p = player.GetComponent<PlayerPathfinder>();
-        PlayerPathfinder.Node n1 = null;
+        PlayerPathfinder pathfinder = player.GetComponent<PlayerPathfinder>();
+        PlayerPathfinder.Node node = null;
 
-        target = targetAt + new Vector3(p.nodeSize, 0, 0);
-        n1 = p.TryGetClosestNode(target);
-        if (n1 != null && n1.accessible)
+        target = targetAt + new Vector3(pathfinder.nodeSize, 0, 0);
+        node = pathfinder.TryGetClosestNode(target);
+        if (node != null && node.accessible)
         {
-            return n1;
+            return node;
         }
 
-        target = targetAt + new Vector3(-p.nodeSize, 0, 0);
-        n1 = p.TryGetClosestNode(target);
-        if (n1 != null && n1.accessible)
+        target = targetAt + new Vector3(-pathfinder.nodeSize, 0, 0);
+        node = pathfinder.TryGetClosestNode(target);
+        if (node != null && node.accessible)
         {
-            return n1;
+            return node;
         }
 
         for (int i = 0; i < 4; i++)
         {
-            n1 = p.TryGetClosestNode(target);
-            if (n1 != null && n1.accessible)
+            node = pathfinder.TryGetClosestNode(target);
+            if (node != null && node.accessible)
             {
-                return n1;
+                return node;
             }
             if (i < 3)
             {
-                target = target + new Vector3(0, p.nodeSize, 0);
+                target = target + new Vector3(0, pathfinder.nodeSize, 0);
             }
             else
             {
@@ -800,16 +800,16 @@ public class TouchArea : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, 
             }
         }
 
-        target = targetAt + new Vector3(0, -p.nodeSize, 0);
+        target = targetAt + new Vector3(0, -pathfinder.nodeSize, 0);
 
         for (int i = 0; i < 3; i++)
         {
-            n1 = p.TryGetClosestNode(target);
-            if (n1 != null && n1.accessible)
+            node = pathfinder.TryGetClosestNode(target);
+            if (node != null && node.accessible)
             {
-                return n1;
+                return node;
             }
-            target = target + new Vector3(0, -p.nodeSize, 0);
+            target = target + new Vector3(0, -pathfinder.nodeSize, 0);
         }
 
         return null;

@@ -65,14 +65,14 @@ public class TouchMgr : MonoBehaviour {
 
         Debug.Log("Set Drag Sensitivity to " + value);
 
-        foreach (GameObject tg in _instance.touchArea)
+        foreach (GameObject touch in _instance.touchArea)
         {
 
-            TouchArea[] areas = tg.GetComponents<TouchArea>();
+            TouchArea[] areas = touch.GetComponents<TouchArea>();
 
-            foreach (TouchArea t in areas)
+            foreach (TouchArea area in areas)
             {
-                t.vjoy.SetSensitivity(value);
+                area.vjoy.SetSensitivity(value);
             }
 
         }
@@ -140,9 +140,9 @@ public class TouchMgr : MonoBehaviour {
 
             foreach (GameObject touch in touchArea)
             {
-                TouchArea t = touch.GetComponent<TouchArea>();
-                t.allowVirtualJoystick = menu.dragMovement;
-                t.allowPathfind = menu.tapMovement;
+                TouchArea area = touch.GetComponent<TouchArea>();
+                area.allowVirtualJoystick = menu.dragMovement;
+                area.allowPathfind = menu.tapMovement;
             }
         } catch (System.NullReferenceException)
         {

@@ -13,10 +13,10 @@ public class vJoy_Workaround : MonoBehaviour {
     /// </summary>
     bool CheckIsFailsafeRequired() {
         Debug.Log("Setting Android DPad navigation.");
-        StandaloneInputModule t = GetComponent<StandaloneInputModule>();
-        if (t) {
-            t.horizontalAxis = "AndroidMenuHorizontal";
-            t.verticalAxis = "AndroidMenuVertical";
+        StandaloneInputModule inputModule = GetComponent<StandaloneInputModule>();
+        if (inputModule) {
+            inputModule.horizontalAxis = "AndroidMenuHorizontal";
+            inputModule.verticalAxis = "AndroidMenuVertical";
         }
         return true;
     }
