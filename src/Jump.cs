@@ -147,7 +147,7 @@ public class Jump : MonoBehaviour
             string dots = "<color=#00000000>...</color>";
             // The fractional part of the time drives the animation, so at 3.6 seconds dotf is 0.6
             // and two dots show.
-            float dotf = Time.time - (float)Math.Truncate((double)Time.time);
+            float dotf = Time.time - (float)Math.Truncate(Time.time);
             if (dotf > 0.25f) dots = ".<color=#00000000>..</color>";
             if (dotf > 0.50f) dots = "..<color=#00000000>.</color>";
             if (dotf > 0.75f) dots = "...";
